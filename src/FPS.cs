@@ -1,0 +1,7 @@
+using UnityEngine;
+public class FPS: MonoBehaviour
+{
+    float deltaTime = 0.0f;
+
+	float last;
+}
