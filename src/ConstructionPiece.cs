@@ -2,18 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
-#region Interfaces
-/// <summary>
-/// Shared shape for anything with two connection points, so placement code can treat real pieces
-/// and room-internal pieces alike.
-/// </summary>
-public interface ConstructionPieceBase
-{
-    ConnectionPoint GetStartPoint();
-    ConnectionPoint GetEndPoint();
-}
-#endregion
-
 #region Piece ConstructionObjects
 /// <summary>
 /// This is the controller for a Construction Piece. Construction Pieces are Planks and Beams and any other pieces that affect the structure of a house.

@@ -1,10 +1,6 @@
-using GameScripts.Mirelia;
 using Facebook.Unity;
 using UnityEngine;
-using UnityEngine.Assertions;
-using UnityEngine.Events;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 using System;
 using UnityEngine.Advertisements;
 public class InitializeHelper : GameViewBehaviour

@@ -12,10 +12,8 @@ using FullSerializer;
 using System;
 
 using System.Linq;
-using DG.Tweening;
 
 using System.Text;
-using Assets.Resources.DTOs;
 
 public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 {

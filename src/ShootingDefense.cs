@@ -123,7 +123,7 @@ public class ShootingDefense : BuildingFeature
 		float searchRange = maxRange;
 		float distance;
 
-		var potentialTargets = Target.GetTargetsWithAllTags (myPos, searchRange, Target.Team.Defence, new List<Target.TargetTag>
+		var potentialTargets = Target.GetTargetsWithAllTags (myPos, searchRange, Target.Team.Attacker, new List<Target.TargetTag>
 		                                            {
 	                                               	Target.TargetTag.Troop
 		                                             });

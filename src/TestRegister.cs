@@ -1,16 +1,10 @@
 using System;
-using UnityEngine.SceneManagement;
 
-using UnityEditor.SceneManagement;
 using System.IO;
-using LoggingHelper;
 using UnityEngine.EventSystems;
-using UnityEditor;
-using TMPro;
 using UnityEngine.UI;
 using UnityEngine;
-using UnityEngine.TestTools;
-using NUnit.Framework;
+using UnityTest;
 
 
 
@@ -21,7 +15,7 @@ public class TestRegister : BaseIntegrationTest
 
     void Start()
     {
-        String clientConfigPath = Application.dataPath;
+        String clientConfigPath = Application.persistentDataPath;
         GameEditorSettings.NETWORKING_ENABLED = true;
         GameEditorSettings.IS_EDITOR = false;
 
@@ -67,10 +61,10 @@ public class TestRegister : BaseIntegrationTest
         DoOnViewLoaded(GameViewController.GameView.Main, () =>
         {
             // Zero ids would mean the server did not assign an account during registration.
-            Assert(ClientConfig.uid != 0);
-            Assert(ClientConfig.cid != 0);
-            Assert(StaticGameUtility.username == username);
-            Pass(this.gameObject);
+            IntegrationTest.Assert(ClientConfig.uid != 0);
+            IntegrationTest.Assert(ClientConfig.cid != 0);
+            IntegrationTest.Assert(StaticGameUtility.username == username);
+            IntegrationTest.Pass(this.gameObject);
         });
     }
 }

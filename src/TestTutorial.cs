@@ -1,16 +1,10 @@
 using System;
-using UnityEngine.SceneManagement;
 
-using UnityEditor.SceneManagement;
 using System.IO;
-using LoggingHelper;
 using UnityEngine.EventSystems;
-using UnityEditor;
-using TMPro;
 using UnityEngine.UI;
 using UnityEngine;
-using UnityEngine.TestTools;
-using NUnit.Framework;
+using UnityTest;
 
 
 
@@ -21,7 +15,7 @@ public class TestTutorial : BaseIntegrationTest
 
     void Start()
     {
-        String clientConfigPath = Application.dataPath;
+        String clientConfigPath = Application.persistentDataPath;
         GameEditorSettings.NETWORKING_ENABLED = true;
         GameEditorSettings.IS_EDITOR = false;
 
@@ -66,9 +60,9 @@ public class TestTutorial : BaseIntegrationTest
 
         DoOnViewLoaded(GameViewController.GameView.Main, () =>
         {
-            Assert(ClientConfig.uid != 0);
-            Assert(ClientConfig.cid != 0);
-            Assert(StaticGameUtility.username == username);
+            IntegrationTest.Assert(ClientConfig.uid != 0);
+            IntegrationTest.Assert(ClientConfig.cid != 0);
+            IntegrationTest.Assert(StaticGameUtility.username == username);
 
             // Delays count from the same moment, so the steps run at 0.5, 2, 3.5, 4.5 and 6
             // seconds in order.
@@ -120,7 +114,7 @@ public class TestTutorial : BaseIntegrationTest
 
         DoOnViewLoaded(GameViewController.GameView.Build, () =>
         {
-            Pass(this.gameObject);
+            IntegrationTest.Pass(this.gameObject);
         });
     }
 }

@@ -3,8 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Linq;
-using LoggingHelper;
-using Logger = LoggingHelper.Logger;
+using static LoggingHelper;
 
 /// <summary>
 /// Keeps a queue of troop types trained one at a time; the queue's total size, plus housed troops

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LoggingHelper;
 using System.Collections.Generic;
 using System;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Unity.Linq;
-using DragonBuildings.Shared;
 using UnityEngine.EventSystems;
 
 public class UIAttackResults : GameViewBehaviour, IAttackHandler {

@@ -41,10 +41,10 @@ public class UIMain : GameViewBehaviour, IEnterTutorialStateHandler, IUIGameView
 	{
 		// The build hint shows only in the two GoToBuild states and in Done.
 		animator.SetBool("tutorial_show_build", newState == TutorialManager.TutorialState.GoToBuild || newState == TutorialManager.TutorialState.GoToBuildAgain || newState == TutorialManager.TutorialState.Done);
-		// Attack and battle log hints rely on enum order: shown from Attack onward, except during
+		// Attack and battle log hints rely on enum order: shown from ReturnToMain onward, except during
 		// EnemyAttacks.
-		animator.SetBool("tutorial_show_attack", newState != TutorialManager.TutorialState.EnemyAttacks && newState >= TutorialManager.TutorialState.Attack);
-		animator.SetBool("tutorial_show_battlelog", newState != TutorialManager.TutorialState.EnemyAttacks && newState >= TutorialManager.TutorialState.Attack);
+		animator.SetBool("tutorial_show_attack", newState != TutorialManager.TutorialState.EnemyAttacks && newState >= TutorialManager.TutorialState.ReturnToMain);
+		animator.SetBool("tutorial_show_battlelog", newState != TutorialManager.TutorialState.EnemyAttacks && newState >= TutorialManager.TutorialState.ReturnToMain);
 		animator.SetBool("tutorial_show_player_info", newState >= TutorialManager.TutorialState.Done);
 	}
 }

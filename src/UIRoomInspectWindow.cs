@@ -228,7 +228,7 @@ public class UIRoomInspectWindow : GameViewBehaviour, IInspectRoomHandler, IEnte
 			int index = 0;
 			foreach (KeyValuePair<AerialLauncher.AmmoType, int> pair in housedUnitDictionary) {
 				housingUnits[index].gameObject.SetActive(true);
-				housingUnits[index++].SetUnit(pair.Key, pair.Value);
+				housingUnits[index++].SetUnit(pair.Key, pair.Value, null);
 			}
 			// Hides slots left over from a previously inspected room.
 			for (int i = index; i < housingUnits.Count; i++) {
@@ -258,7 +258,7 @@ public class UIRoomInspectWindow : GameViewBehaviour, IInspectRoomHandler, IEnte
 			for (int i = 0; i < queueUnits.Count; i++) {
 				if (unitDictionary.Count > i) {
 					queueUnits[i].gameObject.SetActive(true);
-					queueUnits[i].SetUnit(uniqueUnits[i], unitDictionary[uniqueUnits[i]]);
+					queueUnits[i].SetUnit(uniqueUnits[i], unitDictionary[uniqueUnits[i]], troopTrainer.Dequeue);
 				} else {
 					queueUnits[i].gameObject.SetActive(false);
 				}
