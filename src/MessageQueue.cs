@@ -31,6 +31,7 @@ public class MessageQueue : GameViewBehaviour {
 
 	private const double secondsUntilTimeout = 45;
 
+	public static string serverUrl = System.Environment.GetEnvironmentVariable ("GAME_SERVER_URL") ?? "http://203.0.113.11:80";
 	private static MessageQueue singleton;
 
 	private Queue<Message> queue = new Queue<Message>();
@@ -178,7 +179,7 @@ public class MessageQueue : GameViewBehaviour {
 	}
 
 	WWW Get (string path) {
-		return new WWW ("http://203.0.113.11:80" + path);
+		return new WWW (serverUrl + path);
 	}
 
 	WWW Post (string path, string contentType, string body) {
@@ -186,6 +187,6 @@ public class MessageQueue : GameViewBehaviour {
 		h.Add ("Content-Type", contentType);
 		byte[] postBody = System.Text.Encoding.UTF8.GetBytes (body.ToCharArray ());
 		h.Add ("Content-Length", postBody.Length.ToString ());
-		return new WWW ("http://203.0.113.11:80" + path, postBody, h);
+		return new WWW (serverUrl + path, postBody, h);
 	}
 }

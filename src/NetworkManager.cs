@@ -75,7 +75,7 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 			bl.timestamp = Helper.GetTimestamp() - 3600*i;
 			bl.isNew = i == 0;
 			if(bl.isNew) isNewLogExist = true;
-			bl.outcome = UnityEngine.Random.Range(0.0f, 1.0f) < 0.5f ? GameConfigs.Outcome.LOSE : GameConfigs.Outcome.WIN;
+			bl.outcome = UnityEngine.Random.Range(0.0f, 1.0f) < 0.5f ? GameConfigs.Outcome.VICTORY : GameConfigs.Outcome.FORCES_DEPLETED;
 			bl.stolenGold = Mathf.RoundToInt(UnityEngine.Random.Range(0.0f, 10000.0f));
 			bl.stolenMana = Mathf.RoundToInt(UnityEngine.Random.Range(0.0f, 10000.0f));
 

@@ -22,6 +22,7 @@ public class PinkertonLogging : GameViewBehaviour, ILogging
 	const string pinkertonAddress = "http://events-collector.example";
 	const string pinkertonPath = "/1/log_event";
 	const string pinkertonPort = "8085";
+	public static string collectorUrl = Environment.GetEnvironmentVariable("PINKERTON_URL") ?? pinkertonAddress + ":" + pinkertonPort;
 	
 	const float waitOnFail = 5.0f;
 	
@@ -105,7 +106,7 @@ public class PinkertonLogging : GameViewBehaviour, ILogging
 		headers.Add("Content-Type", "application/json");
         byte[] contentBytes = System.Text.Encoding.UTF8.GetBytes (content.ToCharArray());
         headers.Add("Content-Length", contentBytes.Length.ToString());
-        string url = pinkertonAddress + ":" + pinkertonPort + pinkertonPath;
+        string url = collectorUrl + pinkertonPath;
         var www = new WWW(url, contentBytes, headers); 
     	
 		StartCoroutine(WaitForFinish(www));

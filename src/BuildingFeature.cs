@@ -1,0 +1,58 @@
+using UnityEngine;
+
+/// <summary>
+/// A part of a room's behaviour (a tower, a trainer). It reads its room's state and is told by the
+/// room when construction starts, ends and when an upgrade finishes.
+/// </summary>
+public abstract class BuildingFeature : GameViewBehaviour
+{
+    private BuildingPiece building;
+
+    public bool isBuilt {
+        get { return GetBuilding() != null && GetBuilding().isBuilt; }
+    }
+
+    public bool isUpgrading {
+        get { return GetBuilding() != null && GetBuilding().isUpgrading; }
+    }
+
+    /// <summary>
+    /// The room this feature belongs to: on the same object or a parent of it.
+    /// </summary>
+    public BuildingPiece GetBuilding()
+    {
+        if (building == null) {
+            building = GetComponentInParent<BuildingPiece>();
+        }
+        return building;
+    }
+
+    public virtual void StartConstruction()
+    {
+    }
+
+    public virtual void AfterConstructed()
+    {
+    }
+
+    public virtual void OnUpgradeFinished()
+    {
+    }
+
+    /// <summary>
+    /// True when the feature handled a tap on its room itself; false lets the room open the
+    /// inspect window.
+    /// </summary>
+    public virtual bool OnClick()
+    {
+        return false;
+    }
+
+    public virtual void OnSelect()
+    {
+    }
+
+    public virtual void OnDeselect()
+    {
+    }
+}

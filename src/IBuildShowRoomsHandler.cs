@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public interface IBuildShowRoomsHandler : IEventSystemHandler {
+	void OnTemporarilyHideRooms();
+	void OnReturnRooms();
+}

@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public interface IDefenseSelectHandler : IEventSystemHandler {
+	void OnDefenseSelected(ShootingDefense defense);
+	void OnDefenseDeselected();
+}

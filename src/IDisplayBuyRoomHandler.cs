@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public interface IDisplayBuyRoomHandler : IEventSystemHandler {
+	void OnDisplayBuyRoom(GameViewData.RoomInfo roomInfo);
+	void OnHideBuyRoom();
+}

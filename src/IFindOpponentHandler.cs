@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public interface IFindOpponentHandler : IEventSystemHandler {
+	void OnOpponentFound();
+	void OnOpponentNotFound();
+}

@@ -1,0 +1,5 @@
+using UnityEngine.EventSystems;
+
+public interface IGameRegisterHandler : IEventSystemHandler {
+	void OnUsernameSelected(string username);
+}

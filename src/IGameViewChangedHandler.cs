@@ -1,0 +1,5 @@
+using UnityEngine.EventSystems;
+
+public interface IGameViewChangedHandler : IEventSystemHandler {
+	void OnGameViewChanged(GameViewController.GameView oldView, GameViewController.GameView newView, GameViewController.GameViewChangeSource source);
+}

@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public interface IInspectRoomHandler : IEventSystemHandler {
+	void OnDisplayInspectRoom(BuildingPiece piece);
+	void OnHideInspectRoom();
+}

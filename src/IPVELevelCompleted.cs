@@ -1,0 +1,5 @@
+using UnityEngine.EventSystems;
+
+public interface IPVELevelCompleted : IEventSystemHandler {
+	void PVELevelCompleted();
+}

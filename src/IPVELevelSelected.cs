@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public interface IPVELevelSelected : IEventSystemHandler {
+	void SelectPVETarget(string level);
+	void SelectPVPTarget();
+}

@@ -1,0 +1,5 @@
+using UnityEngine.EventSystems;
+
+public interface IPiecePlacedHandler : IEventSystemHandler {
+	void OnPiecePlaced(ConstructionPiece piece);
+}

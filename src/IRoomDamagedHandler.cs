@@ -1,0 +1,5 @@
+using UnityEngine.EventSystems;
+
+public interface IRoomDamagedHandler : IEventSystemHandler {
+	void RoomDamaged(BuildingPiece piece, float damage);
+}

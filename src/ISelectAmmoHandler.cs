@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public interface ISelectAmmoHandler : IEventSystemHandler {
+	void OnAmmoSelected(AerialLauncher.AmmoType type);
+	void OnClearAmmoSelection();
+}

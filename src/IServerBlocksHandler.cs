@@ -1,0 +1,5 @@
+using UnityEngine.EventSystems;
+
+public interface IServerBlocksHandler : IEventSystemHandler {
+	void OnServerBlocks(MessageQueue.ServerBlocksReason reason);
+}

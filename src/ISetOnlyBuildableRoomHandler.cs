@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public interface ISetOnlyBuildableRoomHandler : IEventSystemHandler {
+	void OnSetOnlyBuildableRoom(BuildingPiece.BuildingType type);
+	void OnClearOnlyBuildableRoom();
+}

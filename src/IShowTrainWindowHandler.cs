@@ -1,0 +1,5 @@
+using UnityEngine.EventSystems;
+
+public interface IShowTrainWindowHandler : IEventSystemHandler {
+	void OnShowTrainWindow(BuildingPiece piece);
+}

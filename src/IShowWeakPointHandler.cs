@@ -1,0 +1,5 @@
+using UnityEngine.EventSystems;
+
+public interface IShowWeakPointHandler : IEventSystemHandler {
+	void OnShowWeakPoint(ConstructionPiece piece, float stressLevel);
+}

@@ -1,0 +1,5 @@
+using UnityEngine.EventSystems;
+
+public interface ITrainUnitHandler : IEventSystemHandler {
+	void OnUnitQueued(AerialLauncher.AmmoType type);
+}

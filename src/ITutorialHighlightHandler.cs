@@ -1,0 +1,5 @@
+using UnityEngine.EventSystems;
+
+public interface ITutorialHighlightHandler : IEventSystemHandler {
+	void OnTutorialHighlightTarget(string highlightId);
+}

@@ -1,0 +1,5 @@
+using UnityEngine.EventSystems;
+
+public interface ITutorialWallDrawnHandler : IEventSystemHandler {
+	void OnTutorialWallDrawn();
+}

@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public interface IUIGameViewHandler : IEventSystemHandler {
+	void OnGameViewShown();
+	void OnGameViewHidden();
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// A room feature that stores gold or mana: its capacity, from its level's configuration, adds to
+/// the player's storage capacity once the room is built.
+/// </summary>
+public class ResourceStorage : BuildingFeature
+{
+    public ResourceManager.ResourceType resourceType;
+    public int capacity;
+
+    void Start() {
+        Configure();
+    }
+
+    void Configure() {
+        BuildingPiece building = GetBuilding();
+        if (building != null) {
+            StorageConfigurations.SetConfigs(this, building.buildingLevel);
+        }
+    }
+
+    public override void StartConstruction() {
+        Configure();
+    }
+
+    public override void AfterConstructed() {
+        Configure();
+    }
+
+    public override void OnUpgradeFinished() {
+        base.OnUpgradeFinished();
+        Configure();
+    }
+}

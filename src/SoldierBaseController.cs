@@ -1,0 +1,188 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Base of the attacking troops: an Attacker target tagged Troop while it lives, configured from
+/// the troop configuration of its type and level, attacking defenders in range on a cooldown, and
+/// killed once the force it took passes its own.
+/// </summary>
+public class SoldierBaseController : GameViewBehaviour, ITargetHandler {
+
+	public AerialLauncher.AmmoType type;
+
+	// The defender this troop is after.
+	public ITargetHandler ei;
+
+	public List<Target.TargetTag> preferredTarget = new List<Target.TargetTag>();
+	public List<Target.TargetTag> targetTags = new List<Target.TargetTag>();
+	public bool ignoreWalls;
+
+	public float visionRange = 100f;
+	public float movementSpeed = 5f;
+	public float attackRange = 3f;
+	// Seconds between two attacks.
+	public float attackTime = 1f;
+	public float attackCooldown;
+	public float damage = 1f;
+
+	public float force = 10f;
+	public float forceTaken;
+	public float minForceToCount = 1f;
+
+	bool dead;
+	float frozenUntil;
+	// Subclasses that override Attack drive their attacks themselves; the others attack from Update.
+	bool autoAttack;
+
+	protected override void Awake() {
+		base.Awake();
+		ApplyConfiguration();
+		autoAttack = GetType().GetMethod("Attack", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).DeclaringType == typeof(SoldierBaseController);
+		Target.TargetCreated(this);
+	}
+
+	protected override void OnDestroy() {
+		base.OnDestroy();
+		Target.TargetDestroyed(this);
+	}
+
+	void ApplyConfiguration() {
+		int level = UpgradeManager.GetSingleton() != null ? UpgradeManager.GetSingleton().GetTroopLevel(type) : 1;
+		Configurations.TroopConfiguration config;
+		try {
+			config = Configurations.GetSingleton().GetTroopConfigurations(type, level);
+		} catch (KeyNotFoundException) {
+			// A type or level without configuration keeps the prefab's values.
+			return;
+		} catch (System.ArgumentOutOfRangeException) {
+			return;
+		}
+		force = config.hitpoints;
+		damage = config.damage;
+		attackTime = config.attackSpeed;
+		movementSpeed = config.movementSpeed;
+		attackRange = config.attackRange;
+		ignoreWalls = config.ignoreWalls;
+		preferredTarget = new List<Target.TargetTag>(config.preferredTargetsArray);
+		targetTags = new List<Target.TargetTag>(config.targetTagsArray);
+	}
+
+	protected virtual void Start() {
+	}
+
+	protected virtual void Update() {
+		if (dead) {
+			return;
+		}
+		attackCooldown = Mathf.Max(0, attackCooldown - Time.deltaTime);
+
+		if (forceTaken > force || transform.position.y < -40) {
+			Die();
+			return;
+		}
+
+		if (Time.time < frozenUntil) {
+			// A frozen troop neither moves nor attacks.
+			var body = GetComponent<Rigidbody2D>();
+			if (body != null) {
+				body.velocity = Vector2.zero;
+			}
+			attackCooldown = Mathf.Max(attackCooldown, frozenUntil - Time.time);
+			return;
+		}
+
+		if (autoAttack) {
+			var target = GetAttackTarget();
+			if (target != null) {
+				Attack(target);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The defender to attack now: the current one when it is in attack range, else the closest
+	/// preferred (or, without preferences, any) defender in attack range.
+	/// </summary>
+	public ITargetHandler GetAttackTarget() {
+		if (ei != null && ei.IsTargetable() && ei.GetGameObject() != null && InAttackRange(ei)) {
+			return ei;
+		}
+		var closest = Target.GetClosestTarget(transform.position, Mathf.Min(attackRange, visionRange), Target.Team.Defender, preferredTarget);
+		if (closest == null && preferredTarget.Count > 0) {
+			closest = Target.GetClosestTarget(transform.position, Mathf.Min(attackRange, visionRange), Target.Team.Defender,
+				ignoreWalls ? new List<Target.TargetTag> { Target.TargetTag.Room } : new List<Target.TargetTag>());
+		}
+		return closest;
+	}
+
+	bool InAttackRange(ITargetHandler target) {
+		return Vector3.Distance(transform.position, target.GetGameObject().transform.position) <= attackRange;
+	}
+
+	protected virtual bool Attack(ITargetHandler target) {
+		if (attackCooldown > 0 || target == null || target.GetGameObject() == null) {
+			return false;
+		}
+		target.ApplyDamage(damage);
+		attackCooldown = attackTime;
+		return true;
+	}
+
+	public void Freeze(float seconds) {
+		frozenUntil = Mathf.Max(frozenUntil, Time.time + seconds);
+		attackCooldown = Mathf.Max(attackCooldown, seconds);
+	}
+
+	void Die() {
+		dead = true;
+		var position = transform.position;
+		GameViewBehaviour.BroadcastToAllGameObjectsWithInterface<ISpawnEffectHandler>((x, y) => x.SpawnEffect(EffectManager.EffectType.SoldierDeath, position, 1f, 0f));
+		Destroy(gameObject);
+	}
+
+	public Target.Team GetTeam() {
+		return Target.Team.Attacker;
+	}
+
+	public bool IsTargetable() {
+		return !dead && this != null;
+	}
+
+	bool HasTag(Target.TargetTag tag) {
+		return tag == Target.TargetTag.Troop || targetTags.Contains(tag);
+	}
+
+	public bool HasAllTargetingTags(params Target.TargetTag[] tags) {
+		foreach (var tag in tags) {
+			if (!HasTag(tag)) {
+				return false;
+			}
+		}
+		return true;
+	}
+
+	public bool HasAnyTargetingTag(params Target.TargetTag[] tags) {
+		foreach (var tag in tags) {
+			if (HasTag(tag)) {
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public GameObject GetGameObject() {
+		if (this == null) {
+			return null;
+		}
+		return gameObject;
+	}
+
+	public void ApplyDamage(float amount) {
+		forceTaken += amount;
+	}
+
+	public Rect GetAttackableRect() {
+		var position = transform.position;
+		return new Rect(position.x - 0.5f, position.y - 0.5f, 1f, 1f);
+	}
+}

@@ -1,0 +1,36 @@
+// Stand-in for Unity's UnityAction and UnityEvent (UnityEngine.Events): a list of listeners the scene wires and Invoke calls.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events {
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent {
+        private readonly List<UnityAction> listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) { listeners.Add(call); }
+        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
+        public void RemoveAllListeners() { listeners.Clear(); }
+
+        // Calls each listener in the order added (a listener added meanwhile waits for the next Invoke).
+        public void Invoke() {
+            foreach (UnityAction call in listeners.ToArray()) {
+                call();
+            }
+        }
+    }
+
+    public class UnityEvent<T0> {
+        private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
+        public void RemoveAllListeners() { listeners.Clear(); }
+
+        public void Invoke(T0 arg0) {
+            foreach (UnityAction<T0> call in listeners.ToArray()) {
+                call(arg0);
+            }
+        }
+    }
+}
