@@ -22,6 +22,7 @@ public static partial class InitScene {
     public static Camera mainCamera;
     public static Camera uiCamera;
     public static Canvas hudCanvas, windowCanvas, dialogCanvas, tutorialCanvas;
+    public static ConstructionSingleton construction;
 
     public static void Register() {
         Engine.RegisterScene(Name, BuildInto);
@@ -118,7 +119,7 @@ public static partial class InitScene {
         Add<GroundPiece>(ground);
 
         GameObject castle = Obj("Castle");
-        ConstructionSingleton construction = Add<ConstructionSingleton>(castle);
+        construction = Add<ConstructionSingleton>(castle);
         construction.roomPrefabs = Prefabs.RoomPrefabs();
         construction.piecePrefabs = Prefabs.PiecePrefabs();
         construction.castleRoot = castle.transform;

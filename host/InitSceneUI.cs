@@ -20,7 +20,7 @@ public static partial class InitScene {
 
         // The room HUDs sit under everything else.
         GameObject huds = Panel("Room HUDs", hudCanvas.transform);
-        ConstructionSingleton.GetSingleton().roomHudRoot = huds.transform;
+        construction.roomHudRoot = huds.transform;
 
         BuildStartView();
         BuildRegisterView();

@@ -2,68 +2,53 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Watches the tutorial's attack: counts the shots launched, and once the player has nothing left
-/// to launch or drop and nothing is still flying or fighting, ends the fight (a retreat, which
-/// AttackManager turns into a victory when a star was earned), so FinishAttack always completes.
+/// Watches the tutorial's attacks: while the player throws the tutorial's stones (and while the
+/// enemy's cinematic attack runs) a room is never brought below a quarter of its health, so the
+/// castle is left for the troops to finish; and it counts and logs the tutorial's shots.
 /// </summary>
 public class AttackTutorial : MonoBehaviour {
 
-	// Quiet seconds before the tutorial fight is ended for the player.
-	public float settleSeconds = 6f;
+    public int shotsLaunched;
 
-	public int shotsLaunched;
+    private static AttackTutorial singleton;
 
-	private static AttackTutorial singleton;
+    public static AttackTutorial GetSingleton() {
+        if (singleton == null) {
+            singleton = FindObjectOfType<AttackTutorial>();
+        }
+        if (singleton == null) {
+            singleton = new GameObject("AttackTutorial").AddComponent<AttackTutorial>();
+        }
+        return singleton;
+    }
 
-	float lastActivityAt;
-	AttackManager endedAttack;
+    static bool InTutorialAttack() {
+        return TutorialManager.tutorialState >= TutorialManager.TutorialState.SelectAmmo
+            && TutorialManager.tutorialState <= TutorialManager.TutorialState.FinishAttack;
+    }
 
-	public static AttackTutorial GetSingleton() {
-		if (singleton == null) {
-			singleton = FindObjectOfType<AttackTutorial>();
-		}
-		if (singleton == null) {
-			singleton = new GameObject("AttackTutorial").AddComponent<AttackTutorial>();
-		}
-		return singleton;
-	}
+    /// <summary>
+    /// The damage a piece may take now: during the tutorial's first attack and its cinematic, only
+    /// down to a quarter of its endurance, as DestroyablePiece does for impacts.
+    /// </summary>
+    public static float LimitDamage(DestroyablePiece piece, float damage) {
+        if (!AttackManager.tutorialFirstAttack && !AttackManager.tutorialCinematic) {
+            return damage;
+        }
+        return Mathf.Max(0, Mathf.Min(damage, piece.forceToEndure * 0.75f - piece.forceTaken));
+    }
 
-	static bool InTutorialAttack() {
-		return TutorialManager.tutorialState >= TutorialManager.TutorialState.SelectAmmo
-			&& TutorialManager.tutorialState <= TutorialManager.TutorialState.FinishAttack;
-	}
-
-	public void AmmoLaunched() {
-		lastActivityAt = Time.time;
-		if (!InTutorialAttack()) {
-			return;
-		}
-		shotsLaunched++;
-		LoggingHelper.Logger.Log("tutorial_ammo_launched", new Dictionary<string, object> {
-			{ "shots", shotsLaunched },
-			{ "state", TutorialManager.tutorialState.ToString() }
-		});
-	}
-
-	void Update() {
-		if (TutorialManager.tutorialState != TutorialManager.TutorialState.FinishAttack
-			|| GameViewBehaviour.currentGameView != GameViewController.GameView.Attack) {
-			lastActivityAt = Time.time;
-			return;
-		}
-		var inventory = AttackInventory.GetSingleton();
-		int attacking = Target.GetTargetsWithAnyTag(Target.Team.Attacker, new List<Target.TargetTag> { Target.TargetTag.Troop, Target.TargetTag.Projectile }).Count;
-		if (inventory == null || !inventory.IsDepleted() || attacking > 0) {
-			lastActivityAt = Time.time;
-			return;
-		}
-		if (Time.time - lastActivityAt < settleSeconds) {
-			return;
-		}
-		var attackManager = FindObjectOfType<AttackManager>();
-		if (attackManager != null && attackManager != endedAttack) {
-			endedAttack = attackManager;
-			attackManager.Retreat();
-		}
-	}
+    public void AmmoLaunched() {
+        if (!InTutorialAttack()) {
+            return;
+        }
+        shotsLaunched++;
+        if (LoggingHelper.Logger == null) {
+            return;
+        }
+        LoggingHelper.Logger.Log("tutorial_ammo_launched", new Dictionary<string, object> {
+            { "shots", shotsLaunched },
+            { "state", TutorialManager.tutorialState.ToString() }
+        });
+    }
 }

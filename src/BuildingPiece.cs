@@ -5,9 +5,9 @@ using System.Collections.Generic;
 /// A room of the castle. Its level sets costs, times and health from BuildingConfigurations; it
 /// runs its construction and upgrade timers (started timestamps in Unix seconds) and tells its
 /// features when they start and end. In Main a tap opens the inspect window; as a target it is a
-/// defender and reports the damage it takes.
+/// defender and reports the damage it takes. Validation refuses it where it may not stand.
 /// </summary>
-public class BuildingPiece : DestroyablePiece
+public class BuildingPiece : DestroyablePiece, IPreValidatedObject
 {
     public enum BuildingType
     {
@@ -357,6 +357,14 @@ public class BuildingPiece : DestroyablePiece
             }
         }
         return true;
+    }
+
+    /// <summary>
+    /// UIBuild.Validate refuses a castle with a room on another room or off the tutorial's spot.
+    /// </summary>
+    public bool IsValid()
+    {
+        return IsValidPosition();
     }
 
     /// <summary>

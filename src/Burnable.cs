@@ -6,57 +6,58 @@ using UnityEngine;
 /// </summary>
 public class Burnable : MonoBehaviour {
 
-	public float tickSeconds = 0.5f;
-	public int ticks = 10;
+    public float tickSeconds = 0.5f;
+    public int ticks = 10;
 
-	// Shown while burning, if set.
-	public GameObject fireEffect;
+    // Shown while burning, if set.
+    public GameObject fireEffect;
 
-	DestroyablePiece piece;
-	float damagePerTick;
-	int ticksLeft;
-	float nextTickAt;
+    DestroyablePiece piece;
+    float damagePerTick;
+    int ticksLeft;
+    float nextTickAt;
 
-	void Awake() {
-		piece = GetComponent<DestroyablePiece>();
-		if (fireEffect != null) {
-			fireEffect.SetActive(false);
-		}
-	}
+    void Awake() {
+        // A floor burns for its room.
+        piece = GetComponent<DestroyablePiece>();
+        if (piece is FloorPiece) {
+            piece = piece.gameObject.GetComponentInParent<BuildingPiece>();
+        }
+        if (fireEffect != null) {
+            fireEffect.SetActive(false);
+        }
+    }
 
-	public bool IsBurning() {
-		return ticksLeft > 0;
-	}
+    public bool IsBurning() {
+        return ticksLeft > 0;
+    }
 
-	/// <summary>
-	/// damagePerTick is a fraction of the piece's endurance, e.g. 0.06 takes 6 percent a tick.
-	/// </summary>
-	public void StartBurning(float damagePerTick) {
-		this.damagePerTick = ticksLeft > 0 ? Mathf.Max(this.damagePerTick, damagePerTick) : damagePerTick;
-		ticksLeft = ticks;
-		nextTickAt = Time.time + tickSeconds;
-		if (fireEffect != null) {
-			fireEffect.SetActive(true);
-		}
-	}
+    /// <summary>
+    /// damagePerTick is a fraction of the piece's endurance, e.g. 0.06 takes 6 percent a tick.
+    /// </summary>
+    public void StartBurning(float damagePerTick) {
+        this.damagePerTick = ticksLeft > 0 ? Mathf.Max(this.damagePerTick, damagePerTick) : damagePerTick;
+        ticksLeft = ticks;
+        nextTickAt = Time.time + tickSeconds;
+        if (fireEffect != null) {
+            fireEffect.SetActive(true);
+        }
+    }
 
-	void Update() {
-		if (ticksLeft <= 0 || Time.time < nextTickAt) {
-			return;
-		}
-		nextTickAt = Time.time + tickSeconds;
-		ticksLeft--;
-		if (piece != null) {
-			float damage = damagePerTick * piece.forceToEndure;
-			FloorPiece floor = piece as FloorPiece;
-			if (floor != null) {
-				floor.HitDamage(damage, false);
-			} else {
-				piece.HitDamage(damage, false);
-			}
-		}
-		if (ticksLeft <= 0 && fireEffect != null) {
-			fireEffect.SetActive(false);
-		}
-	}
+    void Update() {
+        if (ticksLeft <= 0 || Time.time < nextTickAt) {
+            return;
+        }
+        nextTickAt = Time.time + tickSeconds;
+        ticksLeft--;
+        if (piece != null) {
+            float damage = AttackTutorial.LimitDamage(piece, damagePerTick * piece.forceToEndure);
+            if (damage > 0) {
+                piece.HitDamage(damage, false);
+            }
+        }
+        if (ticksLeft <= 0 && fireEffect != null) {
+            fireEffect.SetActive(false);
+        }
+    }
 }

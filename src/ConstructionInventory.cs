@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// The building materials of the castle. The throne room's level sets, per material, whether it
 /// is known and how many units may stand (capacity); a piece uses one unit per 2 units of length.
 /// Free material is capacity less what stands. A piece costs its configured gold per unit, given
-/// back (up to the storage's room) when a piece is removed with a refund.
+/// back when a piece is removed with a refund.
 /// </summary>
 public class ConstructionInventory
 {
@@ -81,8 +81,10 @@ public class ConstructionInventory
             return;
         }
         int refund = piece.buildingCost * GetUnits(piece.pieceLength);
+        // What was paid comes back whole, whatever room the storage has.
         if (ResourceManager.GetSingleton() != null) {
-            ResourceManager.GetSingleton().AddResource(ResourceManager.ResourceType.GOLD, refund);
+            ResourceManager.GetSingleton().SetResource(ResourceManager.ResourceType.GOLD,
+                StaticGameUtility.GetResource(ResourceManager.ResourceType.GOLD) + refund);
         } else {
             StaticGameUtility.AddResource(ResourceManager.ResourceType.GOLD, refund);
         }

@@ -22,6 +22,11 @@ public class ConstructionSingleton : MonoBehaviour
     public ConstructionPiece.PieceType selectedPieceType;
 
     /// <summary>
+    /// Optional line showing the wall being drawn.
+    /// </summary>
+    public LineRenderer wallPreview;
+
+    /// <summary>
     /// The longest piece a model exists for.
     /// </summary>
     public float maxPieceLength = 8f;
@@ -34,7 +39,6 @@ public class ConstructionSingleton : MonoBehaviour
     static ConstructionSingleton singleton;
 
     private Vector3? wallStart;
-    private Vector3 wallEnd;
 
     void Awake()
     {
@@ -200,14 +204,25 @@ public class ConstructionSingleton : MonoBehaviour
             return;
         }
         wallStart = Helper.RoundPositionToGrid(worldPosition);
-        wallEnd = wallStart.Value;
+        ShowPreview(wallStart.Value);
     }
 
     public void MoveWall(Vector3 worldPosition)
     {
         if (wallStart.HasValue) {
-            wallEnd = Helper.RoundPositionToGrid(worldPosition);
+            ShowPreview(ClampLength(wallStart.Value, Helper.RoundPositionToGrid(worldPosition)));
         }
+    }
+
+    void ShowPreview(Vector3 end)
+    {
+        if (wallPreview == null) {
+            return;
+        }
+        wallPreview.positionCount = 2;
+        wallPreview.SetPosition(0, wallStart.Value);
+        wallPreview.SetPosition(1, end);
+        wallPreview.enabled = true;
     }
 
     public ConstructionPiece FinishWall(Vector3 worldPosition)
@@ -217,17 +232,10 @@ public class ConstructionSingleton : MonoBehaviour
         }
         Vector3 start = wallStart.Value;
         wallStart = null;
+        if (wallPreview != null) {
+            wallPreview.enabled = false;
+        }
         return DrawWall(start, worldPosition);
-    }
-
-    /// <summary>
-    /// The wall being drawn, for a preview; false when none.
-    /// </summary>
-    public bool GetWallInProgress(out Vector3 start, out Vector3 end)
-    {
-        start = wallStart.HasValue ? wallStart.Value : Vector3.zero;
-        end = wallEnd;
-        return wallStart.HasValue;
     }
 
     /// <summary>

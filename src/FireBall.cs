@@ -6,9 +6,9 @@ using UnityEngine;
 /// </summary>
 public class FireBall : PosTargetAmmoBase {
 
-	protected override void OnExplode() {
-		var position = target;
-		float size = Mathf.Max(1f, splashRadius);
-		GameViewBehaviour.BroadcastToAllGameObjectsWithInterface<ISpawnEffectHandler>((x, y) => x.SpawnEffect(EffectManager.EffectType.FireballExplosion, position, size, 0f));
-	}
+    protected override void OnExplode() {
+        var position = target;
+        float size = Mathf.Max(1f, splashRadius);
+        GameViewBehaviour.BroadcastToAllGameObjectsWithInterface<ISpawnEffectHandler>((x, y) => x.SpawnEffect(EffectManager.EffectType.FireballExplosion, position, size, 0f));
+    }
 }

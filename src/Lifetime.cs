@@ -5,17 +5,17 @@ using UnityEngine;
 /// </summary>
 public class Lifetime : MonoBehaviour {
 
-	public float lifetime = 1f;
+    public float lifetime = 1f;
 
-	float startedAt;
+    float startedAt;
 
-	void Awake() {
-		startedAt = Time.time;
-	}
+    void Awake() {
+        startedAt = Time.time;
+    }
 
-	void Update() {
-		if (Time.time - startedAt >= lifetime) {
-			Destroy(gameObject);
-		}
-	}
+    void Update() {
+        if (Time.time - startedAt >= lifetime) {
+            Destroy(gameObject);
+        }
+    }
 }

@@ -80,7 +80,7 @@ public class MovableObject : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
             Select();
         }
 
-        if (followingPointer) {
+        if (followingPointer && Camera.main != null) {
             Vector3 pointer = Input.mousePosition;
             if (pointer != lastPointerPosition) {
                 lastPointerPosition = pointer;
@@ -272,7 +272,7 @@ public class MovableObject : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
         }
         selectedObject = this;
         selected = true;
-        foreach (BuildingFeature feature in GetComponents<BuildingFeature>()) {
+        foreach (BuildingFeature feature in GetComponentsInChildren<BuildingFeature>()) {
             feature.OnSelect();
         }
         foreach (MoveObserver observer in GetComponents<MoveObserver>()) {
@@ -289,7 +289,7 @@ public class MovableObject : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
         if (selectedObject == this) {
             selectedObject = null;
         }
-        foreach (BuildingFeature feature in GetComponents<BuildingFeature>()) {
+        foreach (BuildingFeature feature in GetComponentsInChildren<BuildingFeature>()) {
             feature.OnDeselect();
         }
         foreach (MoveObserver observer in GetComponents<MoveObserver>()) {

@@ -126,10 +126,10 @@ public class SaveGameStateManager : MonoBehaviour, IViewTransitionHandler
     bool ownCastleStale;
     bool buildUnsaved;
     bool economyDirty;
-    bool castleDirty;
     float lastEconomySave;
     int nextRoomId = 1;
     Dictionary<BuildingPiece, int> roomIds = new Dictionary<BuildingPiece, int>();
+    Dictionary<ResourceManager.ResourceType, int> resourcesBeforeBuild = new Dictionary<ResourceManager.ResourceType, int>();
 
     public static SaveGameStateManager GetSingleton() {
         if (singleton == null) {
@@ -163,6 +163,7 @@ public class SaveGameStateManager : MonoBehaviour, IViewTransitionHandler
     public void OnHideViewUI(GameViewController.GameView view, GameViewController.GameView nextView, bool showTransitionUI) {
         // What changed in the own castle is kept before another castle replaces it.
         if (shown == ShownCastle.Own && nextView == GameViewController.GameView.Attack) {
+            StaticGameUtility.economyData = CollectEconomyData();
             FlushChanges();
         }
     }
@@ -172,13 +173,24 @@ public class SaveGameStateManager : MonoBehaviour, IViewTransitionHandler
         case GameViewController.GameView.Main:
         case GameViewController.GameView.Build:
         case GameViewController.GameView.Validate:
-            // Leaving Build without validating drops the unsaved edits.
+            // Leaving Build without validating drops the unsaved edits and gives back what they
+            // cost (only building spends resources there).
             bool discard = view == GameViewController.GameView.Main && oldView == GameViewController.GameView.Build && buildUnsaved;
+            if (discard) {
+                foreach (KeyValuePair<ResourceManager.ResourceType, int> pair in resourcesBeforeBuild) {
+                    StaticGameUtility.SetResource(pair.Key, pair.Value);
+                }
+                OnEconomyChanged();
+            }
             if (shown != ShownCastle.Own || ownCastleStale || discard) {
                 ShowOwnCastle();
             }
             if (view == GameViewController.GameView.Build) {
                 buildUnsaved = true;
+                resourcesBeforeBuild.Clear();
+                foreach (ResourceManager.ResourceType type in Enum.GetValues(typeof(ResourceManager.ResourceType))) {
+                    resourcesBeforeBuild[type] = StaticGameUtility.GetResource(type);
+                }
             }
             break;
         case GameViewController.GameView.Attack:
@@ -200,8 +212,13 @@ public class SaveGameStateManager : MonoBehaviour, IViewTransitionHandler
         if (StaticGameUtility.castleData == null) {
             return;
         }
+        // A castle rebuilt in place keeps its troops, queues and stocks.
+        if (shown == ShownCastle.Own) {
+            StaticGameUtility.economyData = CollectEconomyData();
+        }
         ClearCastle();
         BuildCastle(StaticGameUtility.castleData);
+        Debug.Log("Own castle built: " + BuildingPiece.GetAllBuildings().Count + " rooms, " + ConstructionPiece.GetAllPieces().Count + " pieces");
         if (StaticGameUtility.economyData == null) {
             StaticGameUtility.economyData = new EconomyData();
         }
@@ -219,10 +236,13 @@ public class SaveGameStateManager : MonoBehaviour, IViewTransitionHandler
             return;
         }
         if (shown == ShownCastle.Own) {
+            // The attack takes its troops from the economy as it stands now.
+            StaticGameUtility.economyData = CollectEconomyData();
             FlushChanges();
         }
         ClearCastle();
         BuildCastle(target.data);
+        Debug.Log("Target castle built: " + BuildingPiece.GetAllBuildings().Count + " rooms, " + ConstructionPiece.GetAllPieces().Count + " pieces");
         shown = ShownCastle.Target;
         shownTarget = target;
         ownCastleStale = true;
@@ -457,7 +477,6 @@ public class SaveGameStateManager : MonoBehaviour, IViewTransitionHandler
         if (StaticGameUtility.castleData == null) {
             return;
         }
-        castleDirty = false;
         string xml = ToXml(StaticGameUtility.castleData);
         WriteLocal(castleFile, xml);
         if (toServer && NetworkManager.GetSingleton() != null) {
@@ -489,14 +508,11 @@ public class SaveGameStateManager : MonoBehaviour, IViewTransitionHandler
         economyDirty = true;
     }
 
-    public void OnCastleChanged() {
-        castleDirty = true;
-    }
-
+    /// <summary>
+    /// Saves the economy if it changed since its last save (the castle is saved when it changes:
+    /// validation, upgrades).
+    /// </summary>
     public void FlushChanges() {
-        if (castleDirty) {
-            SaveConstructionData(true);
-        }
         if (economyDirty) {
             SaveEconomyData(true);
         }

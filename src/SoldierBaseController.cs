@@ -8,181 +8,255 @@ using System.Collections.Generic;
 /// </summary>
 public class SoldierBaseController : GameViewBehaviour, ITargetHandler {
 
-	public AerialLauncher.AmmoType type;
+    public AerialLauncher.AmmoType type;
 
-	// The defender this troop is after.
-	public ITargetHandler ei;
+    // The defender this troop is after.
+    public ITargetHandler ei;
 
-	public List<Target.TargetTag> preferredTarget = new List<Target.TargetTag>();
-	public List<Target.TargetTag> targetTags = new List<Target.TargetTag>();
-	public bool ignoreWalls;
+    public List<Target.TargetTag> preferredTarget = new List<Target.TargetTag>();
+    public List<Target.TargetTag> targetTags = new List<Target.TargetTag>();
+    public bool ignoreWalls;
 
-	public float visionRange = 100f;
-	public float movementSpeed = 5f;
-	public float attackRange = 3f;
-	// Seconds between two attacks.
-	public float attackTime = 1f;
-	public float attackCooldown;
-	public float damage = 1f;
+    public float visionRange = 100f;
+    public float movementSpeed = 5f;
+    public float attackRange = 3f;
+    // Seconds between two attacks.
+    public float attackTime = 1f;
+    public float attackCooldown;
+    public float damage = 1f;
 
-	public float force = 10f;
-	public float forceTaken;
-	public float minForceToCount = 1f;
+    public float force = 10f;
+    public float forceTaken;
+    public float minForceToCount = 1f;
 
-	bool dead;
-	float frozenUntil;
-	// Subclasses that override Attack drive their attacks themselves; the others attack from Update.
-	bool autoAttack;
+    bool dead;
+    float frozenUntil;
+    // Subclasses that override Attack drive their attacks themselves; the others attack from Update.
+    bool autoAttack;
+    // Subclasses with their own Update or FixedUpdate move themselves; plain troops walk.
+    bool walks;
 
-	protected override void Awake() {
-		base.Awake();
-		ApplyConfiguration();
-		autoAttack = GetType().GetMethod("Attack", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).DeclaringType == typeof(SoldierBaseController);
-		Target.TargetCreated(this);
-	}
+    protected override void Awake() {
+        base.Awake();
+        ApplyConfiguration();
+        var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+        autoAttack = GetType().GetMethod("Attack", flags).DeclaringType == typeof(SoldierBaseController);
+        walks = GetType().GetMethod("Update", flags).DeclaringType == typeof(SoldierBaseController)
+            && GetType().GetMethod("FixedUpdate", flags).DeclaringType == typeof(SoldierBaseController);
+        Target.TargetCreated(this);
+    }
 
-	protected override void OnDestroy() {
-		base.OnDestroy();
-		Target.TargetDestroyed(this);
-	}
+    protected override void OnDestroy() {
+        base.OnDestroy();
+        Target.TargetDestroyed(this);
+    }
 
-	void ApplyConfiguration() {
-		int level = UpgradeManager.GetSingleton() != null ? UpgradeManager.GetSingleton().GetTroopLevel(type) : 1;
-		Configurations.TroopConfiguration config;
-		try {
-			config = Configurations.GetSingleton().GetTroopConfigurations(type, level);
-		} catch (KeyNotFoundException) {
-			// A type or level without configuration keeps the prefab's values.
-			return;
-		} catch (System.ArgumentOutOfRangeException) {
-			return;
-		}
-		force = config.hitpoints;
-		damage = config.damage;
-		attackTime = config.attackSpeed;
-		movementSpeed = config.movementSpeed;
-		attackRange = config.attackRange;
-		ignoreWalls = config.ignoreWalls;
-		preferredTarget = new List<Target.TargetTag>(config.preferredTargetsArray);
-		targetTags = new List<Target.TargetTag>(config.targetTagsArray);
-	}
+    void ApplyConfiguration() {
+        int level = UpgradeManager.GetSingleton() != null ? UpgradeManager.GetSingleton().GetTroopLevel(type) : 1;
+        Configurations.TroopConfiguration config;
+        try {
+            config = Configurations.GetSingleton().GetTroopConfigurations(type, level);
+        } catch (KeyNotFoundException) {
+            // A type or level without configuration keeps the prefab's values.
+            return;
+        } catch (System.ArgumentOutOfRangeException) {
+            return;
+        }
+        force = config.hitpoints;
+        damage = config.damage;
+        attackTime = config.attackSpeed;
+        movementSpeed = config.movementSpeed;
+        attackRange = config.attackRange;
+        ignoreWalls = config.ignoreWalls;
+        preferredTarget = new List<Target.TargetTag>(config.preferredTargetsArray);
+        targetTags = new List<Target.TargetTag>(config.targetTagsArray);
+    }
 
-	protected virtual void Start() {
-	}
+    protected virtual void Start() {
+    }
 
-	protected virtual void Update() {
-		if (dead) {
-			return;
-		}
-		attackCooldown = Mathf.Max(0, attackCooldown - Time.deltaTime);
+    protected virtual void Update() {
+        if (dead) {
+            return;
+        }
+        attackCooldown = Mathf.Max(0, attackCooldown - Time.deltaTime);
 
-		if (forceTaken > force || transform.position.y < -40) {
-			Die();
-			return;
-		}
+        if (forceTaken > force || transform.position.y < -40) {
+            Die();
+            return;
+        }
 
-		if (Time.time < frozenUntil) {
-			// A frozen troop neither moves nor attacks.
-			var body = GetComponent<Rigidbody2D>();
-			if (body != null) {
-				body.velocity = Vector2.zero;
-			}
-			attackCooldown = Mathf.Max(attackCooldown, frozenUntil - Time.time);
-			return;
-		}
+        if (Time.time < frozenUntil) {
+            // A frozen troop neither moves nor attacks.
+            var body = GetComponent<Rigidbody2D>();
+            if (body != null) {
+                body.velocity = Vector2.zero;
+            }
+            attackCooldown = Mathf.Max(attackCooldown, frozenUntil - Time.time);
+            return;
+        }
 
-		if (autoAttack) {
-			var target = GetAttackTarget();
-			if (target != null) {
-				Attack(target);
-			}
-		}
-	}
+        if (autoAttack) {
+            var target = GetAttackTarget();
+            if (target != null) {
+                Attack(target);
+            }
+        }
+    }
 
-	/// <summary>
-	/// The defender to attack now: the current one when it is in attack range, else the closest
-	/// preferred (or, without preferences, any) defender in attack range.
-	/// </summary>
-	public ITargetHandler GetAttackTarget() {
-		if (ei != null && ei.IsTargetable() && ei.GetGameObject() != null && InAttackRange(ei)) {
-			return ei;
-		}
-		var closest = Target.GetClosestTarget(transform.position, Mathf.Min(attackRange, visionRange), Target.Team.Defender, preferredTarget);
-		if (closest == null && preferredTarget.Count > 0) {
-			closest = Target.GetClosestTarget(transform.position, Mathf.Min(attackRange, visionRange), Target.Team.Defender,
-				ignoreWalls ? new List<Target.TargetTag> { Target.TargetTag.Room } : new List<Target.TargetTag>());
-		}
-		return closest;
-	}
+    protected virtual void FixedUpdate() {
+        if (walks && !dead && Time.time >= frozenUntil) {
+            Walk(GetAttackTarget());
+        }
+    }
 
-	bool InAttackRange(ITargetHandler target) {
-		return Vector3.Distance(transform.position, target.GetGameObject().transform.position) <= attackRange;
-	}
+    /// <summary>
+    /// A troop on foot (a subclass that moves itself does not) stands on what is under it and
+    /// walks along the ground to its defender.
+    /// </summary>
+    void Walk(ITargetHandler attackTarget) {
+        var body = GetComponent<Rigidbody2D>();
+        if (body == null) {
+            return;
+        }
+        if (ei == null || !ei.IsTargetable() || ei.GetGameObject() == null) {
+            ei = Target.GetClosestTarget(transform.position, visionRange, Target.Team.Defender, preferredTarget);
+            if (ei == null) {
+                ei = Target.GetClosestTarget(transform.position, visionRange, Target.Team.Defender, new List<Target.TargetTag> { Target.TargetTag.Room });
+            }
+        }
+        Vector2 velocity = body.velocity;
+        // Cast from the troop's top down past its feet; standing on something stops the fall.
+        var box = GetComponent<Collider2D>();
+        float halfHeight = box != null ? box.bounds.extents.y : 0.5f;
+        int groundMask = 1 << LayerMask.NameToLayer("Ground") | 1 << LayerMask.NameToLayer("Rooms") | 1 << LayerMask.NameToLayer("Pieces");
+        var below = Physics2D.Raycast(transform.position + new Vector3(0, halfHeight, 0), -Vector2.up, halfHeight * 2 + 0.1f, groundMask);
+        if (velocity.y <= 0 && below.collider != null) {
+            velocity.y = 0;
+            var position = transform.position;
+            position.y = Mathf.Max(position.y, below.point.y + halfHeight);
+            transform.position = position;
+        }
+        velocity.x = 0;
+        if (attackTarget == null && ei != null) {
+            float dx = ei.GetGameObject().transform.position.x - transform.position.x;
+            velocity.x = Mathf.Sign(dx) * movementSpeed;
+        }
+        body.velocity = velocity;
+    }
 
-	protected virtual bool Attack(ITargetHandler target) {
-		if (attackCooldown > 0 || target == null || target.GetGameObject() == null) {
-			return false;
-		}
-		target.ApplyDamage(damage);
-		attackCooldown = attackTime;
-		return true;
-	}
+    /// <summary>
+    /// The defender to attack now: the current one when it is in attack range, else the closest
+    /// preferred (or, without preferences, any) defender in attack range.
+    /// </summary>
+    public ITargetHandler GetAttackTarget() {
+        if (ei != null && ei.IsTargetable() && ei.GetGameObject() != null && InAttackRange(ei)) {
+            return ei;
+        }
+        // Rooms are measured to their edge, so look a little wider than the range itself.
+        float searchRange = Mathf.Min(attackRange + 4f, visionRange);
+        ITargetHandler closest = null;
+        float closestDistance = float.PositiveInfinity;
+        foreach (var tags in new List<List<Target.TargetTag>> { preferredTarget,
+                ignoreWalls ? new List<Target.TargetTag> { Target.TargetTag.Room } : new List<Target.TargetTag>() }) {
+            foreach (var candidate in Target.GetTargets(transform.position, searchRange, Target.Team.Defender, tags)) {
+                float distance = DistanceTo(candidate);
+                if (distance <= attackRange && distance < closestDistance) {
+                    closest = candidate;
+                    closestDistance = distance;
+                }
+            }
+            if (closest != null) {
+                break;
+            }
+        }
+        return closest;
+    }
 
-	public void Freeze(float seconds) {
-		frozenUntil = Mathf.Max(frozenUntil, Time.time + seconds);
-		attackCooldown = Mathf.Max(attackCooldown, seconds);
-	}
+    bool InAttackRange(ITargetHandler target) {
+        return DistanceTo(target) <= attackRange;
+    }
 
-	void Die() {
-		dead = true;
-		var position = transform.position;
-		GameViewBehaviour.BroadcastToAllGameObjectsWithInterface<ISpawnEffectHandler>((x, y) => x.SpawnEffect(EffectManager.EffectType.SoldierDeath, position, 1f, 0f));
-		Destroy(gameObject);
-	}
+    /// <summary>
+    /// Distance to the target's collider box (0 inside it), or to its position without one.
+    /// </summary>
+    float DistanceTo(ITargetHandler target) {
+        var targetObject = target.GetGameObject();
+        Vector3 position = transform.position;
+        var collider = targetObject.GetComponent<Collider2D>();
+        if (collider == null) {
+            return Vector3.Distance(position, targetObject.transform.position);
+        }
+        Bounds bounds = collider.bounds;
+        float dx = Mathf.Max(0, Mathf.Max(bounds.min.x - position.x, position.x - bounds.max.x));
+        float dy = Mathf.Max(0, Mathf.Max(bounds.min.y - position.y, position.y - bounds.max.y));
+        return Mathf.Sqrt(dx * dx + dy * dy);
+    }
 
-	public Target.Team GetTeam() {
-		return Target.Team.Attacker;
-	}
+    protected virtual bool Attack(ITargetHandler target) {
+        if (attackCooldown > 0 || target == null || target.GetGameObject() == null) {
+            return false;
+        }
+        target.ApplyDamage(damage);
+        attackCooldown = attackTime;
+        return true;
+    }
 
-	public bool IsTargetable() {
-		return !dead && this != null;
-	}
+    public void Freeze(float seconds) {
+        frozenUntil = Mathf.Max(frozenUntil, Time.time + seconds);
+        attackCooldown = Mathf.Max(attackCooldown, seconds);
+    }
 
-	bool HasTag(Target.TargetTag tag) {
-		return tag == Target.TargetTag.Troop || targetTags.Contains(tag);
-	}
+    void Die() {
+        dead = true;
+        var position = transform.position;
+        GameViewBehaviour.BroadcastToAllGameObjectsWithInterface<ISpawnEffectHandler>((x, y) => x.SpawnEffect(EffectManager.EffectType.SoldierDeath, position, 1f, 0f));
+        Destroy(gameObject);
+    }
 
-	public bool HasAllTargetingTags(params Target.TargetTag[] tags) {
-		foreach (var tag in tags) {
-			if (!HasTag(tag)) {
-				return false;
-			}
-		}
-		return true;
-	}
+    public Target.Team GetTeam() {
+        return Target.Team.Attacker;
+    }
 
-	public bool HasAnyTargetingTag(params Target.TargetTag[] tags) {
-		foreach (var tag in tags) {
-			if (HasTag(tag)) {
-				return true;
-			}
-		}
-		return false;
-	}
+    public bool IsTargetable() {
+        return !dead && this != null;
+    }
 
-	public GameObject GetGameObject() {
-		if (this == null) {
-			return null;
-		}
-		return gameObject;
-	}
+    bool HasTag(Target.TargetTag tag) {
+        return tag == Target.TargetTag.Troop || targetTags.Contains(tag);
+    }
 
-	public void ApplyDamage(float amount) {
-		forceTaken += amount;
-	}
+    public bool HasAllTargetingTags(params Target.TargetTag[] tags) {
+        foreach (var tag in tags) {
+            if (!HasTag(tag)) {
+                return false;
+            }
+        }
+        return true;
+    }
 
-	public Rect GetAttackableRect() {
-		var position = transform.position;
-		return new Rect(position.x - 0.5f, position.y - 0.5f, 1f, 1f);
-	}
+    public bool HasAnyTargetingTag(params Target.TargetTag[] tags) {
+        foreach (var tag in tags) {
+            if (HasTag(tag)) {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public GameObject GetGameObject() {
+        if (this == null) {
+            return null;
+        }
+        return gameObject;
+    }
+
+    public void ApplyDamage(float amount) {
+        forceTaken += amount;
+    }
+
+    public Rect GetAttackableRect() {
+        var position = transform.position;
+        return new Rect(position.x - 0.5f, position.y - 0.5f, 1f, 1f);
+    }
 }

@@ -243,11 +243,8 @@ namespace GameServer {
                 if (name.Length == 0) {
                     throw new ServerError(10, "start.register.fail.empty");
                 }
-                if (name.Length < minUsernameLength || name.Length > maxUsernameLength || !name.All(char.IsAsciiLetterOrDigit)) {
+                if (name.Length < minUsernameLength || name.Length > maxUsernameLength || !name.All(c => char.IsAsciiLetterOrDigit(c) || c == '_')) {
                     throw new ServerError(10, "start.register.fail.invalid");
-                }
-                if (players.Values.Any(o => o != p && string.Equals(o.username, name, StringComparison.OrdinalIgnoreCase))) {
-                    throw new ServerError(10, "start.register.fail.taken");
                 }
                 p.username = name;
                 return new SelectUsernameResultDTO { username = name };

@@ -1,15 +1,15 @@
 // Stands in for UnityEngine.AudioClip: a named sound of some length, with no samples.
 namespace UnityEngine {
     public sealed class AudioClip : Object {
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
+        int samples;
+        int frequency;
+
         public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
 
         AudioClip() { }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) {
-            return new AudioClip { m_name = name ?? "", samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { m_name = name ?? "", samples = lengthSamples, frequency = frequency };
         }
     }
 }

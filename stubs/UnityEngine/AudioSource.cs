@@ -8,7 +8,6 @@ namespace UnityEngine {
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
 
         // The clip of the last Play or PlayOneShot, with its volume (for tests).
@@ -24,8 +23,6 @@ namespace UnityEngine {
             }
         }
 
-        public float time { get { return isPlaying ? (Time.time - playStart) * pitch : 0f; } }
-
         public void Play() {
             playing = clip != null;
             playStart = Time.time;
@@ -33,7 +30,6 @@ namespace UnityEngine {
         }
 
         public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
 
         public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
         public void PlayOneShot(AudioClip c, float volumeScale) { Played(c, volume * volumeScale); }

@@ -17,17 +17,6 @@ namespace UnityEngine {
             return point.x >= a.x && point.x <= b.x && point.y >= a.y && point.y <= b.y && point.z >= a.z && point.z <= b.z;
         }
 
-        public bool Intersects(Bounds other) {
-            Vector3 a = min, b = max, c = other.min, d = other.max;
-            return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
-        }
-
-        public void Encapsulate(Vector3 point) {
-            Vector3 a = Vector3.Min(min, point), b = Vector3.Max(max, point);
-            m_Center = (a + b) * 0.5f;
-            m_Extents = (b - a) * 0.5f;
-        }
-
         public override string ToString() { return "Center: " + m_Center + ", Extents: " + m_Extents; }
     }
 }

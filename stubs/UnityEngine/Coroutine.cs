@@ -8,7 +8,6 @@ namespace UnityEngine {
 
     public sealed class Coroutine : YieldInstruction {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal int resumeFrame;        // resume no earlier than this frame
@@ -18,7 +17,6 @@ namespace UnityEngine {
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) {
             this.owner = owner;
-            root = routine;
             stack.Push(routine);
         }
 

@@ -15,8 +15,6 @@ namespace UnityEngine {
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 
         // Pauses the editor in Unity; here it only notes the call.
         public static void Break() { Console.WriteLine("Debug.Break"); }

@@ -14,7 +14,6 @@ namespace UnityEngine {
         static readonly List<GameObject> gameObjects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Object> destroyQueue = new List<Object>();
-        static readonly List<KeyValuePair<Object, float>> timedDestroys = new List<KeyValuePair<Object, float>>();
         static readonly List<KeyValuePair<string, bool>> pendingLoads = new List<KeyValuePair<string, bool>>();
         static readonly List<GameObject> pendingActivation = new List<GameObject>();
         static readonly Dictionary<(Type, string, int), MethodInfo> messageCache = new Dictionary<(Type, string, int), MethodInfo>();
@@ -26,6 +25,8 @@ namespace UnityEngine {
 
         // ---- host-facing ----
 
+        // build creates the scene's objects. As when Unity loads a scene, Awake/OnEnable of what it builds run
+        // only after build returns (so fields set during build are in place); Start runs in the next frame.
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 
         // Destroys every object (DontDestroyOnLoad ones too), drops coroutines and pending loads,
@@ -45,7 +46,6 @@ namespace UnityEngine {
             gameObjects.RemoveAll(g => g.m_destroyed);
             behaviours.RemoveAll(b => b.m_destroyed);
             destroyQueue.Clear();
-            timedDestroys.Clear();
             pendingLoads.Clear();
             pendingActivation.Clear();
             startQueue.Clear();
@@ -338,7 +338,6 @@ namespace UnityEngine {
                     continue;
                 }
                 if (y is WaitForSeconds w) {
-                    co.resumeFrame = 0;
                     co.resumeTime = Time.time + w.seconds;
                 } else if (y is Coroutine other) {
                     co.waitingFor = other;
@@ -356,18 +355,11 @@ namespace UnityEngine {
 
         // ---- destroy ----
 
-        internal static void QueueDestroy(Object obj, float delay) {
-            if (delay > 0f) timedDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
-            else if (!destroyQueue.Contains(obj)) destroyQueue.Add(obj);
+        internal static void QueueDestroy(Object obj) {
+            if (!destroyQueue.Contains(obj)) destroyQueue.Add(obj);
         }
 
         static void ProcessDestroys() {
-            for (int i = timedDestroys.Count - 1; i >= 0; i--) {
-                if (Time.time >= timedDestroys[i].Value) {
-                    destroyQueue.Add(timedDestroys[i].Key);
-                    timedDestroys.RemoveAt(i);
-                }
-            }
             while (destroyQueue.Count > 0) {
                 Object[] list = destroyQueue.ToArray();
                 destroyQueue.Clear();
@@ -432,12 +424,11 @@ namespace UnityEngine {
             }
         }
 
+        // Loads requested while loading wait for the next call (the next frame's end).
         static void ProcessLoads() {
-            while (pendingLoads.Count > 0) {
-                var load = pendingLoads[0];
-                pendingLoads.RemoveAt(0);
-                LoadNow(load.Key, load.Value);
-            }
+            var loads = pendingLoads.ToArray();
+            pendingLoads.Clear();
+            foreach (var load in loads) LoadNow(load.Key, load.Value);
         }
 
         static void LoadNow(string name, bool additive) {
@@ -452,7 +443,6 @@ namespace UnityEngine {
                 gameObjects.RemoveAll(g => g.m_destroyed);
                 behaviours.RemoveAll(b => b.m_destroyed);
                 Application.loadedLevelNameInternal = name;
-                Time.levelLoadTime = Time.time;
             }
             loading = true;
             Suspend();

@@ -1,7 +1,6 @@
 // Stands in for UnityEngine.GameObject: a named, tagged, layered node of the scene holding a Transform and components.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine {
     public sealed class GameObject : Object {
@@ -211,23 +210,6 @@ namespace UnityEngine {
                 if (go.name == name && go.activeInHierarchy) return go;
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag) {
-            foreach (GameObject go in Engine.LiveGameObjects()) {
-                if (go.m_tag == tag && go.activeInHierarchy) return go;
-            }
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) {
-            List<GameObject> res = new List<GameObject>();
-            foreach (GameObject go in Engine.LiveGameObjects()) {
-                if (go.m_tag == tag && go.activeInHierarchy) res.Add(go);
-            }
-            return res.ToArray();
         }
     }
 }

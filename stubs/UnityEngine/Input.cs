@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Input: no keyboard, mouse or touches; fixed plain values that a test may set.
+// Stands in for UnityEngine.Input: no keyboard or mouse; fixed plain values, and a key press a test may simulate.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -6,13 +6,12 @@ namespace UnityEngine {
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         static int keysFrame = -1;
 
-        public static Vector3 mousePosition { get; set; }
-        public static Vector2 mouseScrollDelta { get; set; }
-        public static int touchCount { get { return 0; } }
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
 
         // True in the frame after SimulateKeyDown(key) was called (one frame only).
         public static bool GetKeyDown(KeyCode key) {
-            return keysDown.Contains(key) && Time.frameCount <= keysFrame;
+            return keysDown.Contains(key) && Time.frameCount == keysFrame;
         }
 
         // Test hook: makes GetKeyDown(key) true during the next frame.

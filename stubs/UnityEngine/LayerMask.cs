@@ -28,16 +28,5 @@ namespace UnityEngine {
 
         // The layer number of a name, or -1 for an unknown name.
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
-
-        public static int GetMask(params string[] layerNames) {
-            int mask = 0;
-            foreach (string n in layerNames) {
-                int l = NameToLayer(n);
-                if (l >= 0) mask |= 1 << l;
-            }
-            return mask;
-        }
     }
 }

@@ -23,23 +23,10 @@ namespace UnityEngine {
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine) {
-            if (routine == null) return;
-            routine.done = true;
-            m_coroutines.Remove(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine) {
-            foreach (Coroutine co in m_coroutines.ToArray()) {
-                if (co.root == routine) StopCoroutine(co);
-            }
-        }
-
         public void StopAllCoroutines() {
             foreach (Coroutine co in m_coroutines) co.done = true;
             m_coroutines.Clear();
         }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

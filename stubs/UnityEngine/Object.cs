@@ -81,12 +81,7 @@ namespace UnityEngine {
         // Destroys the object at the end of the current frame (OnDisable/OnDestroy are sent then).
         public static void Destroy(Object obj) {
             if (!IsAlive(obj)) return;
-            Engine.QueueDestroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t) {
-            if (!IsAlive(obj)) return;
-            Engine.QueueDestroy(obj, t);
+            Engine.QueueDestroy(obj);
         }
 
         public static void DestroyImmediate(Object obj) {

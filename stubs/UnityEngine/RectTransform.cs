@@ -49,11 +49,6 @@ namespace UnityEngine {
             }
         }
 
-        public Vector3 anchoredPosition3D {
-            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, m_localPosition.z); }
-            set { anchoredPosition = value; m_localPosition.z = value.z; }
-        }
-
         Vector2 AnchorSpan {
             get { Rect pr = ParentRect; return Vector2.Scale(pr.size, m_anchorMax - m_anchorMin); }
         }

@@ -3,6 +3,5 @@ namespace UnityEngine {
     public class Renderer : Component {
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
     }
 }

@@ -12,8 +12,5 @@ namespace UnityEngine {
                 return Convert.ToHexString(h).ToLowerInvariant();
             }
         }
-
-        public static string deviceModel { get { return "PC"; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
     }
 }

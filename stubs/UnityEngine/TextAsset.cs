@@ -1,6 +1,4 @@
 // Stands in for UnityEngine.TextAsset: a text file loaded by Resources; ToString() gives the text, as in Unity.
-using System.Text;
-
 namespace UnityEngine {
     public class TextAsset : Object {
         readonly string m_text;
@@ -9,7 +7,6 @@ namespace UnityEngine {
         public TextAsset(string text) { m_text = text ?? ""; }
 
         public string text { get { return m_text; } }
-        public byte[] bytes { get { return Encoding.UTF8.GetBytes(m_text); } }
 
         public override string ToString() { return m_text; }
     }

@@ -10,8 +10,6 @@ namespace UnityEngine {
         public static float fixedTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-        internal static float levelLoadTime;
 
         // Seconds the loop has run, unscaled (deterministic when the loop is stepped fast).
         public static float realtimeSinceStartup { get { return unscaledTime; } }
@@ -22,7 +20,7 @@ namespace UnityEngine {
         }
 
         internal static void ResetAll() {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = levelLoadTime = 0f;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = 0f;
             frameCount = 0;
             s_timeScale = 1f;
             fixedDeltaTime = 0.02f;

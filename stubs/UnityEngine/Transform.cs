@@ -85,15 +85,7 @@ namespace UnityEngine {
             return ReferenceEquals(m_parent, null) ? 0 : m_parent.m_children.IndexOf(this);
         }
 
-        public void SetSiblingIndex(int index) {
-            if (ReferenceEquals(m_parent, null)) return;
-            List<Transform> list = m_parent.m_children;
-            list.Remove(this);
-            list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-        }
 
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { if (!ReferenceEquals(m_parent, null)) SetSiblingIndex(m_parent.m_children.Count); }
 
         // ---- local values ----
 
@@ -132,16 +124,6 @@ namespace UnityEngine {
             set { rotation = Quaternion.LookRotation(value); }
         }
 
-        public Vector3 right {
-            get { return rotation * Vector3.right; }
-            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        }
-
-        public Vector3 up {
-            get { return rotation * Vector3.up; }
-            set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        }
-
         // ---- conversions ----
 
         public Vector3 TransformPoint(Vector3 p) {
@@ -155,15 +137,11 @@ namespace UnityEngine {
             return new Vector3(Div(v.x, m_localScale.x), Div(v.y, m_localScale.y), Div(v.z, m_localScale.z));
         }
 
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
 
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
         // ---- motion ----
-
-        public void Translate(Vector3 translation) { position = position + rotation * translation; }
 
         public void Rotate(Vector3 eulers) { m_localRotation = m_localRotation * Quaternion.Euler(eulers); }
         public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }

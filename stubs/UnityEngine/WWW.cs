@@ -8,15 +8,13 @@ using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine {
-    public class WWW : IDisposable {
+    public class WWW {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
         public string url { get; private set; }
         public string text { get; private set; } = "";
-        public byte[] bytes { get; private set; } = new byte[0];
         public string error { get; private set; }
         public bool isDone { get { return true; } }
-        public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 
         public WWW(string url) {
             Perform(url, new HttpRequestMessage(HttpMethod.Get, url));
@@ -56,17 +54,12 @@ namespace UnityEngine {
             try {
                 using (req)
                 using (HttpResponseMessage resp = client.SendAsync(req).GetAwaiter().GetResult()) {
-                    bytes = resp.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
-                    text = Encoding.UTF8.GetString(bytes);
-                    foreach (var h in resp.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                    foreach (var h in resp.Content.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+                    text = Encoding.UTF8.GetString(resp.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult());
                     if (!resp.IsSuccessStatusCode) error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                 }
             } catch (Exception e) {
                 error = e is TaskCanceledException ? "Request timeout" : e.Message;
             }
         }
-
-        public void Dispose() { }
     }
 }
