@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine, the game's statics and the server stand-in are one per process: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the host does: a fresh data folder, the server stand-in on a free loopback port
+/// (or networking off), the Init scene, and the loop stepped as fast as it can.
+/// </summary>
+public sealed class GameFixture : IDisposable {
+    public readonly GameServer.Server server;
+    public readonly string dataPath;
+
+    public GameFixture(bool networking = true, bool editor = false, bool fakeBattleLogs = false, string dataPath = null, GameServer.Server server = null) {
+        this.dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        if (networking) {
+            this.server = server ?? new GameServer.Server(0);
+            if (server == null) {
+                this.server.Start();
+            }
+        }
+        HostSettings settings = HostSettings.Parse(new string[0]);
+        settings.networking = networking;
+        settings.editor = editor;
+        settings.fakeBattleLogs = fakeBattleLogs;
+        settings.dataPath = this.dataPath;
+        settings.serverUrl = networking ? this.server.Url : "http://127.0.0.1:9";
+        settings.pinkertonUrl = settings.serverUrl;
+        settings.Apply();
+        Engine.Reset();
+        GameViewBehaviour.currentGameView = GameViewController.GameView.None;
+        InitScene.Load();
+    }
+
+    public static bool RunUntil(Func<bool> condition, float maxGameSeconds = 30f) {
+        return Engine.RunUntil(condition, maxGameSeconds);
+    }
+
+    public static void WaitForView(GameViewController.GameView view, float maxGameSeconds = 30f) {
+        Assert.True(RunUntil(() => GameViewBehaviour.currentGameView == view, maxGameSeconds),
+            "expected view " + view + ", still in " + GameViewBehaviour.currentGameView);
+    }
+
+    public static T Find<T>() where T : UnityEngine.Object {
+        T found = UnityEngine.Object.FindObjectOfType<T>();
+        Assert.True(found != null, "no " + typeof(T).Name + " in the scene");
+        return found;
+    }
+
+    public void Dispose() {
+        Engine.Reset();
+        if (server != null) {
+            server.Stop();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Job 1: starting the game.
+public class StartTests {
+    [Fact]
+    public void OfflineStartReachesMainWithFakeBattleLogs() {
+        using (new GameFixture(networking: false, fakeBattleLogs: true)) {
+            GameFixture.WaitForView(GameViewController.GameView.Main);
+            Assert.NotEmpty(StaticGameUtility.battleLog);
+        }
+    }
+}
