@@ -67,7 +67,7 @@ public static partial class InitScene {
         EffectManager effects = Add<EffectManager>(Obj("EffectManager"));
         effects.effectPrefabs = Prefabs.EffectPrefabs();
 
-        Add<PinkertonLogging>(Obj("PinkertonLogging"));
+        // No PinkertonLogging here: PinkertonLoggerWrapper makes the one instance; a second would send the saved queue twice.
         Add<InitializeHelper>(Obj("InitializeHelper"));
         Add<StoreManager>(Obj("StoreManager"));
         Add<FPS>(Obj("FPS"));
@@ -162,11 +162,12 @@ public static partial class InitScene {
     // The Attack view's two launchers: the flick one throws ammo, the drop one drops troops.
     static void BuildLaunchers() {
         GameObject launchers = Obj("Launchers");
-        MakeLauncher(launchers.transform, "Flick Launcher", AerialLauncher.ControlStyle.Flick, new Vector3(30f, 20f, 0f));
-        MakeLauncher(launchers.transform, "Drop Launcher", AerialLauncher.ControlStyle.Drop, new Vector3(0f, 30f, 0f));
+        // The flick launcher aims within ±80° of the +x axis, so it stands left of the castle.
+        MakeLauncher(launchers.transform, "Flick Launcher", AerialLauncher.ControlStyle.Flick, new Vector3(-36f, 20f, 0f), new Vector3(20f, -10f, 0f));
+        MakeLauncher(launchers.transform, "Drop Launcher", AerialLauncher.ControlStyle.Drop, new Vector3(0f, 30f, 0f), new Vector3(0f, -22f, 0f));
     }
 
-    static AerialLauncher MakeLauncher(Transform parent, string name, AerialLauncher.ControlStyle style, Vector3 position) {
+    static AerialLauncher MakeLauncher(Transform parent, string name, AerialLauncher.ControlStyle style, Vector3 position, Vector3 cameraAnchor) {
         GameObject go = Obj(name, parent, position);
         // The drop area's size follows this box (AerialLauncher.Update).
         BoxCollider area = Add<BoxCollider>(Obj("area", go.transform));
@@ -174,13 +175,14 @@ public static partial class InitScene {
 
         AerialLauncher launcher = Add<AerialLauncher>(go);
         launcher.controlStyle = style;
-        launcher.startSpeed = 10f;
+        // Launch speed 5 to 40: a stone (mass 5) takes a few hits to break a room.
+        launcher.startSpeed = 1f;
         launcher.minForce = 5f;
-        launcher.maxForce = 60f;
+        launcher.maxForce = 40f;
         launcher.minimumAimingAngle = -80f;
         launcher.maximumAimingAngle = 80f;
-        launcher.launchPosition = Obj("launch position", go.transform, new Vector3(-2f, 0f, 0f)).transform;
-        launcher.cameraPanAnchor = Obj("camera anchor", go.transform, new Vector3(-15f, -10f, 0f)).transform;
+        launcher.launchPosition = Obj("launch position", go.transform, new Vector3(2f, 0f, 0f)).transform;
+        launcher.cameraPanAnchor = Obj("camera anchor", go.transform, cameraAnchor).transform;
         launcher.dragTransform = Obj("drag", go.transform).transform;
         launcher.guides = new List<Transform>();
         for (int i = 0; i < 10; i++) {

@@ -188,6 +188,11 @@ public static partial class InitScene {
         UIBuild build = Add<UIBuild>(view);
         Add<BuildGUIView>(view).view = GV.Build;
 
+        // Walls are drawn by dragging on the empty screen, under the view's buttons.
+        GameObject drawArea = UI("wall draw area", view.transform, Vector2.zero, new Vector2(Screen.width, Screen.height));
+        Add<Image>(drawArea).color = new Color(1f, 1f, 1f, 0f);
+        Add<WallDrawArea>(drawArea).construction = construction;
+
         // The room list: a tab for defences and one for army rooms, a button per room type.
         GameObject rooms = UI("rooms", view.transform, new Vector2(0f, -240f), new Vector2(1200f, 200f));
         build.roomsRoot = rooms;

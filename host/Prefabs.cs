@@ -102,7 +102,8 @@ public static class Prefabs {
         GameObject go = BeginPrefab("room " + type.ToString().ToLower());
         go.layer = LayerMask.NameToLayer("Rooms");
         BoxCollider2D box = Add<BoxCollider2D>(go);
-        box.size = new Vector2(4f, 3f);
+        // 4 tall: a room at y 2 stands on the ground (top y 0); the tutorial's nest at y 5 reaches the floor at y 2.
+        box.size = new Vector2(4f, 4f);
         Rigidbody2D body = Add<Rigidbody2D>(go);
         body.isKinematic = true;
         Obj("model", go.transform);
@@ -148,7 +149,8 @@ public static class Prefabs {
                 archers.launchTransform = Obj("launch", archers.launcherToAim.transform).transform;
                 break;
             case BuildingPiece.BuildingType.HARPOON_DEF:
-                Defence(Add<HarpoonDef>(go)).ammo = Shot("harpoon", AerialLauncher.AmmoType.AMMO_STONE);
+                // HarpoonDef.FireAtTarget reads a FireBall on its ammo.
+                Defence(Add<HarpoonDef>(go)).ammo = PosTarget<FireBall>("harpoon");
                 break;
             case BuildingPiece.BuildingType.FIRE_DEF:
                 Defence(Add<FireDef>(go)).ammo = PosTarget<FireBall>("fire def ball");

@@ -396,6 +396,8 @@ public class BuildingPiece : DestroyablePiece, IPreValidatedObject
         } else {
             placedToAFloor = IsValidPosition();
         }
+        // The room stands on the tutorial's spot: the step's placing objective is done.
+        GameViewBehaviour.BroadcastToAllGameObjectsWithInterface<ICompleteTutorialObjectiveHandler>((x, y) => x.OnTutorialObjectiveCompleted());
     }
 
     protected override void DoOnMouseDown()

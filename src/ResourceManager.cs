@@ -43,7 +43,10 @@ public class ResourceManager : MonoBehaviour
 
     // Values set straight into StaticGameUtility (castle load, loot) reach the bars here too.
     void Update() {
-        ReportChanges(false);
+        // Nothing is shown before a castle is loaded, so the labels' first value is the real one.
+        if (StaticGameUtility.castleData != null) {
+            ReportChanges(false);
+        }
     }
 
     void ReportChanges(bool force) {

@@ -54,6 +54,10 @@ public class UITrainWindow : GameViewBehaviour, IShowTrainWindowHandler, ITrainU
 	}
 
 	public void OnUnitQueued(AerialLauncher.AmmoType type) {
+		// The tutorial's training step is done once a unit is queued.
+		if (TutorialManager.tutorialState == TutorialManager.TutorialState.TrainWhelps) {
+			BroadcastToAllGameObjectsWithInterface<ICompleteTutorialObjectiveHandler>((x, y) => x.OnTutorialObjectiveCompleted());
+		}
 		if (trainer != null) {
 			Refresh();
 		}

@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +26,7 @@ public sealed class GameFixture : IDisposable {
                 this.server.Start();
             }
         }
+        ReloadStatics();
         HostSettings settings = HostSettings.Parse(new string[0]);
         settings.networking = networking;
         settings.editor = editor;
@@ -33,6 +38,40 @@ public sealed class GameFixture : IDisposable {
         Engine.Reset();
         GameViewBehaviour.currentGameView = GameViewController.GameView.None;
         InitScene.Load();
+    }
+
+    static Dictionary<FieldInfo, object> initialStatics;
+
+    // Unity reloads the scripts when play starts: each game starts with the statics of a new process.
+    static void ReloadStatics() {
+        if (initialStatics == null) {
+            initialStatics = new Dictionary<FieldInfo, object>();
+            foreach (Type t in typeof(GameViewBehaviour).Assembly.GetTypes()) {
+                if (t.IsGenericTypeDefinition) {
+                    continue;
+                }
+                RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+                    if (!f.IsLiteral && !f.IsInitOnly) {
+                        object value = f.GetValue(null);
+                        initialStatics[f] = value is IList && !(value is Array) ? new ArrayList((IList)value) : value;
+                    }
+                }
+            }
+        }
+        foreach (KeyValuePair<FieldInfo, object> pair in initialStatics) {
+            object value = pair.Value;
+            if (value != null && !(value is string) && !(value is Delegate) && !(value is Array) && !value.GetType().IsValueType) {
+                // The initialisers make lists (kept with their first items), dictionaries and data objects: a fresh one of each.
+                value = Activator.CreateInstance(pair.Key.FieldType.IsAssignableFrom(value.GetType()) ? value.GetType() : pair.Key.FieldType);
+                if (pair.Value is ArrayList) {
+                    foreach (object item in (ArrayList)pair.Value) {
+                        ((IList)value).Add(item);
+                    }
+                }
+            }
+            pair.Key.SetValue(null, value);
+        }
     }
 
     public static bool RunUntil(Func<bool> condition, float maxGameSeconds = 30f) {

@@ -419,6 +419,7 @@ namespace UnityEngine {
         internal static void RequestLoad(string name, bool additive) {
             if (inFrame || loading) pendingLoads.Add(new KeyValuePair<string, bool>(name, additive));
             else {
+                ProcessDestroys();   // as at a frame's end: the destroys asked before the load go first
                 LoadNow(name, additive);
                 ProcessLoads();
             }

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Input: no keyboard or mouse; fixed plain values, and a key press a test may simulate.
+// Stands in for UnityEngine.Input: no keyboard or mouse; fixed plain values, a key press and a pointer position a test may simulate.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -6,7 +6,8 @@ namespace UnityEngine {
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         static int keysFrame = -1;
 
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        // Where the pointer is on the screen: zero unless the host or a test moves it.
+        public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
 
         // True in the frame after SimulateKeyDown(key) was called (one frame only).

@@ -12,6 +12,7 @@ namespace UnityEngine.Advertisements {
             Advertisement.gameId = gameId;
             Advertisement.testMode = testMode;
             isInitialized = true;
+            Debug.Log("Ads initialised (Advertisement.Initialize call " + initializeCalls + ")");
         }
     }
 }

@@ -12,6 +12,7 @@ namespace Facebook.Unity {
         public static void Init(InitDelegate onInitComplete) {
             initCalls++;
             IsInitialized = true;
+            UnityEngine.Debug.Log("Facebook initialised (FB.Init call " + initCalls + ")");
             if (onInitComplete != null) onInitComplete();
         }
 

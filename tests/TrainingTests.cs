@@ -1,0 +1,109 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using AT = AerialLauncher.AmmoType;
+
+// Job 11: training troops in the nest (room 4) of a returning player, through its inspect and train windows.
+public class TrainingTests : System.IDisposable {
+    public void Dispose() { Helper.debugJumpedTime = 0; }
+
+    static GameFixture Start(int housedWhelps) {
+        Helper.debugJumpedTime = 0;
+        StaticGameUtility.castleData = null;
+        var server = new GameServer.Server(0);
+        server.Start();
+        var p = server.AddPlayer("Tester");
+        p.tutorialProgress = "Done";
+        p.crystal = 100;
+        p.castleXml = p.castleXml.Replace("</ConstructionData>", "<room id=\"4\" type=\"NEST\" x=\"-4\" y=\"2\" /></ConstructionData>");
+        p.economyXml = p.economyXml.Replace("</EconomyData>", "<housing room=\"4\">" + string.Concat(Enumerable.Repeat("<troop>WHELP</troop>", housedWhelps)) + "</housing></EconomyData>");
+        var game = new GameFixture(server: server);
+        ClientConfig.uid = p.uid;
+        ClientConfig.cid = p.castleId;
+        GameFixture.WaitForView(GameViewController.GameView.Main);
+        GameFixture.RunUntil(() => false, 0.5f);
+        return game;
+    }
+
+    static BuildingPiece Nest() { return BuildingPiece.GetAllBuildings().Single(b => b.type == BuildingPiece.BuildingType.NEST); }
+
+    static UIRoomInspectWindow Inspect() {
+        ExecuteEvents.Execute(Nest().gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerUpHandler);
+        var inspect = GameFixture.Find<UIRoomInspectWindow>();
+        Assert.True(inspect.GetComponent<Animator>().GetBool("showing"));
+        return inspect;
+    }
+
+    static UITrainWindow OpenTrain() {
+        Inspect().trainButton.onClick.Invoke();
+        var train = GameFixture.Find<UITrainWindow>();
+        Assert.True(train.isShowing);
+        return train;
+    }
+
+    static void Pass(double seconds) {
+        Engine.Step();
+        Helper.debugJumpedTime += seconds;
+        GameFixture.RunUntil(() => false, 0.2f);
+    }
+
+    [Fact]
+    public void WhelpTrainedInNestIsHousedNextStartsAndInstantCompleteHousesAll() {
+        using (Start(0)) {
+            var trainer = Nest().GetComponent<TroopTrainer>();
+            var housing = Nest().GetComponent<TroopHousing>();
+            int mana = StaticGameUtility.GetResource(ResourceManager.ResourceType.MANA);
+            var whelp = OpenTrain().unitButtons[0];
+            Assert.Equal(AT.WHELP, whelp.unitType);
+            whelp.button.onClick.Invoke();
+            whelp.button.onClick.Invoke();
+            Assert.Equal(mana - 50, StaticGameUtility.GetResource(ResourceManager.ResourceType.MANA));
+            Pass(10);
+            Assert.Empty(housing.housedTroops);
+            Pass(11);
+            Assert.Equal(new[] { AT.WHELP }, housing.housedTroops);
+            Assert.Single(trainer.trainingQueue);
+            Assert.InRange(trainer.GetTimeLeft(), 1, 20);
+
+            var inspect = Inspect();
+            Assert.True(inspect.housingUnits[0].gameObject.activeSelf);
+            Assert.Equal("1", inspect.housingUnits[0].countLabel.text);
+            Assert.Equal("2/10", inspect.housingCapacity.text);
+
+            int crystals = StaticGameUtility.GetResource(ResourceManager.ResourceType.CRYSTAL);
+            int cost = ResourceManager.GetCrystalCostForTime(trainer.GetTimeLeft());
+            inspect.speedUpTrainingRoot.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(2, housing.housedTroops.Count);
+            Assert.Empty(trainer.trainingQueue);
+            Assert.Equal(crystals - cost, StaticGameUtility.GetResource(ResourceManager.ResourceType.CRYSTAL));
+        }
+    }
+
+    [Fact]
+    public void QueueIsLimitedByHousedTroopsStopsWhileFullAndDequeues() {
+        using (Start(6)) {
+            var trainer = Nest().GetComponent<TroopTrainer>();
+            var housing = Nest().GetComponent<TroopHousing>();
+            var train = OpenTrain();
+            for (int i = 0; i < 5; i++) train.unitButtons[0].button.onClick.Invoke();
+            Assert.Equal(4, trainer.trainingQueue.Count);
+            Assert.False(train.unitButtons[0].button.interactable);
+
+            Inspect().queueUnits[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(3, trainer.trainingQueue.Count);
+
+            housing.housedTroops.AddRange(Enumerable.Repeat(AT.WHELP, 4));
+            Pass(25);
+            Assert.True(TroopTrainer.troopHousingsFull);
+            Assert.Equal(3, trainer.trainingQueue.Count);
+
+            housing.housedTroops.RemoveRange(0, 2);
+            Pass(0);
+            Assert.False(TroopTrainer.troopHousingsFull);
+            Pass(21);
+            Assert.Equal(9, housing.housedTroops.Count);
+            Assert.Equal(2, trainer.trainingQueue.Count);
+        }
+    }
+}
