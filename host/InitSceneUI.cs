@@ -18,6 +18,11 @@ public static partial class InitScene {
         dialogCanvas = CanvasRoot("Dialog Canvas", uiCamera, 20);
         tutorialCanvas = CanvasRoot("Tutorial Canvas", uiCamera, 30);
 
+        // In the Build view walls are drawn by dragging on the empty screen: the area lies under all the HUD.
+        GameObject drawArea = View("wall draw area", GV.Build);
+        Add<Image>(drawArea).color = new Color(1f, 1f, 1f, 0f);
+        Add<WallDrawArea>(drawArea).construction = construction;
+
         // The room HUDs sit under everything else.
         GameObject huds = Panel("Room HUDs", hudCanvas.transform);
         construction.roomHudRoot = huds.transform;
@@ -187,11 +192,6 @@ public static partial class InitScene {
         GameObject view = View("Build View", GV.Build);
         UIBuild build = Add<UIBuild>(view);
         Add<BuildGUIView>(view).view = GV.Build;
-
-        // Walls are drawn by dragging on the empty screen, under the view's buttons.
-        GameObject drawArea = UI("wall draw area", view.transform, Vector2.zero, new Vector2(Screen.width, Screen.height));
-        Add<Image>(drawArea).color = new Color(1f, 1f, 1f, 0f);
-        Add<WallDrawArea>(drawArea).construction = construction;
 
         // The room list: a tab for defences and one for army rooms, a button per room type.
         GameObject rooms = UI("rooms", view.transform, new Vector2(0f, -240f), new Vector2(1200f, 200f));

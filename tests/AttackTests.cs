@@ -1,0 +1,142 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using static GameFixture;
+using AT = AerialLauncher.AmmoType;
+using BT = BuildingPiece.BuildingType;
+using GV = GameViewController.GameView;
+
+// Jobs 12-14: attacking PvE level 1 (throne, gold, mana, harpoon) or a player from Main, and the fight.
+public class AttackTests {
+    static GameFixture Start(params AT[] troops) {
+        var s = new GameServer.Server(0);
+        s.Start();
+        var p = s.AddPlayer("Tester");
+        p.tutorialProgress = "Done";
+        p.castleXml = p.castleXml.Replace("</C", "<room id=\"4\" type=\"SLEEPING_QUARTERS\" x=\"-4\" y=\"2\" /></C");
+        p.economyXml = p.economyXml.Replace("</E", "<housing room=\"4\">" + string.Concat(troops.Select(t => "<troop>" + t + "</troop>")) + "</housing></E");
+        var game = new GameFixture(server: s);
+        ClientConfig.uid = p.uid;
+        WaitForView(GV.Main);
+        return game;
+    }
+
+    static Button Btn(string name) => GameObject.Find(name).GetComponent<Button>();
+    static void Click(string name) => Btn(name).onClick.Invoke();
+    static System.Collections.Generic.List<BuildingPiece> Rooms => BuildingPiece.GetAllBuildings();
+    static BuildingPiece Room(BT type) => Rooms.First(r => r.type == type);
+    static void Hit(BT type, float damage) => Room(type).HitDamage(damage, true);
+    static int Gold => StaticGameUtility.GetResource(ResourceManager.ResourceType.GOLD);
+    static UIAttackResults Results => Find<UIAttackResults>();
+    static GameObject Area => GameObject.Find("launcher drop area");
+
+    static AttackManager Attack(string button) {
+        if (GameObject.Find(button) == null) Click("attack button");
+        Click(button);
+        WaitForView(GV.Attack);
+        RunUntil(() => Object.FindObjectOfType<AttackManager>()?.startTime > 0, 5);
+        return Find<AttackManager>();
+    }
+
+    static void Select(AT type) => Find<UIAttack>().GetAmmoButtons().First(b => b.ammoType == type).GetComponent<Button>().onClick.Invoke();
+
+    // A 60° flick whose drag length gives the speed that lands on the target.
+    static void Throw(Vector3 target) {
+        var l = Object.FindObjectsOfType<AerialLauncher>().First(x => x.controlStyle == 0);
+        Vector3 d = target - l.launchPosition.position;
+        float v = Mathf.Sqrt(9.81f * d.x * d.x / (d.x * 0.866f - d.y * 0.5f));
+        var e = new PointerEventData(null);
+        ExecuteEvents.Execute(Area, e, ExecuteEvents.beginDragHandler);
+        e.position -= new Vector2(0.5f, 0.866f) * v / l.startSpeed / l.maxForce / 10 * Screen.width;
+        ExecuteEvents.Execute(Area, e, ExecuteEvents.dragHandler);
+        ExecuteEvents.Execute(Area, e, ExecuteEvents.endDragHandler);
+    }
+
+    [Fact]
+    public void PveLevelWonWithStonesPaysLootAndRecordsStars() {
+        using (var game = Start(Enumerable.Repeat(AT.AMMO_STONE, 30).ToArray())) {
+            Attack("level button 0");
+            Assert.False(Btn("level button 1").interactable);
+            Select(AT.AMMO_STONE);
+            for (int i = 0; i < 30 && Rooms.Count > 0; i++) {
+                Throw(Rooms[0].transform.position);
+                RunUntil(() => false, 1.5f);
+            }
+            Assert.True(RunUntil(() => Results.victoryLootDialog.activeSelf, 5));
+            Assert.Equal("400/200/1400", Results.coinCount.text + "/" + Results.manaCount.text + "/" + Gold);
+            Assert.True(RunUntil(() => game.server.GetPlayer(ClientConfig.uid).pveLevels.Any(l => l.levelId == "pve_1" && l.stars == 3 && l.lootedGold == 400)));
+            Click("return button");
+            WaitForView(GV.Main);
+            Assert.True(Btn("level button 0").GetComponent<UILevelButton>().stars[2].activeSelf);
+            Assert.True(Btn("level button 1").interactable);
+            Attack("level button 0");
+            Assert.Equal(0, StaticGameUtility.targetCastle.gold);
+        }
+    }
+
+    [Fact]
+    public void OutOfTimePaysNothingStarsAndLootShare() {
+        using (Start(AT.AMMO_STONE)) {
+            var m = Attack("level button 0");
+            Hit(BT.GOLD_GENERATOR, 100);
+            Helper.debugJumpedTime = m.battleLastsSeconds;
+            bool ended = RunUntil(() => Results.lostLootDialog.activeSelf, 2);
+            Helper.debugJumpedTime = 0;
+            Assert.True(ended && Gold == 1000 && PVEProgressionHelper.GetLevelProgressionInfo("pve_1") == null);
+            Click("return button");
+            m = Attack("level button 0");
+            var stars = Find<UIAttack>().stars;
+            Hit(BT.GOLD_GENERATOR, Room(BT.GOLD_GENERATOR).forceToEndure / 4);
+            Assert.Equal(50, m.raidedGold, 2); // 400 gold over two gold rooms, a quarter of one
+            Hit(BT.THRONE_ROOM, 10000);
+            Assert.True(RunUntil(() => stars[0].activeSelf, 2) && !stars[1].activeSelf);
+            Hit(BT.GOLD_GENERATOR, 10000);
+            Assert.Equal(400, m.raidedGold, 2);
+            Assert.True(RunUntil(() => stars[1].activeSelf, 2) && !stars[2].activeSelf);
+            Hit(BT.HARPOON_DEF, 10000);
+            Hit(BT.MANA_GENERATOR, 10000);
+            Assert.True(RunUntil(() => stars[2].activeSelf && Results.victoryLootDialog.activeSelf, 2));
+            Assert.Equal(3, PVEProgressionHelper.GetStarsForLevel(0));
+        }
+    }
+
+    [Fact]
+    public void NoOpponentDialogThenRetreatOnceNoLootThenVictoryLoot() {
+        using (var game = Start(AT.AMMO_STONE)) {
+            Click("attack button");
+            Click("random opponent button");
+            Assert.True(RunUntil(() => Find<UIDialogWindow>().label.text == LanguageController.GetText("find_opponent.opponent_not_found"), 5));
+            Click("dialog button 0");
+            WaitForView(GV.Main);
+            var rival = game.server.AddPlayer("Rival");
+            var m = Attack("random opponent button");
+            Hit(BT.GOLD_GENERATOR, 100);
+            Click("retreat button");
+            m.Retreat();
+            Engine.RunFor(1);
+            Assert.True(Assert.Single(rival.attacks).outcome == gameConfig.GameConfigs.Outcome.RETREAT && Gold == 1000);
+            Click("return button");
+            Attack("random opponent button");
+            foreach (var r in Rooms) Hit(r.type, 10000);
+            Assert.True(RunUntil(() => rival.attacks.Count == 2, 5));
+            Assert.True(rival.attacks[1].stolenGold == 150 && Results.coinCount.text == "150" && Gold == 1150);
+        }
+    }
+
+    [Fact]
+    public void StoneHitsRoomDefenceShootsDroppedWarriorWhoHitsRoom() {
+        using (Start(AT.AMMO_STONE, AT.WARRIOR)) {
+            Attack("level button 0");
+            BuildingPiece throne = Room(BT.THRONE_ROOM), harpoon = Room(BT.HARPOON_DEF);
+            Select(AT.AMMO_STONE);
+            Throw(throne.transform.position);
+            Assert.True(RunUntil(() => throne.forceTaken > 0, 5) && harpoon.forceTaken == 0);
+            Select(AT.WARRIOR);
+            var e = new PointerEventData(null) { position = Camera.main.WorldToScreenPoint(harpoon.transform.position - new Vector3(6, 0)) };
+            ExecuteEvents.Execute(Area, e, ExecuteEvents.pointerClickHandler);
+            Assert.True(RunUntil(() => Object.FindObjectOfType<SoldierBaseController>()?.forceTaken > 0 && harpoon.forceTaken > 0, 10));
+        }
+    }
+}

@@ -1,0 +1,137 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using BT = BuildingPiece.BuildingType;
+using EC = ConstructionManager.BuildingErrorCodes;
+using GV = GameViewController.GameView;
+
+// Jobs 6-9: rooms, walls, validation and upgrades, from Main's build button through the Build view's UI.
+public class BuildingTests {
+    static GameServer.Server.Player player;
+
+    static GameFixture Start() {
+        var server = new GameServer.Server(0);
+        server.Start();
+        player = server.AddPlayer("Tester");
+        player.tutorialProgress = "Done";
+        var game = new GameFixture(server: server);
+        ClientConfig.uid = player.uid;
+        ClientConfig.cid = player.castleId;
+        GameFixture.WaitForView(GV.Main);
+        Click(InitScene.BuildButtonName);
+        GameFixture.WaitForView(GV.Build);
+        GameObject.Find("rooms toggle").GetComponent<Toggle>().isOn = true;
+        return game;
+    }
+
+    static void Click(string name) { GameObject.Find(name).GetComponent<Button>().onClick.Invoke(); }
+    static int Gold { get { return StaticGameUtility.GetResource(ResourceManager.ResourceType.GOLD); } }
+    static Vector2 At(float x, float y) { return Camera.main.WorldToScreenPoint(new Vector3(x, y, 0)); }
+    static void Step(float s = 0.05f) { GameFixture.RunUntil(() => false, s); }
+
+    static void Drag(GameObject target, params Vector2[] points) {
+        var e = new PointerEventData(EventSystem.current) { position = points[0] };
+        ExecuteEvents.Execute(target, e, ExecuteEvents.beginDragHandler);
+        foreach (var p in points.Skip(1)) {
+            e.position = Input.mousePosition = p;
+            ExecuteEvents.Execute(target, e, ExecuteEvents.dragHandler);
+            Step();
+        }
+        ExecuteEvents.Execute(target, e, ExecuteEvents.endDragHandler);
+        Step();
+    }
+
+    static BuildingPiece DragRoom(BT type, float x, float y) {
+        var button = GameObject.Find(type.ToString().ToLower() + " room button");
+        Vector2 from = InitScene.uiCamera.WorldToScreenPoint(button.transform.position);
+        Drag(button, from, from + new Vector2(0, 150), from + new Vector2(0, 160), At(x, y));
+        return BuildingPiece.GetAllBuildings().SingleOrDefault(b => b.type == type && !b.isBuilt);
+    }
+
+    static ConstructionPiece DrawFloor() {
+        Drag(GameObject.Find("wall draw area"), At(-16, 4), At(-8, 4));
+        return ConstructionPiece.GetAllPieces().LastOrDefault();
+    }
+
+    static void Tap(Component c) {
+        var e = new PointerEventData(EventSystem.current);
+        ExecuteEvents.Execute(c.gameObject, e, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(c.gameObject, e, ExecuteEvents.pointerUpHandler);
+        Step();
+    }
+
+    [Fact]
+    public void RoomDraggedFromItsButtonLandsIsSavedByValidateAndBuildsAndUpgradesInMain() {
+        using (Start()) {
+            var room = DragRoom(BT.HARPOON_DEF, -12, 8);
+            Assert.Equal(new Vector3(-12, 2, 0), room.transform.position);
+            Assert.True(room.placedToAFloor);
+            Assert.Equal(750, Gold);
+            Assert.InRange(room.GetTimeLeft(), 19, 20);
+
+            Click("validate button");
+            GameFixture.WaitForView(GV.Main);
+            Assert.True(GameFixture.RunUntil(() => player.castleXml.Contains("HARPOON_DEF") && player.gold == 750, 30));
+            Assert.Contains("HARPOON_DEF", File.ReadAllText(Path.Combine(Application.persistentDataPath, "castle.xml")));
+
+            Helper.debugJumpedTime += 21;
+            Assert.True(GameFixture.RunUntil(() => room.isBuilt, 1));
+            Tap(room);
+            var inspect = GameFixture.Find<UIRoomInspectWindow>();
+            Assert.True(inspect.GetComponent<Animator>().GetBool("showing"));
+            inspect.upgradeButton.onClick.Invoke();
+            Assert.True(room.isUpgrading);
+            Assert.Equal(150, Gold);
+            Helper.debugJumpedTime += 600;
+            Assert.True(GameFixture.RunUntil(() => room.buildingLevel == 2, 1));
+            Tap(room);
+            inspect.upgradeButton.onClick.Invoke();
+            Assert.False(room.isUpgrading);
+            Assert.Equal(150, Gold);
+        }
+    }
+
+    [Fact]
+    public void CountLevelAndBuilderLimitsRefuseARoom() {
+        using (Start()) {
+            Assert.Equal(EC.LimitReached, InitScene.construction.CanIBuild(BT.THRONE_ROOM));
+            Assert.Equal("1/1", GameObject.Find("throne_room room button").GetComponent<UIRoomButton>().available.text);
+            Assert.Null(DragRoom(BT.THRONE_ROOM, -12, 8));
+            Assert.Equal(EC.NotAllowed, InitScene.construction.CanIBuild(BT.FIRE_DEF));
+            Assert.NotNull(DragRoom(BT.GOLD_STORAGE, -12, 8));
+            Assert.Equal(EC.NoFreeBuilder, InitScene.construction.CanIBuild(BT.NEST));
+            Assert.Equal(1000 - 200, Gold);
+        }
+    }
+
+    [Fact]
+    public void WallDrawnThenDeletedByDoubleTapRefundsAndLeavesTheRoomOnItWithNoFloorForValidate() {
+        using (Start()) {
+            Click("wood button");
+            var floor = DrawFloor();
+            Assert.Equal(270f, floor.transform.eulerAngles.z);
+            Assert.Equal(4, ConstructionInventory.GetSingleton().GetCount(ConstructionPiece.PieceType.WOOD));
+            Assert.Equal(960, Gold);
+            var room = DragRoom(BT.HARPOON_DEF, -12, 10);
+            Assert.True(room.placedToAFloor && room.transform.position.y > 4);
+
+            Tap(floor);
+            Assert.True(floor != null);
+            Tap(floor);
+            Assert.True(floor == null);
+            Assert.Equal(0, ConstructionInventory.GetSingleton().GetCount(ConstructionPiece.PieceType.WOOD));
+            Assert.Equal(750, Gold);
+            Click("validate button");
+            Step(1);
+            Assert.Equal(GV.Build, GameViewBehaviour.currentGameView);
+            Assert.Equal(LanguageController.GetText("build.prevalidate.fails"), GameFixture.Find<UIDialogWindow>().label.text);
+
+            DrawFloor();
+            Click("validate button");
+            GameFixture.WaitForView(GV.Validate, 1);
+        }
+    }
+}

@@ -1,0 +1,118 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using GV = GameViewController.GameView;
+using Log = dtos.toClient.ListAttacksResultDTO.AttackLog;
+
+// Jobs 2, 3, 4, 15, 16: register, log in, username, battle log and server errors against the server stand-in.
+public class NetworkTests {
+    static Button Register(string name) {
+        UIRegister register = GameFixture.Find<UIRegister>();
+        register.register.GetComponentInChildren<InputField>().text = name;
+        register.registerButton.onClick.Invoke();
+        return register.registerButton;
+    }
+
+    static void Tap() {
+        GameFixture.Find<UIOutOfSync>().GetComponentInChildren<Button>().onClick.Invoke();
+    }
+
+    [Fact]
+    public void RegisterNameThenLogInAgainWithBattleLog() {
+        using (GameFixture game = new GameFixture()) {
+            GameFixture.WaitForView(GV.Register);
+            GameServer.Server.Player p = game.server.Players.Single();
+            string config = File.ReadAllText(Path.Combine(game.dataPath, "clientConfig.xml"));
+            Assert.Contains("<uid>" + p.uid + "</uid>", config);
+            Assert.Contains("<cid>" + p.castleId + "</cid>", config);
+            Assert.NotEmpty(StaticGameUtility.castleData.rooms);
+            Register("Tester");
+            GameFixture.WaitForView(GV.Main);
+            Assert.Equal("Tester", p.username);
+
+            long last = p.lastLogin;
+            game.server.Change(() => {
+                p.attacks.Add(new Log { attackerName = "Old", timestamp = last - 60000, outcome = gameConfig.GameConfigs.Outcome.FORCES_DEPLETED });
+                p.attacks.Add(new Log { attackerName = "Raider", timestamp = last + 1000, outcome = gameConfig.GameConfigs.Outcome.VICTORY, stolenGold = 120 });
+            });
+            SyncError.RestartGame();
+            GameFixture.WaitForView(GV.Main);
+            Assert.Equal("Tester", StaticGameUtility.username);
+            Assert.True(StaticGameUtility.newBattleLog);
+
+            GameFixture.Find<UIMain>().ShowBattleLog();
+            Engine.Step();
+            UIBattleLogRow[] rows = GameFixture.Find<UIBattleLogList>().list.GetComponentsInChildren<UIBattleLogRow>();
+            Assert.Equal(new[] { "Raider", "Old" }, rows.Select(r => r.attacker.text));
+            Assert.Equal(new[] { true, false }, rows.Select(r => r.newMarker.activeSelf));
+            Assert.Equal(new[] { "Defeat", "Victory" }, rows.Select(r => r.outcome.text));
+            Assert.Equal("120", rows[0].stolenGold.text);
+            Assert.False(StaticGameUtility.newBattleLog);
+        }
+    }
+
+    [Fact]
+    public void RefusedNameShowsServerTextAndOkReenablesButton() {
+        using (new GameFixture()) {
+            GameFixture.WaitForView(GV.Register);
+            Button button = Register("no");
+            UIDialogWindow dialog = GameFixture.Find<UIDialogWindow>();
+            Assert.True(GameFixture.RunUntil(() => dialog.label.text == LanguageController.GetText("start.register.fail.invalid"), 5));
+            Assert.False(button.interactable);
+            dialog.dialogButtons[0].button.onClick.Invoke();
+            Assert.True(button.interactable);
+            Assert.Equal(GV.Register, GameViewBehaviour.currentGameView);
+        }
+    }
+
+    [Fact]
+    public void UnderAttackWaitsThenRestartsAndTooOldQuits() {
+        using (GameFixture game = new GameFixture()) {
+            GameFixture.WaitForView(GV.Register);
+            GameServer.Server.Player p = game.server.Players.Single();
+            game.server.Change(() => { p.attackerUid = 99; p.underAttackUntil = long.MaxValue; });
+            SyncError.RestartGame();
+            GameFixture.WaitForView(GV.ServerBlocks);
+            Engine.Step();
+            Assert.Equal("3m 0s", GameFixture.Find<UIOutOfSync>().timeRemaining.text);
+            Tap();
+            Assert.Equal(GV.ServerBlocks, GameViewBehaviour.currentGameView);
+            game.server.Change(() => p.attackerUid = 0);
+            game.server.minAllowedVersion = 8;
+            Engine.RunFor(180);
+            Tap();
+            GameFixture.WaitForView(GV.ServerBlocks);
+            Assert.Equal(LanguageController.GetText("errors.client_too_old.title"), GameFixture.Find<UIOutOfSync>().title.text);
+            Tap();
+            Assert.True(Engine.quitRequested);
+        }
+    }
+
+    [Fact]
+    public void FailingRequestReachesSyncErrorAfter45Seconds() {
+        using (GameFixture game = new GameFixture()) {
+            GameFixture.WaitForView(GV.Register);
+            game.server.Stop();
+            NetworkManager.GetSingleton().SaveTutorialProgress(TutorialManager.TutorialState.SelectUsername);
+            Assert.False(GameFixture.RunUntil(() => GameViewBehaviour.currentGameView == GV.ServerSyncError, 5));
+            Helper.debugJumpedTime = 46;
+            GameFixture.WaitForView(GV.ServerSyncError, 1);
+            Tap();
+            GameFixture.WaitForView(GV.Start, 1);
+        }
+    }
+
+    [Fact]
+    public void ServerDownShowsConnectionIssuesAndRetryReloadsInit() {
+        using (new GameFixture(server: new GameServer.Server(0))) {
+            UIRegister register = GameFixture.Find<UIRegister>();
+            Assert.True(GameFixture.RunUntil(() => register.connectionIssues.activeSelf, 5));
+            Assert.False(register.register.activeSelf);
+            register.connectionIssues.GetComponentInChildren<Button>().onClick.Invoke();
+            Engine.Step();
+            Assert.NotSame(register, GameFixture.Find<UIRegister>());
+        }
+    }
+}
