@@ -78,6 +78,7 @@ public static partial class InitScene {
         AudioSource source = Add<AudioSource>(sound);
         source.playOnAwake = false;
         WorldSoundPlayer player = Add<WorldSoundPlayer>(sound);
+        Add<StayAlive>(sound).objectsToSave = new GameObject[0];
         player.audioSource = source;
 
         // The view controller last: its Start starts the game once everything above is awake.
@@ -135,6 +136,8 @@ public static partial class InitScene {
 
         GameObject sky = Obj("SkyWheel", null, new Vector3(0f, 40f, 30f));
         Add<SkyWheel>(sky);
+        Add<MeshFilter>(sky).sharedMesh = new Mesh();
+        Add<DisableFrustumCulling>(sky);
 
         // The tutorial's marked places: the first defence, and the nest with its two walls.
         GameObject harpoonPlace = Obj("TutorialRoomPlacement", null, new Vector3(-4f, 2f, 0f));

@@ -131,9 +131,11 @@ public static partial class InitScene {
         Add<UIBattleLogNotification>(badge.gameObject).image = badge;
         badge.gameObject.SetActive(false);
 
-        // A debug button that trains a unit (DebugScripts).
-        DebugScripts debug = Add<DebugScripts>(Obj("debug", view.transform));
-        Button("debug train button", view.transform, new Vector2(600f, 180f), new Vector2(40f, 40f), debug.TrainBarbarian);
+        // A debug panel with a button that trains a unit (DebugScripts); its close button removes the panel.
+        GameObject debugPanel = UI("debug", view.transform, new Vector2(600f, 200f), new Vector2(40f, 80f));
+        DebugScripts debug = Add<DebugScripts>(debugPanel);
+        Button("debug train button", debugPanel.transform, new Vector2(0f, -20f), new Vector2(40f, 40f), debug.TrainBarbarian);
+        Button("debug close button", debugPanel.transform, new Vector2(0f, 20f), new Vector2(40f, 40f), Add<ClosableDialog>(debugPanel).Close);
     }
 
     static void ResourceBar(Transform parent, string name, GameViewData.Resource resource, Vector2 pos) {
@@ -289,6 +291,7 @@ public static partial class InitScene {
         attack.opponentLabel = Label("opponent", view.transform, new Vector2(0f, 320f), "", 300f);
         attack.timeLabel = Label("time left", view.transform, new Vector2(0f, 290f));
         attack.noAmmoHint = Label("no ammo hint", view.transform, new Vector2(0f, -200f), LanguageController.GetText("attack.no_ammo"), 400f).gameObject;
+        Add<DontEnableGraphicOnShowGameView>(attack.noAmmoHint);
         attack.stars = new List<GameObject>();
         for (int i = 0; i < 3; i++) {
             attack.stars.Add(Picture("star " + i, view.transform, new Vector2(-40f + i * 40f, 250f), new Vector2(30f, 30f)).gameObject);

@@ -151,6 +151,7 @@ public static partial class InitScene {
         GameObject window = UI("Dialog Window", dialogCanvas.transform, Vector2.zero, new Vector2(Screen.width, Screen.height));
         Animator animator = Add<Animator>(window);
         UIDialogWindow dialog = Add<UIDialogWindow>(window);
+        Add<BlockingGUI>(window);
         GameObject content = UI("content", window.transform, Vector2.zero, new Vector2(Screen.width, Screen.height));
         Transform c = content.transform;
         // The blurred backdrop: a tap there gives the default answer of a cancellable dialog.

@@ -107,6 +107,7 @@ public static class Prefabs {
         Rigidbody2D body = Add<Rigidbody2D>(go);
         body.isKinematic = true;
         Obj("model", go.transform);
+        Add<AlwaysAbove>(Obj("level badge", go.transform)).localPosition = new Vector3(0f, 3f, 0f);
 
         BuildingPiece room = Add<BuildingPiece>(go);
         room.type = type;
