@@ -305,6 +305,7 @@ public static class Prefabs {
         DragonController dragon = soldier as DragonController;
         if (dragon != null) {
             dragon.graphics = model;
+            body.drag = 3f;
         }
         return EndPrefab(go);
     }

@@ -15,6 +15,8 @@ namespace UnityEngine {
         public float angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
         public float mass { get { return m_Mass; } set { m_Mass = value > 0.0001f ? value : 0.0001f; } }
         public float gravityScale { get { return m_GravityScale; } set { m_GravityScale = value; } }
+        // Linear drag: the velocity loses this share per second.
+        public float drag;
         // A kinematic body still moves by its velocity, but gravity and forces do not act on it.
         public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
 
@@ -31,6 +33,7 @@ namespace UnityEngine {
         internal void Step(float dt) {
             if (!m_IsKinematic) {
                 m_Velocity += (Physics2D.gravity * m_GravityScale + m_Force / m_Mass) * dt;
+                m_Velocity *= 1f / (1f + drag * dt);
                 m_AngularVelocity += m_Torque / m_Mass * Mathf.Rad2Deg * dt;
             }
             m_Force = Vector2.zero;
