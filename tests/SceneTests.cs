@@ -8,12 +8,15 @@ using Xunit;
 public class SceneTests {
     [Fact]
     public void ServicesStartOnceSoundsPlayCameraMovesAndScreenshotKeyWrites() {
-        int fbCalls = FB.initCalls, adCalls = Advertisement.initializeCalls;
+        int activations = FB.activateAppCalls;
         using (new GameFixture(networking: false)) {
             GameFixture.WaitForView(GameViewController.GameView.Main);
             Engine.RunFor(2f);
-            Assert.Equal(fbCalls + 1, FB.initCalls);
-            Assert.Equal(adCalls + 1, Advertisement.initializeCalls);
+            // Each start activates the app; the SDKs themselves are initialised once in the process.
+            Assert.Equal(activations + 1, FB.activateAppCalls);
+            Assert.True(FB.IsInitialized && Advertisement.isInitialized);
+            Assert.Equal(1, FB.initCalls);
+            Assert.Equal(1, Advertisement.initializeCalls);
 
             GameViewBehaviour.PlayWorldSoundEvent("stone.launch", Vector3.zero, 1f);
             Assert.Equal("launch_stone", GameFixture.Find<WorldSoundPlayer>().audioSource.lastPlayedClip.name);
