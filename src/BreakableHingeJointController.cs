@@ -10,7 +10,6 @@ public class BreakableHingeJointController : MonoBehaviour
 {
     public HingeJoint2D controlledJoint;
     public float breakForce;
-    public float breakAngle;
     public float stressLevel;
 
     void FixedUpdate()

@@ -233,12 +233,6 @@ public class BuildingPiece : DestroyablePiece, IPreValidatedObject
             }
             isUpgrading = true;
             upgradeStartedTimestamp = Helper.GetDebuggedTimestamp();
-            if (LoggingHelper.Logger != null) {
-                LoggingHelper.Logger.Log("room_upgrade", new Dictionary<string, object>() {
-                    {"type", type},
-                    {"level", buildingLevel + 1}
-                });
-            }
             SaveCastle();
             if (upgradeTime <= 0) {
                 FinishUpgrade();

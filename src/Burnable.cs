@@ -28,10 +28,6 @@ public class Burnable : MonoBehaviour {
         }
     }
 
-    public bool IsBurning() {
-        return ticksLeft > 0;
-    }
-
     /// <summary>
     /// damagePerTick is a fraction of the piece's endurance, e.g. 0.06 takes 6 percent a tick.
     /// </summary>

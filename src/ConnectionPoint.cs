@@ -104,7 +104,6 @@ public class ConnectionPoint : MonoBehaviour
         BreakableHingeJointController controller = gameObject.AddComponent<BreakableHingeJointController>();
         controller.controlledJoint = joint;
         controller.breakForce = piece.hingeBreakForce;
-        controller.breakAngle = piece.hingeBreakAngle;
     }
 
     /// <summary>

@@ -170,11 +170,6 @@ public class ConstructionSingleton : MonoBehaviour
         }
         piece = newRoom;
 
-        if (LoggingHelper.Logger != null) {
-            LoggingHelper.Logger.Log("room_build", new Dictionary<string, object>() {
-                {"type", type}
-            });
-        }
         GameViewBehaviour.BroadcastToAllGameObjectsWithInterface<IBuildRoomHandler>((x, y) => x.OnRoomBuilt(type, position));
         return ConstructionManager.BuildingErrorCodes.Success;
     }
@@ -302,12 +297,6 @@ public class ConstructionSingleton : MonoBehaviour
         }
         piece.CheckAndMaybeConvertToRoof();
 
-        if (LoggingHelper.Logger != null) {
-            LoggingHelper.Logger.Log("piece_place", new Dictionary<string, object>() {
-                {"type", type},
-                {"level", level}
-            });
-        }
         GameViewBehaviour.BroadcastToAllGameObjectsWithInterface<IPiecePlacedHandler>((x, y) => x.OnPiecePlaced(piece));
         if (ConnectionPoint.IsConnectionRestricted()) {
             GameViewBehaviour.BroadcastToAllGameObjectsWithInterface<ITutorialWallDrawnHandler>((x, y) => x.OnTutorialWallDrawn());

@@ -70,12 +70,6 @@ public class ConstructionValidator : GameViewBehaviour, IShowWeakPointHandler
         foreach (BuildingPiece building in BuildingPiece.GetAllBuildings()) {
             building.MarkValidated();
         }
-        if (LoggingHelper.Logger != null) {
-            LoggingHelper.Logger.Log("castle_validated", new Dictionary<string, object>() {
-                {"weak_points", weakPieces.Count},
-                {"lost_pieces", invalidPositions.Count}
-            });
-        }
         validating = false;
         finished = true;
         RequestGameView(GameViewController.GameView.Main, GameViewController.GameViewChangeSource.System);

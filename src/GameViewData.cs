@@ -126,11 +126,6 @@ public class GameViewData : MonoBehaviour {
 		ReportInsufficientResource(ToResource(type), currentValue, requiredValue);
 	}
 
-	public static float GetResource(Resource resource) {
-		float value;
-		return resourceValues.TryGetValue(resource, out value) ? value : 0f;
-	}
-
 	public static Resource ToResource(ResourceManager.ResourceType type) {
 		return (Resource)Enum.Parse(typeof(Resource), type.ToString(), true);
 	}

@@ -19,10 +19,6 @@ public class LanguageController : MonoBehaviour {
 	private static Language currentLanguage = Language.English;
 	private static Dictionary<string, string> texts;
 
-	public static Language CurrentLanguage {
-		get { return currentLanguage; }
-	}
-
 	void Start() {
 		SetLanguage(language);
 	}

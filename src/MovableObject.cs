@@ -18,8 +18,8 @@ public class MovableObject : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     public bool snapToSurface = true;
 
     /// <summary>
-    /// The tint the object's models are drawn with; SnappingMovableObject sets it from the
-    /// construction state.
+    /// The last tint SnappingMovableObject asked for (ColorizeObject), from the construction state;
+    /// nothing here draws with it, it is only kept.
     /// </summary>
     public Color colorization = new Color(1, 1, 1, 0);
 

@@ -122,10 +122,6 @@ public class PinchZoom : MonoBehaviour, IPanCameraToTargetHandler {
         blockingTouches = Mathf.Max(0, blockingTouches - 1);
     }
 
-    public void BlockingTouchStarted() {
-        blockingTouches++;
-    }
-
     public void OnPanCameraToTarget(Transform target, Vector3 offset, bool tapAnywhereToCancel = false, Action notifyWhenPanResets = null) {
         followTarget = target;
         followOffset = offset;

@@ -108,12 +108,6 @@ public class ResourceGenerator : BuildingFeature, IPointerUpHandler
         foreach (Action<ResourceManager.ResourceType, int> listener in collectListeners.ToArray()) {
             listener(resourceType, collected);
         }
-        if (LoggingHelper.Logger != null) {
-            LoggingHelper.Logger.Log("resource_collect", new Dictionary<string, object>() {
-                {"type", resourceType.ToString()},
-                {"amount", collected}
-            });
-        }
         SaveGameStateManager saver = SaveGameStateManager.GetSingleton();
         if (saver != null) {
             saver.OnEconomyChanged();

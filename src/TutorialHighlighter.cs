@@ -13,10 +13,6 @@ public class TutorialHighlighter : GameViewBehaviour, ITutorialHighlightHandler,
 
 	private TutorialHighlightTarget target;
 
-	public TutorialHighlightTarget currentTarget {
-		get { return target; }
-	}
-
 	protected override void Awake() {
 		base.Awake();
 		// A pointer only: taps go through it to what it points at.

@@ -10,9 +10,6 @@ public class UIBlurBackground : GameViewBehaviour, ITakeBlurSnapshotHandler {
 	public Image image;
 	public Color placeholderColor = new Color(0.2f, 0.2f, 0.2f, 0.6f);
 
-	// How many snapshots were taken (for tests).
-	public int snapshotCount { get; private set; }
-
 	protected override void Awake() {
 		base.Awake();
 		if (image == null) {
@@ -21,7 +18,6 @@ public class UIBlurBackground : GameViewBehaviour, ITakeBlurSnapshotHandler {
 	}
 
 	public void OnTakeBlurSnapshot() {
-		snapshotCount++;
 		if (image != null) {
 			image.sprite = null;
 			image.color = placeholderColor;

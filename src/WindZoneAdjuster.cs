@@ -1,19 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Scales the wind of the scene's wind zone (UIRoomHud gusts it after a collect).
+/// The multiplier of the scene's wind (UIRoomHud raises it back towards 1 after a collect). These
+/// scripts have no wind zone; the value is only kept.
 /// </summary>
 public class WindZoneAdjuster : MonoBehaviour {
 
 	// Set from outside; 1 is the base wind.
 	public static float windPowerMultiplier = 1f;
-
-	public float baseWindStrength = 1f;
-
-	// The strength the wind blows with this frame.
-	public float windStrength { get; private set; }
-
-	void Update() {
-		windStrength = baseWindStrength * windPowerMultiplier;
-	}
 }
