@@ -29,13 +29,34 @@ public abstract class BuildingFeature : GameViewBehaviour
 
     public virtual void StartConstruction()
     {
+        Configure();
     }
 
     public virtual void AfterConstructed()
     {
+        Configure();
     }
 
     public virtual void OnUpgradeFinished()
+    {
+        Configure();
+    }
+
+    /// <summary>
+    /// Reads the feature's configuration for its room's level (SetConfigs).
+    /// </summary>
+    protected void Configure()
+    {
+        BuildingPiece building = GetBuilding();
+        if (building != null) {
+            SetConfigs(building.buildingLevel);
+        }
+    }
+
+    /// <summary>
+    /// Features with a configuration per level copy it here.
+    /// </summary>
+    protected virtual void SetConfigs(int level)
     {
     }
 

@@ -36,26 +36,14 @@ public class ResourceGenerator : BuildingFeature, IPointerUpHandler
         stockTime = now;
     }
 
-    void Configure() {
-        BuildingPiece building = GetBuilding();
-        if (building != null) {
-            GeneratorConfigurations.SetConfigs(this, building.buildingLevel);
-        }
+    protected override void SetConfigs(int level) {
+        GeneratorConfigurations.SetConfigs(this, level);
     }
 
     public override void StartConstruction() {
-        Configure();
+        base.StartConstruction();
         stock = 0f;
         stockTime = Helper.GetDebuggedTimestamp();
-    }
-
-    public override void AfterConstructed() {
-        Configure();
-    }
-
-    public override void OnUpgradeFinished() {
-        base.OnUpgradeFinished();
-        Configure();
     }
 
     /// <summary>

@@ -13,23 +13,7 @@ public class ResourceStorage : BuildingFeature
         Configure();
     }
 
-    void Configure() {
-        BuildingPiece building = GetBuilding();
-        if (building != null) {
-            StorageConfigurations.SetConfigs(this, building.buildingLevel);
-        }
-    }
-
-    public override void StartConstruction() {
-        Configure();
-    }
-
-    public override void AfterConstructed() {
-        Configure();
-    }
-
-    public override void OnUpgradeFinished() {
-        base.OnUpgradeFinished();
-        Configure();
+    protected override void SetConfigs(int level) {
+        StorageConfigurations.SetConfigs(this, level);
     }
 }

@@ -15,24 +15,8 @@ public class TroopHousing : BuildingFeature
         Configure();
     }
 
-    void Configure() {
-        BuildingPiece building = GetBuilding();
-        if (building != null) {
-            HousingConfigurations.SetConfigs(this, building.buildingLevel);
-        }
-    }
-
-    public override void StartConstruction() {
-        Configure();
-    }
-
-    public override void AfterConstructed() {
-        Configure();
-    }
-
-    public override void OnUpgradeFinished() {
-        base.OnUpgradeFinished();
-        Configure();
+    protected override void SetConfigs(int level) {
+        HousingConfigurations.SetConfigs(this, level);
     }
 
     /// <summary>
