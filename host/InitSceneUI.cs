@@ -164,20 +164,28 @@ public static partial class InitScene {
     }
 
     static UIBattleLogList BuildBattleLogWindow() {
-        GameObject window = UI("Battle Log Window", windowCanvas.transform, Vector2.zero, new Vector2(700f, 500f));
-        Animator animator = Add<Animator>(window);
+        Animator animator;
+        Transform c;
+        GameObject window = Window("Battle Log Window", new Vector2(700f, 500f), out animator, out c);
         UIBattleLogList list = Add<UIBattleLogList>(window);
-        GameObject content = UI("content", window.transform, Vector2.zero, new Vector2(700f, 500f));
-        Picture("background", content.transform, Vector2.zero, new Vector2(700f, 500f));
-        GameObject rows = UI("rows", content.transform, new Vector2(0f, -20f), new Vector2(640f, 400f));
+        GameObject rows = UI("rows", c, new Vector2(0f, -20f), new Vector2(640f, 400f));
         GridLayoutGroup grid = Add<GridLayoutGroup>(rows);
         grid.cellSize = new Vector2(640f, 60f);
         grid.spacing = new Vector2(0f, 4f);
-        Button("close button", content.transform, new Vector2(320f, 220f), new Vector2(50f, 50f), list.OnHideBattleLogWindow);
+        Button("close button", c, new Vector2(320f, 220f), new Vector2(50f, 50f), list.OnHideBattleLogWindow);
         list.battlelogRowPrefab = Prefabs.battleLogRow;
         list.list = (RectTransform)rows.transform;
-        Shown(window, animator, content);
+        Shown(window, animator, c.gameObject);
         return list;
+    }
+
+    // A window on the window canvas: its content, over a background, is switched by Shown.
+    static GameObject Window(string name, Vector2 size, out Animator animator, out Transform content) {
+        GameObject window = UI(name, windowCanvas.transform, Vector2.zero, size);
+        animator = Add<Animator>(window);
+        content = UI("content", window.transform, Vector2.zero, size).transform;
+        Picture("background", content, Vector2.zero, size);
+        return window;
     }
 
     // Switches a window's content with its animator's "showing" bool.

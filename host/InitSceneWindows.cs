@@ -19,12 +19,10 @@ public static partial class InitScene {
     }
 
     static void BuildInspectWindow() {
-        GameObject window = UI("Room Inspect Window", windowCanvas.transform, Vector2.zero, new Vector2(700f, 500f));
-        Animator animator = Add<Animator>(window);
+        Animator animator;
+        Transform c;
+        GameObject window = Window("Room Inspect Window", new Vector2(700f, 500f), out animator, out c);
         UIRoomInspectWindow inspect = Add<UIRoomInspectWindow>(window);
-        GameObject content = UI("content", window.transform, Vector2.zero, new Vector2(700f, 500f));
-        Transform c = content.transform;
-        Picture("background", c, Vector2.zero, new Vector2(700f, 500f));
         inspect.roomName = Label("room name", c, new Vector2(0f, 220f), "", 400f);
         inspect.roomLevel = Label("room level", c, new Vector2(0f, 190f));
         inspect.roomDescription = Label("room description", c, new Vector2(0f, 150f), "", 600f);
@@ -55,7 +53,7 @@ public static partial class InitScene {
         inspect.queueUnits = QueueUnits(queue.transform, "queued", 5, true);
 
         Button("close button", c, new Vector2(320f, 220f), new Vector2(50f, 50f), inspect.Hide);
-        Shown(window, animator, content);
+        Shown(window, animator, c.gameObject);
     }
 
     static List<UIQueueUnit> QueueUnits(Transform parent, string name, int count, bool tappable) {
@@ -75,11 +73,9 @@ public static partial class InitScene {
     }
 
     static void BuildSpecsWindow() {
-        GameObject window = UI("Room Specs Window", windowCanvas.transform, Vector2.zero, new Vector2(600f, 400f));
-        Animator animator = Add<Animator>(window);
-        GameObject content = UI("content", window.transform, Vector2.zero, new Vector2(600f, 400f));
-        Transform c = content.transform;
-        Picture("background", c, Vector2.zero, new Vector2(600f, 400f));
+        Animator animator;
+        Transform c;
+        GameObject window = Window("Room Specs Window", new Vector2(600f, 400f), out animator, out c);
         UIRoomSpecsWindow specs = Add<UIRoomSpecsWindow>(window);
         specs.roomName = Label("room name", c, new Vector2(0f, 170f), "", 400f);
         specs.roomDescription = Label("room description", c, new Vector2(0f, 120f), "", 500f);
@@ -96,15 +92,13 @@ public static partial class InitScene {
         // Rooms are bought by dragging their button; this one closes the window.
         specs.buyButton = Button("buy button", c, new Vector2(0f, -150f), new Vector2(160f, 50f), specs.Hide);
         Button("close button", c, new Vector2(270f, 170f), new Vector2(50f, 50f), specs.Hide);
-        Shown(window, animator, content);
+        Shown(window, animator, c.gameObject);
     }
 
     static void BuildCrystalPrompt() {
-        GameObject window = UI("Crystal Prompt", windowCanvas.transform, Vector2.zero, new Vector2(500f, 300f));
-        Animator animator = Add<Animator>(window);
-        GameObject content = UI("content", window.transform, Vector2.zero, new Vector2(500f, 300f));
-        Transform c = content.transform;
-        Picture("background", c, Vector2.zero, new Vector2(500f, 300f));
+        Animator animator;
+        Transform c;
+        GameObject window = Window("Crystal Prompt", new Vector2(500f, 300f), out animator, out c);
         UIPromptyCrystalUse prompt = Add<UIPromptyCrystalUse>(window);
         prompt.coinObject = UI("gold", c, new Vector2(0f, 60f), new Vector2(200f, 40f));
         prompt.coinCount = Label("count", prompt.coinObject.transform, Vector2.zero);
@@ -113,17 +107,15 @@ public static partial class InitScene {
         prompt.crystalCountText = Label("crystals", c, new Vector2(0f, 0f));
         Button("spend crystals button", c, new Vector2(-100f, -100f), new Vector2(160f, 50f), prompt.SpendCrystals);
         Button("cancel crystals button", c, new Vector2(100f, -100f), new Vector2(160f, 50f), prompt.OnHideCrystalPrompt);
-        Shown(window, animator, content);
+        Shown(window, animator, c.gameObject);
     }
 
     static void BuildTrainWindow() {
-        GameObject window = UI("Train Window", windowCanvas.transform, Vector2.zero, new Vector2(700f, 500f));
-        Add<Animator>(window);
-        GameObject content = UI("content", window.transform, Vector2.zero, new Vector2(700f, 500f));
-        Transform c = content.transform;
-        Picture("background", c, Vector2.zero, new Vector2(700f, 500f));
+        Animator animator;
+        Transform c;
+        GameObject window = Window("Train Window", new Vector2(700f, 500f), out animator, out c);
         UITrainWindow train = Add<UITrainWindow>(window);
-        train.windowRoot = content;
+        train.windowRoot = c.gameObject;
         train.title = Label("title", c, new Vector2(0f, 220f), "", 400f);
         train.capacityLabel = Label("capacity", c, new Vector2(0f, 190f));
         train.queueTimeLabel = Label("queue time", c, new Vector2(0f, 160f));
