@@ -11,16 +11,10 @@ using GV = GameViewController.GameView;
 // Jobs 12-14: attacking PvE level 1 (throne, gold, mana, harpoon) or a player from Main, and the fight.
 public class AttackTests {
     static GameFixture Start(params AT[] troops) {
-        var s = new GameServer.Server(0);
-        s.Start();
-        var p = s.AddPlayer("Tester");
-        p.tutorialProgress = "Done";
-        p.castleXml = p.castleXml.Replace("</C", "<room id=\"4\" type=\"SLEEPING_QUARTERS\" x=\"-4\" y=\"2\" /></C");
-        p.economyXml = p.economyXml.Replace("</E", "<housing room=\"4\">" + string.Concat(troops.Select(t => "<troop>" + t + "</troop>")) + "</housing></E");
-        var game = new GameFixture(server: s);
-        ClientConfig.uid = p.uid;
-        WaitForView(GV.Main);
-        return game;
+        return ReturningPlayer(p => {
+            p.castleXml = p.castleXml.Replace("</C", "<room id=\"4\" type=\"SLEEPING_QUARTERS\" x=\"-4\" y=\"2\" /></C");
+            p.economyXml = p.economyXml.Replace("</E", "<housing room=\"4\">" + string.Concat(troops.Select(t => "<troop>" + t + "</troop>")) + "</housing></E");
+        });
     }
 
     static Button Btn(string name) => GameObject.Find(name).GetComponent<Button>();

@@ -13,14 +13,8 @@ public class BuildingTests {
     static GameServer.Server.Player player;
 
     static GameFixture Start() {
-        var server = new GameServer.Server(0);
-        server.Start();
-        player = server.AddPlayer("Tester");
-        player.tutorialProgress = "Done";
-        var game = new GameFixture(server: server);
-        ClientConfig.uid = player.uid;
-        ClientConfig.cid = player.castleId;
-        GameFixture.WaitForView(GV.Main);
+        var game = GameFixture.ReturningPlayer();
+        player = game.player;
         Click(InitScene.BuildButtonName);
         GameFixture.WaitForView(GV.Build);
         GameObject.Find("rooms toggle").GetComponent<Toggle>().isOn = true;

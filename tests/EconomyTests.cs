@@ -9,28 +9,19 @@ using RT = ResourceManager.ResourceType;
 using SGSM = SaveGameStateManager;
 
 // Jobs 3, 8-10: a returning player's castle and economy, generators, storage and crystals.
-public class EconomyTests : IDisposable {
+public class EconomyTests {
     GameServer.Server.Player p;
 
     GameFixture Start() {
-        Helper.debugJumpedTime = 0;
-        StaticGameUtility.castleData = null;
-        var server = new GameServer.Server(0);
-        server.Start();
-        p = server.AddPlayer("Tester");
-        p.tutorialProgress = "Done";
-        p.gold = 1234; p.mana = 876; p.crystal = 42;
-        p.castleXml = p.castleXml.Replace("</ConstructionData>", "<room id=\"4\" type=\"SLEEPING_QUARTERS\" x=\"-4\" y=\"2\" /><piece type=\"WOOD\" startX=\"-2\" startY=\"4\" endX=\"2\" endY=\"4\" /></ConstructionData>");
-        p.economyXml = p.economyXml.Replace("</EconomyData>", "<housing room=\"4\"><troop>WHELP</troop><troop>WARRIOR</troop></housing></EconomyData>");
-        var game = new GameFixture(server: server);
-        ClientConfig.uid = p.uid;
-        ClientConfig.cid = p.castleId;
-        GameFixture.WaitForView(GameViewController.GameView.Main);
+        var game = GameFixture.ReturningPlayer(p => {
+            p.gold = 1234; p.mana = 876; p.crystal = 42;
+            p.castleXml = p.castleXml.Replace("</ConstructionData>", "<room id=\"4\" type=\"SLEEPING_QUARTERS\" x=\"-4\" y=\"2\" /><piece type=\"WOOD\" startX=\"-2\" startY=\"4\" endX=\"2\" endY=\"4\" /></ConstructionData>");
+            p.economyXml = p.economyXml.Replace("</EconomyData>", "<housing room=\"4\"><troop>WHELP</troop><troop>WARRIOR</troop></housing></EconomyData>");
+        });
+        p = game.player;
         GameFixture.RunUntil(() => false, 1);
         return game;
     }
-
-    public void Dispose() { Helper.debugJumpedTime = 0; }
 
     static string Label(string name) { return GameObject.Find(name).GetComponentInChildren<Text>().text; }
 

@@ -17,6 +17,7 @@ using Xunit;
 public sealed class GameFixture : IDisposable {
     public readonly GameServer.Server server;
     public readonly string dataPath;
+    public GameServer.Server.Player player;
 
     public GameFixture(bool networking = true, bool editor = false, bool fakeBattleLogs = false, string dataPath = null, GameServer.Server server = null) {
         this.dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
@@ -72,6 +73,23 @@ public sealed class GameFixture : IDisposable {
             }
             pair.Key.SetValue(null, value);
         }
+    }
+
+    // A returning player past the tutorial, set up on a fresh server stand-in, logged in to Main.
+    public static GameFixture ReturningPlayer(Action<GameServer.Server.Player> setUp = null) {
+        GameServer.Server server = new GameServer.Server(0);
+        server.Start();
+        GameServer.Server.Player player = server.AddPlayer("Tester");
+        player.tutorialProgress = "Done";
+        if (setUp != null) {
+            setUp(player);
+        }
+        GameFixture game = new GameFixture(server: server);
+        game.player = player;
+        ClientConfig.uid = player.uid;
+        ClientConfig.cid = player.castleId;
+        WaitForView(GameViewController.GameView.Main);
+        return game;
     }
 
     public static bool RunUntil(Func<bool> condition, float maxGameSeconds = 30f) {

@@ -5,23 +5,13 @@ using Xunit;
 using AT = AerialLauncher.AmmoType;
 
 // Job 11: training troops in the nest (room 4) of a returning player, through its inspect and train windows.
-public class TrainingTests : System.IDisposable {
-    public void Dispose() { Helper.debugJumpedTime = 0; }
-
+public class TrainingTests {
     static GameFixture Start(int housedWhelps) {
-        Helper.debugJumpedTime = 0;
-        StaticGameUtility.castleData = null;
-        var server = new GameServer.Server(0);
-        server.Start();
-        var p = server.AddPlayer("Tester");
-        p.tutorialProgress = "Done";
-        p.crystal = 100;
-        p.castleXml = p.castleXml.Replace("</ConstructionData>", "<room id=\"4\" type=\"NEST\" x=\"-4\" y=\"2\" /></ConstructionData>");
-        p.economyXml = p.economyXml.Replace("</EconomyData>", "<housing room=\"4\">" + string.Concat(Enumerable.Repeat("<troop>WHELP</troop>", housedWhelps)) + "</housing></EconomyData>");
-        var game = new GameFixture(server: server);
-        ClientConfig.uid = p.uid;
-        ClientConfig.cid = p.castleId;
-        GameFixture.WaitForView(GameViewController.GameView.Main);
+        var game = GameFixture.ReturningPlayer(p => {
+            p.crystal = 100;
+            p.castleXml = p.castleXml.Replace("</ConstructionData>", "<room id=\"4\" type=\"NEST\" x=\"-4\" y=\"2\" /></ConstructionData>");
+            p.economyXml = p.economyXml.Replace("</EconomyData>", "<housing room=\"4\">" + string.Concat(Enumerable.Repeat("<troop>WHELP</troop>", housedWhelps)) + "</housing></EconomyData>");
+        });
         GameFixture.RunUntil(() => false, 0.5f);
         return game;
     }
