@@ -1,24 +1,31 @@
-// Stands in for the show/hide animation clips of the scene's windows: the Animator's bool switches the window's content.
+// Stands in for the show/hide animation clips of the scene's views and windows: an Animator's bool shows the content.
 using UnityEngine;
 
 /// <summary>
-/// The window scripts show and hide themselves with <c>animator.SetBool("showing", …)</c>; in
-/// Unity their clips move the content in and out of the screen. Here the content object is
-/// switched on while the bool is set, so a hidden window neither shows nor catches clicks.
+/// The view and window scripts show and hide their parts with <c>animator.SetBool(…)</c>; in Unity
+/// their clips move the content in and out of the screen. Here the content's CanvasGroup follows
+/// the bool, so a hidden part neither shows nor catches clicks, and its objects stay active.
 /// </summary>
 public class AnimatedPanel : MonoBehaviour {
     public Animator source;
     public string parameter = "showing";
     public GameObject content;
-    // The bool's value when nothing has set it yet.
-    public bool shownAtStart;
+    // When set, the content shows only while one of these bools is set too; the clip goes back to its
+    // start (these bools cleared) when the parameter is cleared.
+    public string[] anyOf;
 
-    void Awake() {
+    CanvasGroup group;
+
+    void Start() {
         if (source == null) {
             source = GetComponent<Animator>();
         }
-        if (shownAtStart && source != null) {
-            source.SetBool(parameter, true);
+        if (content == null) {
+            content = gameObject;
+        }
+        group = content.GetComponent<CanvasGroup>();
+        if (group == null) {
+            group = content.AddComponent<CanvasGroup>();
         }
         Apply();
     }
@@ -28,12 +35,22 @@ public class AnimatedPanel : MonoBehaviour {
     }
 
     void Apply() {
-        if (source == null || content == null) {
+        if (group == null || source == null) {
             return;
         }
         bool show = source.GetBool(parameter);
-        if (content.activeSelf != show) {
-            content.SetActive(show);
+        if (anyOf != null) {
+            bool any = false;
+            foreach (string name in anyOf) {
+                any |= source.GetBool(name);
+                if (!show) {
+                    source.SetBool(name, false);
+                }
+            }
+            show &= any;
         }
+        group.alpha = show ? 1f : 0f;
+        group.blocksRaycasts = show;
+        group.interactable = show;
     }
 }

@@ -44,9 +44,17 @@ public static partial class InitScene {
     static GameObject View(string name, params GV[] views) {
         GameObject root = Panel(name, hudCanvas.transform);
         Add<Animator>(root);
+        Add<AnimatedPanel>(root);
         UIGameView gameView = Add<UIGameView>(root);
         gameView.visibleInViews = new List<GV>(views);
         return root;
+    }
+
+    // Parts of a view shown while the view's animator holds the bool (the view's clips in Unity).
+    static void ShownWhile(GameObject view, string parameter, params Component[] parts) {
+        foreach (Component part in parts) {
+            Shown(view, view.GetComponent<Animator>(), part.gameObject, parameter);
+        }
     }
 
     static T AddAnimated<T>(GameObject go) where T : Component {
@@ -82,7 +90,8 @@ public static partial class InitScene {
         Button registerButton = Button(RegisterButtonName, form.transform, new Vector2(0f, -40f), new Vector2(240f, 60f), register.OnRegisterClicked);
         Label("label", registerButton.transform, Vector2.zero, LanguageController.GetText("start.register.button"));
 
-        GameObject issues = Panel("connection issues", view.transform);
+        // Shown from the start: the server may be found down before the Register view shows.
+        GameObject issues = Panel("connection issues", View("connection issues view", GV.Start, GV.Register).transform);
         Label("message", issues.transform, new Vector2(0f, 60f), LanguageController.GetText("start.connection_issues"), 500f);
         Button("retry button", issues.transform, new Vector2(0f, -40f), new Vector2(240f, 60f), register.OnRetryClicked);
         issues.SetActive(false);
@@ -111,24 +120,28 @@ public static partial class InitScene {
         Add<UIPlayerInfoLabel>(username.gameObject).infoType = GameViewData.PlayerInfo.Username;
         Text level = Label("castle level label", view.transform, new Vector2(-520f, 250f));
         Add<UIPlayerInfoLabel>(level.gameObject).infoType = GameViewData.PlayerInfo.CastleLevel;
+        ShownWhile(view, "tutorial_show_player_info", username, level);
 
         // Build button at the bottom right.
         ViewButton toBuild = Add<ViewButton>(Obj("build view button", view.transform));
         toBuild.view = GV.Build;
         Button build = Button(BuildButtonName, view.transform, new Vector2(560f, -300f), new Vector2(120f, 80f), toBuild.Open);
         Highlight(build, "build");
+        ShownWhile(view, "tutorial_show_build", build);
 
         // Attack button at the bottom left opens the target list.
         GameObject targets = BuildSelectTarget(view.transform);
         Button attack = Button("attack button", view.transform, new Vector2(-560f, -300f), new Vector2(120f, 80f), () => targets.SetActive(!targets.activeSelf));
         Highlight(attack, "attack");
+        ShownWhile(view, "tutorial_show_attack", attack);
 
         // Battle log button with its notification badge.
         UIBattleLogList battleLog = BuildBattleLogWindow();
         Button logButton = Button("battle log button", view.transform, new Vector2(-560f, 180f), new Vector2(100f, 60f), main.ShowBattleLog);
         Highlight(logButton, "battlelog");
+        ShownWhile(view, "tutorial_show_battlelog", logButton);
         Image badge = Picture("battle log notification", logButton.transform, new Vector2(40f, 25f), new Vector2(20f, 20f));
-        Add<UIBattleLogNotification>(badge.gameObject).image = badge;
+        Add<UIBattleLogNotification>(logButton.gameObject).image = badge;
         badge.gameObject.SetActive(false);
 
         // A debug panel with a button that trains a unit (DebugScripts); its close button removes the panel.
@@ -188,12 +201,13 @@ public static partial class InitScene {
         return window;
     }
 
-    // Switches a window's content with its animator's "showing" bool.
-    static void Shown(GameObject window, Animator animator, GameObject content) {
+    // Shows a window's content (or a view's part) while its animator's bool is set.
+    static AnimatedPanel Shown(GameObject window, Animator animator, GameObject content, string parameter = "showing") {
         AnimatedPanel panel = Add<AnimatedPanel>(window);
         panel.source = animator;
+        panel.parameter = parameter;
         panel.content = content;
-        content.SetActive(false);
+        return panel;
     }
 
     // ---- Build, Validate ----
@@ -206,7 +220,9 @@ public static partial class InitScene {
         // The room list: a tab for defences and one for army rooms, a button per room type.
         GameObject rooms = UI("rooms", view.transform, new Vector2(0f, -240f), new Vector2(1200f, 200f));
         build.roomsRoot = rooms;
-        Toggle roomsToggle = Toggle("rooms toggle", view.transform, new Vector2(-560f, -300f), new Vector2(100f, 80f), build.ToggleRooms);
+        ShownWhile(view, "show_rooms", rooms.transform);
+        // Shows the room list when it is hidden, else hides it.
+        Button roomsToggle = Button("rooms toggle", view.transform, new Vector2(-560f, -300f), new Vector2(100f, 80f), () => build.ToggleRooms(!build.animator.GetBool("show_rooms")));
         Highlight(roomsToggle, "rooms");
         Toggle defensive = Toggle("defensive rooms tab", rooms.transform, new Vector2(-520f, 70f), new Vector2(120f, 40f), build.TutorialPressDefensiveRooms);
         Highlight(defensive, "defensive_rooms");
@@ -232,6 +248,7 @@ public static partial class InitScene {
             highlight.material = (GameViewData.BuildMaterial)(int)type;
             highlight.highlight = Picture("selected", button.transform, new Vector2(0f, 35f), new Vector2(100f, 8f)).gameObject;
             Highlight(button, material);
+            ShownWhile(view, "tutorial_show_materials", button);
             m++;
         }
 
@@ -240,7 +257,8 @@ public static partial class InitScene {
 
         Button validate = Button("validate button", view.transform, new Vector2(560f, -300f), new Vector2(120f, 80f), build.Validate);
         Highlight(validate, "validate");
-        Button("exit build button", view.transform, new Vector2(560f, 300f), new Vector2(80f, 60f), build.ExitGameView);
+        ShownWhile(view, "tutorial_show_validate", validate);
+        ShownWhile(view, "tutorial_show_back", Button("exit build button", view.transform, new Vector2(560f, 300f), new Vector2(80f, 60f), build.ExitGameView));
 
         // A defence's range while it is selected.
         UIDefenseRange range = Add<UIDefenseRange>(Obj("defense range", null));
@@ -292,6 +310,9 @@ public static partial class InitScene {
 
         UIAttack attack = Add<UIAttack>(view);
         GameObject ammoBar = UI("ammo buttons", view.transform, new Vector2(0f, -300f), new Vector2(800f, 100f));
+        GridLayoutGroup ammoGrid = Add<GridLayoutGroup>(ammoBar);
+        ammoGrid.cellSize = new Vector2(90f, 90f);
+        ammoGrid.spacing = new Vector2(10f, 0f);
         attack.ammoButtonPrefab = Prefabs.ammoButton;
         attack.ammoButtonParent = ammoBar.transform;
         attack.retreatButton = Button("retreat button", view.transform, new Vector2(560f, 300f), new Vector2(100f, 60f), attack.Retreat).gameObject;
@@ -312,6 +333,8 @@ public static partial class InitScene {
     static void BuildAttackResults(Transform parent) {
         GameObject window = UI("attack results", windowCanvas.transform, Vector2.zero, new Vector2(600f, 400f));
         UIAttackResults results = AddAnimated<UIAttackResults>(window);
+        // While the results show, taps stop here, not on the launchers' area.
+        Add<Image>(UI("blocker", window.transform, Vector2.zero, new Vector2(Screen.width, Screen.height))).color = new Color(1f, 1f, 1f, 0f);
         results.resultLabel = Label("result", window.transform, new Vector2(0f, 150f), "", 400f);
         results.descriptionLabel = Label("description", window.transform, new Vector2(0f, 110f), "", 400f);
         results.victoryLootDialog = UI("victory loot", window.transform, Vector2.zero, new Vector2(400f, 120f));
@@ -323,9 +346,10 @@ public static partial class InitScene {
         results.lostLootDialog.SetActive(false);
         results.victoryNoLootDialog.SetActive(false);
         Button("continue button", window.transform, new Vector2(0f, -150f), new Vector2(200f, 60f), results.TutorialContinue);
-        // Shown while the Attack view is (its own animator holds victory / defeat).
+        // Shown in the Attack view once the battle ended (its own animator holds victory / defeat).
         UIGameView gameView = Add<UIGameView>(window);
         gameView.visibleInViews = new List<GV> { GV.Attack };
+        Shown(window, results.animator, window).anyOf = new[] { "victory", "defeat" };
     }
 
     // ---- server errors ----

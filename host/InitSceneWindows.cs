@@ -41,16 +41,18 @@ public static partial class InitScene {
 
         inspect.speedUpBuildingRoot = Button("speed up building button", c, new Vector2(0f, -220f), new Vector2(160f, 50f), inspect.SpeedUpBuilding).gameObject;
         inspect.speedUpBuildingCost = Label("cost", inspect.speedUpBuildingRoot.transform, Vector2.zero);
-        inspect.speedUpTrainingRoot = Button("speed up training button", c, new Vector2(0f, -160f), new Vector2(160f, 50f), inspect.SpeedUpTraining).gameObject;
-        inspect.speedUpTrainingCost = Label("cost", inspect.speedUpTrainingRoot.transform, Vector2.zero);
+        // A training room's queue, shown with its speed-up while it trains.
+        inspect.speedUpTrainingRoot = UI("training", c, new Vector2(0f, -130f), new Vector2(600f, 110f));
+        GameObject queue = UI("queue", inspect.speedUpTrainingRoot.transform, new Vector2(0f, 30f), new Vector2(600f, 60f));
+        inspect.queueUnits = QueueUnits(queue.transform, "queued", 5, true);
+        Button speedUpTraining = Button("speed up training button", inspect.speedUpTrainingRoot.transform, new Vector2(0f, -30f), new Vector2(160f, 50f), inspect.SpeedUpTraining);
+        inspect.speedUpTrainingCost = Label("cost", speedUpTraining.transform, Vector2.zero);
         inspect.trainButton = Button("train button", c, new Vector2(200f, -220f), new Vector2(160f, 50f), inspect.Train);
         Highlight(inspect.trainButton, "train");
 
         inspect.housingRoot = UI("housing", c, new Vector2(0f, -40f), new Vector2(600f, 80f));
         inspect.housingCapacity = Label("capacity", inspect.housingRoot.transform, new Vector2(-250f, 0f));
         inspect.housingUnits = QueueUnits(inspect.housingRoot.transform, "housed", 5, false);
-        GameObject queue = UI("queue", c, new Vector2(0f, -100f), new Vector2(600f, 60f));
-        inspect.queueUnits = QueueUnits(queue.transform, "queued", 5, true);
 
         Button("close button", c, new Vector2(320f, 220f), new Vector2(50f, 50f), inspect.Hide);
         Shown(window, animator, c.gameObject);
@@ -67,6 +69,7 @@ public static partial class InitScene {
                 Add<Image>(slot);
                 Add<Button>(slot).onClick.AddListener(unit.DeQueue);
             }
+            slot.SetActive(false);
             units.Add(unit);
         }
         return units;

@@ -112,6 +112,8 @@ public static class Prefabs {
         BuildingPiece room = Add<BuildingPiece>(go);
         room.type = type;
         room.buildModeCollider = box;
+        room.damagedSoundKey = "room.damaged";
+        room.crashSoundKey = "room.crash";
         Add<SnappingMovableObject>(go);
         Add<Burnable>(go);
 
@@ -207,6 +209,11 @@ public static class Prefabs {
         piece.type = type;
         piece.pieceCollider = box;
         piece.placer = placer;
+        // Wood and stone have sounds (src/Resources/AudioConfigurations.xml).
+        if (type == ConstructionPiece.PieceType.WOOD || type == ConstructionPiece.PieceType.STONE) {
+            piece.damagedSoundKey = type.ToString().ToLower() + ".damaged";
+            piece.crashSoundKey = type.ToString().ToLower() + ".crash";
+        }
         placer.piece = piece;
         if (type == ConstructionPiece.PieceType.WOOD) {
             Add<Burnable>(go);
@@ -301,6 +308,9 @@ public static class Prefabs {
             flyer.damageRadius = 2f;
             flyer.attackDelay = 0.3f;
             flyer.projectile = Add<ParticleSystem>(Obj("breath", model.transform));
+            string sounds = type == AerialLauncher.AmmoType.DRAGON ? "dragon" : "troop";
+            flyer.attackSoundKey = sounds + ".attack";
+            flyer.hitSoundKey = sounds + ".hit";
         }
         DragonController dragon = soldier as DragonController;
         if (dragon != null) {

@@ -65,7 +65,7 @@ public class UIAttack : GameViewBehaviour, IAttackHandler, INoAmmoSelectedHandle
                 continue;
             }
             UIAmmoButton button = Instantiate(ammoButtonPrefab);
-            button.transform.SetParent(ammoButtonParent != null ? ammoButtonParent : transform);
+            button.transform.SetParent(ammoButtonParent != null ? ammoButtonParent : transform, false);
             button.gameObject.SetActive(true);
             foreach (Graphic graphic in button.GetComponentsInChildren<Graphic>(true)) {
                 graphic.enabled = true;

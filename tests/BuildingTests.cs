@@ -15,9 +15,9 @@ public class BuildingTests {
     static GameFixture Start() {
         var game = GameFixture.ReturningPlayer();
         player = game.player;
-        Click(InitScene.BuildButtonName);
+        GameFixture.Tap(GameObject.Find(InitScene.BuildButtonName).transform);
         GameFixture.WaitForView(GV.Build);
-        GameObject.Find("rooms toggle").GetComponent<Toggle>().isOn = true;
+        GameFixture.Tap(GameObject.Find("rooms toggle").transform);
         return game;
     }
 

@@ -101,6 +101,17 @@ public sealed class GameFixture : IDisposable {
             "expected view " + view + ", still in " + GameViewBehaviour.currentGameView);
     }
 
+    // A player's tap where the element shows on the screen, on the frame after what the test did: a press and a
+    // release through the event system.
+    public static void Tap(Component element) {
+        Engine.Step();
+        Input.mousePosition = InitScene.uiCamera.WorldToScreenPoint(element.transform.position);
+        Input.SimulateMouseButton(0, true);
+        Engine.Step();
+        Input.SimulateMouseButton(0, false);
+        Engine.Step();
+    }
+
     public static T Find<T>() where T : UnityEngine.Object {
         T found = UnityEngine.Object.FindObjectOfType<T>();
         Assert.True(found != null, "no " + typeof(T).Name + " in the scene");

@@ -63,7 +63,7 @@ public class TrainingTests {
 
             int crystals = StaticGameUtility.GetResource(ResourceManager.ResourceType.CRYSTAL);
             int cost = ResourceManager.GetCrystalCostForTime(trainer.GetTimeLeft());
-            inspect.speedUpTrainingRoot.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            GameFixture.Tap(GameObject.Find("speed up training button").transform);
             Assert.Equal(2, housing.housedTroops.Count);
             Assert.Empty(trainer.trainingQueue);
             Assert.Equal(crystals - cost, StaticGameUtility.GetResource(ResourceManager.ResourceType.CRYSTAL));
