@@ -221,7 +221,10 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 			{
 				StaticGameUtility.username = response.username;
 				RequestGameView(GameViewController.GameView.Main, GameViewController.GameViewChangeSource.System);
-				BroadcastToAllGameObjectsWithInterface<ICompleteTutorialObjectiveHandler>((x, y) => x.OnTutorialObjectiveCompleted());
+				if (TutorialManager.tutorialState == TutorialManager.TutorialState.SelectUsername)
+				{
+					BroadcastToAllGameObjectsWithInterface<ICompleteTutorialObjectiveHandler>((x, y) => x.OnTutorialObjectiveCompleted());
+				}
 			}
 		}
 	}

@@ -15,7 +15,7 @@ public class UIRegister : GameViewBehaviour, IGameLoginHandler, IUIGameViewHandl
 	
 	public void OnGameViewShown()
 	{
-		
+		registerButton.interactable = true;
 	}
 	
 	public void OnGameViewHidden()
@@ -36,8 +36,8 @@ public class UIRegister : GameViewBehaviour, IGameLoginHandler, IUIGameViewHandl
 	
 	public void OnRegisterClicked()
 	{
-		// Disabled so one tap sends one username. It is re-enabled only when the failure dialog is
-		// closed.
+		// Disabled so one tap sends one username. It is re-enabled when the failure dialog is
+		// closed or the view shows again.
 		registerButton.interactable = false;
 		
 		BroadcastToAllGameObjectsWithInterface<IGameRegisterHandler>(

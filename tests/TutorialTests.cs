@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -19,6 +20,40 @@ public class TutorialTests {
     [Fact]
     public void TestTutorialPassesThroughTheHost() {
         RunIntegrationTest("TestTutorial");
+    }
+
+    // Jobs 2, 4, 5 in one session: the name chosen at start leaves the first line in place, and the Register
+    // view shown again at SelectUsername sends the new name with its button.
+    [Fact]
+    public void NameAtStartKeepsFirstLineAndSelectUsernameEndsAtDone() {
+        using (GameFixture game = new GameFixture()) {
+            GameFixture.WaitForView(GameViewController.GameView.Register);
+            UIRegister register = GameFixture.Find<UIRegister>();
+            TutorialDialogController dialog = GameFixture.Find<TutorialDialogController>();
+            void Shows(string key) => Assert.True(GameFixture.RunUntil(() => dialog.speechBubbleButton.gameObject.activeInHierarchy
+                && dialog.dialogText.text == LanguageController.GetText(key), 10f), key + ": " + dialog.dialogText.text);
+            void Send(string name) {
+                register.register.GetComponentInChildren<InputField>().text = name;
+                register.registerButton.OnPointerClick(null);
+            }
+            Send("Tester");
+            GameFixture.WaitForView(GameViewController.GameView.Main);
+            Shows("tutorial.welcome.1");
+            dialog.speechBubbleButton.onClick.Invoke();
+            Shows("tutorial.welcome.2");
+            // The phases between are skipped: from TrainWhelps, Welcome's last tap leads on to SelectUsername.
+            TutorialManager.tutorialState = State.TrainWhelps;
+            dialog.speechBubbleButton.onClick.Invoke();
+            GameFixture.WaitForView(GameViewController.GameView.Register);
+            Shows("tutorial.selectusername.1");
+            Send("Lord");
+            Shows("tutorial.youredone.1");
+            Assert.Equal(GameViewController.GameView.Main, GameViewBehaviour.currentGameView);
+            dialog.speechBubbleButton.onClick.Invoke();
+            GameServer.Server.Player player = game.server.Players.Single();
+            Assert.True(GameFixture.RunUntil(() => player.tutorialProgress == "Done", 5f), "server: " + player.tutorialProgress);
+            Assert.Equal("Lord", player.username);
+        }
     }
 
     // Offline, TutorialManager.Init reads the saved state from PlayerPrefs.
