@@ -243,7 +243,7 @@ public class TroopTrainer : BuildingFeature
 
         // Subtracts the time already spent on the head unit, e.g. queue total 60 s, started 15 s
         // ago, gives 45.
-        trainingTimeForEntireQueue -= Mathf.RoundToInt((float)Helper.GetDebuggedTimestamp() - (float)trainingStarted);
+        trainingTimeForEntireQueue -= Mathf.RoundToInt((float)(Helper.GetDebuggedTimestamp() - trainingStarted));
     }
 
     void Update()
@@ -369,15 +369,19 @@ public class TroopTrainer : BuildingFeature
     public void InstantCompleteQueue()
     {
         Logger.Log("train_troop_instantly_completed");
-        foreach (AerialLauncher.AmmoType type in trainingQueue)
+        foreach (AerialLauncher.AmmoType type in trainingQueue.ToList())
         {
-            // Every queued unit is housed without checking HasRoom.
+            // A unit without room in housing stays queued, as in Update.
+            if (!TroopHousing.HasRoom(type))
+            {
+                continue;
+            }
             TroopHousing.House(type);
+            trainingQueue.Remove(type);
             Logger.Log("train_troop_completed", new Dictionary<string, object> {
                 {"type", type}
             });
         }
-        trainingQueue.Clear();
         trainingTimeForCurrent = 0;
         trainingTimeForEntireQueue = 0;
         trainingStarted = double.PositiveInfinity;

@@ -235,9 +235,8 @@ public class UIRoomInspectWindow : GameViewBehaviour, IInspectRoomHandler, IEnte
 				housingUnits[i].gameObject.SetActive(false);
 			}
 
-			// Used capacity is read from troopTrainer, so a room with TroopHousing is expected to
-			// carry a TroopTrainer as well.
-			housingCapacity.text = "" + troopTrainer.GetUsedCapacity() + "/" + troopHousing.capacity;
+			// A room with a TroopTrainer counts its queue as well; a plain housing counts its troops.
+			housingCapacity.text = "" + (troopTrainer != null ? troopTrainer.GetUsedCapacity() : troopHousing.GetHousedCount()) + "/" + troopHousing.capacity;
 		}
 
 		if (troopTrainer != null) {

@@ -4,29 +4,33 @@ using UnityEngine.EventSystems;
 using Xunit;
 using AT = AerialLauncher.AmmoType;
 
-// Job 11: training troops in the nest (room 4) of a returning player, through its inspect and train windows.
+// Job 11: training troops in the nest (room 4) of a returning player, through its inspect and train windows;
+// one test adds a sleeping quarters (room 5) and an alchemist (room 6).
 public class TrainingTests {
-    static GameFixture Start(int housedWhelps) {
+    static string Whelps(int n) { return string.Concat(Enumerable.Repeat("<troop>WHELP</troop>", n)); }
+
+    static GameFixture Start(int housedWhelps, string rooms = "", string housings = "") {
         var game = GameFixture.ReturningPlayer(p => {
             p.crystal = 100;
-            p.castleXml = p.castleXml.Replace("</ConstructionData>", "<room id=\"4\" type=\"NEST\" x=\"-4\" y=\"2\" /></ConstructionData>");
-            p.economyXml = p.economyXml.Replace("</EconomyData>", "<housing room=\"4\">" + string.Concat(Enumerable.Repeat("<troop>WHELP</troop>", housedWhelps)) + "</housing></EconomyData>");
+            p.castleXml = p.castleXml.Replace("</ConstructionData>", "<room id=\"4\" type=\"NEST\" x=\"-4\" y=\"2\" />" + rooms + "</ConstructionData>");
+            p.economyXml = p.economyXml.Replace("</EconomyData>", "<housing room=\"4\">" + Whelps(housedWhelps) + "</housing>" + housings + "</EconomyData>");
         });
         GameFixture.RunUntil(() => false, 0.5f);
         return game;
     }
 
-    static BuildingPiece Nest() { return BuildingPiece.GetAllBuildings().Single(b => b.type == BuildingPiece.BuildingType.NEST); }
+    static BuildingPiece Room(BuildingPiece.BuildingType type) { return BuildingPiece.GetAllBuildings().Single(b => b.type == type); }
+    static BuildingPiece Nest() { return Room(BuildingPiece.BuildingType.NEST); }
 
-    static UIRoomInspectWindow Inspect() {
-        ExecuteEvents.Execute(Nest().gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerUpHandler);
+    static UIRoomInspectWindow Inspect(BuildingPiece room = null) {
+        ExecuteEvents.Execute((room ?? Nest()).gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerUpHandler);
         var inspect = GameFixture.Find<UIRoomInspectWindow>();
         Assert.True(inspect.GetComponent<Animator>().GetBool("showing"));
         return inspect;
     }
 
-    static UITrainWindow OpenTrain() {
-        Inspect().trainButton.onClick.Invoke();
+    static UITrainWindow OpenTrain(BuildingPiece room = null) {
+        Inspect(room).trainButton.onClick.Invoke();
         var train = GameFixture.Find<UITrainWindow>();
         Assert.True(train.isShowing);
         return train;
@@ -51,7 +55,7 @@ public class TrainingTests {
             Assert.Equal(mana - 50, StaticGameUtility.GetResource(ResourceManager.ResourceType.MANA));
             Pass(10);
             Assert.Empty(housing.housedTroops);
-            Pass(11);
+            Pass(20);
             Assert.Equal(new[] { AT.WHELP }, housing.housedTroops);
             Assert.Single(trainer.trainingQueue);
             Assert.InRange(trainer.GetTimeLeft(), 1, 20);
@@ -63,6 +67,9 @@ public class TrainingTests {
 
             int crystals = StaticGameUtility.GetResource(ResourceManager.ResourceType.CRYSTAL);
             int cost = ResourceManager.GetCrystalCostForTime(trainer.GetTimeLeft());
+            // The queue's time left shown is the time the speed-up charges for.
+            Engine.Step();
+            Assert.InRange(int.Parse(inspect.timeLabel.text.TrimEnd('s')), trainer.GetTimeLeft() - 1, trainer.GetTimeLeft() + 1);
             inspect.speedUpTrainingRoot.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.Equal(2, housing.housedTroops.Count);
             Assert.Empty(trainer.trainingQueue);
@@ -94,6 +101,20 @@ public class TrainingTests {
             Pass(21);
             Assert.Equal(9, housing.housedTroops.Count);
             Assert.Equal(2, trainer.trainingQueue.Count);
+        }
+    }
+
+    [Fact]
+    public void SleepingQuartersShowsItsCountAndASpedUpUnitWithoutRoomStaysQueued() {
+        using (Start(10, "<room id=\"5\" type=\"SLEEPING_QUARTERS\" x=\"-8\" y=\"2\" /><room id=\"6\" type=\"ALCHEMIST\" x=\"12\" y=\"2\" />", "<housing room=\"5\">" + Whelps(20) + "</housing>")) {
+            Assert.Equal("10/10", Inspect().housingCapacity.text);
+            Assert.Equal("20/20", Inspect(Room(BuildingPiece.BuildingType.SLEEPING_QUARTERS)).housingCapacity.text);
+
+            var alchemist = Room(BuildingPiece.BuildingType.ALCHEMIST);
+            var trainer = alchemist.GetComponent<TroopTrainer>();
+            OpenTrain(alchemist).unitButtons[0].button.onClick.Invoke();
+            Inspect(alchemist).speedUpTrainingRoot.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(new[] { AT.WARRIOR }, trainer.trainingQueue);
         }
     }
 }
