@@ -308,9 +308,9 @@ public static class Prefabs {
             flyer.damageRadius = 2f;
             flyer.attackDelay = 0.3f;
             flyer.projectile = Add<ParticleSystem>(Obj("breath", model.transform));
-            string sounds = type == AerialLauncher.AmmoType.DRAGON ? "dragon" : "troop";
-            flyer.attackSoundKey = sounds + ".attack";
-            flyer.hitSoundKey = sounds + ".hit";
+            // The flyers are all dragons (whelps included).
+            flyer.attackSoundKey = "dragon.attack";
+            flyer.hitSoundKey = "dragon.hit";
         }
         DragonController dragon = soldier as DragonController;
         if (dragon != null) {

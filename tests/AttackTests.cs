@@ -27,14 +27,22 @@ public class AttackTests {
     static GameObject Area => GameObject.Find("launcher drop area");
 
     static AttackManager Attack(string button) {
-        if (GameObject.Find(button) == null) Click("attack button");
+        if (GameObject.Find(button) == null) Tap(Btn("attack button"));
         Click(button);
         WaitForView(GV.Attack);
         RunUntil(() => Object.FindObjectOfType<AttackManager>()?.startTime > 0, 5);
         return Find<AttackManager>();
     }
 
-    static void Select(AT type) => Find<UIAttack>().GetAmmoButtons().First(b => b.ammoType == type).GetComponent<Button>().onClick.Invoke();
+    // A tap where the ammo's button shows selects that ammo.
+    static void Select(AT type) {
+        UIAmmoButton button = Find<UIAttack>().GetAmmoButtons().First(b => b.ammoType == type);
+        Tap(button);
+        Assert.True(button.animator.GetBool("selected"), type + " not selected");
+    }
+
+    static float ResultsAlpha => Results.GetComponent<CanvasGroup>().alpha;
+    static string Sound => Find<WorldSoundPlayer>().audioSource.lastPlayedClip?.name;
 
     // A 60° flick whose drag length gives the speed that lands on the target.
     static void Throw(Vector3 target) {
@@ -52,6 +60,7 @@ public class AttackTests {
     public void PveLevelWonWithStonesPaysLootAndRecordsStars() {
         using (var game = Start(Enumerable.Repeat(AT.AMMO_STONE, 30).ToArray())) {
             Attack("level button 0");
+            Assert.Equal(0, ResultsAlpha);
             Assert.False(Btn("level button 1").interactable);
             Select(AT.AMMO_STONE);
             for (int i = 0; i < 30 && Rooms.Count > 0; i++) {
@@ -60,6 +69,11 @@ public class AttackTests {
             }
             Assert.True(RunUntil(() => Results.victoryLootDialog.activeSelf, 5));
             Assert.Equal("400/200/1400", Results.coinCount.text + "/" + Results.manaCount.text + "/" + Gold);
+            // The results window shows over the launchers' area and takes its taps.
+            Engine.Step();
+            var hits = new System.Collections.Generic.List<RaycastResult>();
+            EventSystem.current.RaycastAll(new PointerEventData(null) { position = new Vector2(640, 360) }, hits);
+            Assert.True(ResultsAlpha == 1 && hits[0].gameObject.transform.IsChildOf(Results.transform));
             Assert.True(RunUntil(() => game.server.GetPlayer(ClientConfig.uid).pveLevels.Any(l => l.levelId == "pve_1" && l.stars == 3 && l.lootedGold == 400)));
             Click("return button");
             WaitForView(GV.Main);
@@ -67,6 +81,7 @@ public class AttackTests {
             Assert.True(Btn("level button 1").interactable);
             Attack("level button 0");
             Assert.Equal(0, StaticGameUtility.targetCastle.gold);
+            Assert.Equal(0, ResultsAlpha);
         }
     }
 
@@ -84,6 +99,7 @@ public class AttackTests {
             var stars = Find<UIAttack>().stars;
             Hit(BT.GOLD_GENERATOR, Room(BT.GOLD_GENERATOR).forceToEndure / 4);
             Assert.Equal(50, m.raidedGold, 2); // 400 gold over two gold rooms, a quarter of one
+            Assert.Equal("room_hit", Sound);
             Hit(BT.THRONE_ROOM, 10000);
             Assert.True(RunUntil(() => stars[0].activeSelf, 2) && !stars[1].activeSelf);
             Hit(BT.GOLD_GENERATOR, 10000);
@@ -121,7 +137,7 @@ public class AttackTests {
 
     [Fact]
     public void StoneHitsRoomDefenceShootsDroppedWarriorWhoHitsRoom() {
-        using (Start(AT.AMMO_STONE, AT.WARRIOR)) {
+        using (Start(AT.AMMO_STONE, AT.WARRIOR, AT.WHELP)) {
             Attack("level button 0");
             BuildingPiece throne = Room(BT.THRONE_ROOM), harpoon = Room(BT.HARPOON_DEF);
             Select(AT.AMMO_STONE);
@@ -131,6 +147,9 @@ public class AttackTests {
             var e = new PointerEventData(null) { position = Camera.main.WorldToScreenPoint(harpoon.transform.position - new Vector3(6, 0)) };
             ExecuteEvents.Execute(Area, e, ExecuteEvents.pointerClickHandler);
             Assert.True(RunUntil(() => Object.FindObjectOfType<SoldierBaseController>()?.forceTaken > 0 && harpoon.forceTaken > 0, 10));
+            Select(AT.WHELP);
+            ExecuteEvents.Execute(Area, e, ExecuteEvents.pointerClickHandler);
+            Assert.True(RunUntil(() => Sound == "dragon_breath", 10));
         }
     }
 }

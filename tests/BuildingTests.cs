@@ -65,8 +65,11 @@ public class BuildingTests {
             Assert.True(room.placedToAFloor);
             Assert.Equal(750, Gold);
             Assert.InRange(room.GetTimeLeft(), 19, 20);
+            // The list hid when the room was placed: one tap on the toggle shows it again.
+            GameFixture.Tap(GameObject.Find("rooms toggle").transform);
+            Assert.True(GameFixture.Find<UIBuild>().animator.GetBool("show_rooms"));
 
-            Click("validate button");
+            GameFixture.Tap(GameObject.Find("validate button").transform);
             GameFixture.WaitForView(GV.Main);
             Assert.True(GameFixture.RunUntil(() => player.castleXml.Contains("HARPOON_DEF") && player.gold == 750, 30));
             Assert.Contains("HARPOON_DEF", File.ReadAllText(Path.Combine(Application.persistentDataPath, "castle.xml")));

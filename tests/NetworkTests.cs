@@ -41,10 +41,16 @@ public class NetworkTests {
             GameFixture.WaitForView(GV.Main);
             Assert.Equal("Tester", StaticGameUtility.username);
             Assert.True(StaticGameUtility.newBattleLog);
+            GameObject badge = GameFixture.Find<UIBattleLogNotification>().image.gameObject;
+            Assert.True(GameFixture.RunUntil(() => badge.activeSelf, 1));
 
             GameFixture.Find<UIMain>().ShowBattleLog();
             Engine.Step();
-            UIBattleLogRow[] rows = GameFixture.Find<UIBattleLogList>().list.GetComponentsInChildren<UIBattleLogRow>();
+            RectTransform list = GameFixture.Find<UIBattleLogList>().list;
+            // Two rows of 60 with a spacing of 4.
+            Assert.Equal(124, list.rect.height, 1);
+            Assert.False(badge.activeSelf);
+            UIBattleLogRow[] rows = list.GetComponentsInChildren<UIBattleLogRow>();
             Assert.Equal(new[] { "Raider", "Old" }, rows.Select(r => r.attacker.text));
             Assert.Equal(new[] { true, false }, rows.Select(r => r.newMarker.activeSelf));
             Assert.Equal(new[] { "Defeat", "Victory" }, rows.Select(r => r.outcome.text));
@@ -105,14 +111,18 @@ public class NetworkTests {
     }
 
     [Fact]
-    public void ServerDownShowsConnectionIssuesAndRetryReloadsInit() {
-        using (new GameFixture(server: new GameServer.Server(0))) {
+    public void ServerDownShowsConnectionIssuesAndRetryRegistersOnceItIsUp() {
+        GameServer.Server server = new GameServer.Server(0);
+        server.Start();
+        server.Stop();
+        using (new GameFixture(server: server)) {
             UIRegister register = GameFixture.Find<UIRegister>();
             Assert.True(GameFixture.RunUntil(() => register.connectionIssues.activeSelf, 5));
             Assert.False(register.register.activeSelf);
-            register.connectionIssues.GetComponentInChildren<Button>().onClick.Invoke();
-            Engine.Step();
-            Assert.NotSame(register, GameFixture.Find<UIRegister>());
+            server.Start();
+            GameFixture.Tap(register.connectionIssues.GetComponentInChildren<Button>());
+            GameFixture.WaitForView(GV.Register);
+            Assert.Single(server.Players);
         }
     }
 }

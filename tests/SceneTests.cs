@@ -34,6 +34,21 @@ public class SceneTests {
             Engine.RunFor(3f);
             Assert.InRange(cam.transform.position.x - home.x, -0.5f, 0.5f);
 
+            // A press, a drag to the right and a release pan the view to the left; a scroll back zooms out.
+            Input.mousePosition = new Vector3(600f, 300f);
+            Input.SimulateMouseButton(0, true);
+            Engine.Step();
+            Input.mousePosition = new Vector3(700f, 300f);
+            Engine.Step();
+            Input.SimulateMouseButton(0, false);
+            Engine.Step();
+            // 100 pixels of the 720 the view's height of 32 spans.
+            Assert.InRange(cam.transform.position.x - home.x, -4.5f, -4.4f);
+            float size = cam.orthographicSize;
+            Input.SimulateScroll(new Vector2(0f, -1f));
+            Engine.RunFor(3f);
+            Assert.InRange(cam.orthographicSize - size, 1.9f, 2.1f);
+
             string shot = Application.dataPath + "/skrenari.png";
             File.Delete(shot);
             Input.SimulateKeyDown(KeyCode.S);

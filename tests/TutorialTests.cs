@@ -66,6 +66,11 @@ public class TutorialTests {
 
     [Fact]
     public void SavedSelectWoodResumesAtGoToBuildAgainAndYoureDoneEndsAtDone() {
+        using (StartWithSaved(State.GoldGeneratorIntroduction)) {
+            // Main's attack button is hidden until ReturnToMain.
+            Engine.Step();
+            Assert.Equal(0, GameObject.Find("attack button").GetComponent<CanvasGroup>().alpha);
+        }
         using (StartWithSaved(State.SelectWood)) {
             Assert.True(GameFixture.RunUntil(() => TutorialManager.tutorialState == State.GoToBuildAgain, 5f),
                 "resumed at " + TutorialManager.tutorialState);

@@ -28,6 +28,10 @@ public class ViewTests {
             Assert.Equal(GV.Build, GameViewBehaviour.currentGameView);
             Assert.True(build.animator.GetBool("showing"));
             Assert.False(main.animator.GetBool("showing"));
+            // From the frame a view hides, it neither shows nor takes taps.
+            Engine.Step();
+            CanvasGroup hidden = main.GetComponent<CanvasGroup>(), shown = build.GetComponent<CanvasGroup>();
+            Assert.True(hidden.alpha == 0 && !hidden.blocksRaycasts && shown.alpha == 1 && shown.blocksRaycasts);
             // BuildGUIView's Start runs on entering its view; the view is logged.
             Assert.Equal(ConstructionPiece.PieceType.WOOD, ConstructionSingleton.GetSingleton().selectedPieceType);
             Assert.Contains(UnityEngine.Analytics.Analytics.sentEvents.Skip(analytics),
