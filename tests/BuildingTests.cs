@@ -66,8 +66,10 @@ public class BuildingTests {
             Assert.Equal(750, Gold);
             Assert.InRange(room.GetTimeLeft(), 19, 20);
             // The list hid when the room was placed: one tap on the toggle shows it again.
+            UIBuild build = GameFixture.Find<UIBuild>();
+            Assert.Equal(0, build.roomsRoot.GetComponent<CanvasGroup>().alpha);
             GameFixture.Tap(GameObject.Find("rooms toggle").transform);
-            Assert.True(GameFixture.Find<UIBuild>().animator.GetBool("show_rooms"));
+            Assert.True(build.animator.GetBool("show_rooms") && build.roomsRoot.GetComponent<CanvasGroup>().alpha == 1);
 
             GameFixture.Tap(GameObject.Find("validate button").transform);
             GameFixture.WaitForView(GV.Main);
