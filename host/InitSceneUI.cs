@@ -316,7 +316,6 @@ public static partial class InitScene {
         attack.ammoButtonPrefab = Prefabs.ammoButton;
         attack.ammoButtonParent = ammoBar.transform;
         attack.retreatButton = Button("retreat button", view.transform, new Vector2(560f, 300f), new Vector2(100f, 60f), attack.Retreat).gameObject;
-        attack.returnButton = Button("return button", view.transform, new Vector2(560f, -300f), new Vector2(120f, 80f), attack.Return).gameObject;
         attack.opponentLabel = Label("opponent", view.transform, new Vector2(0f, 320f), "", 300f);
         attack.timeLabel = Label("time left", view.transform, new Vector2(0f, 290f));
         attack.noAmmoHint = Label("no ammo hint", view.transform, new Vector2(0f, -200f), LanguageController.GetText("attack.no_ammo"), 400f).gameObject;
@@ -327,10 +326,10 @@ public static partial class InitScene {
         }
         attack.hud = new List<GameObject> { ammoBar, attack.retreatButton, attack.timeLabel.gameObject, attack.opponentLabel.gameObject };
 
-        BuildAttackResults(view.transform);
+        BuildAttackResults(attack);
     }
 
-    static void BuildAttackResults(Transform parent) {
+    static void BuildAttackResults(UIAttack attack) {
         GameObject window = UI("attack results", windowCanvas.transform, Vector2.zero, new Vector2(600f, 400f));
         UIAttackResults results = AddAnimated<UIAttackResults>(window);
         // While the results show, taps stop here, not on the launchers' area.
@@ -346,6 +345,8 @@ public static partial class InitScene {
         results.lostLootDialog.SetActive(false);
         results.victoryNoLootDialog.SetActive(false);
         Button("continue button", window.transform, new Vector2(0f, -150f), new Vector2(200f, 60f), results.TutorialContinue);
+        // Above the blocker: the way home once the battle ended.
+        attack.returnButton = Button("return button", window.transform, new Vector2(560f, -300f), new Vector2(120f, 80f), attack.Return).gameObject;
         // Shown in the Attack view once the battle ended (its own animator holds victory / defeat).
         UIGameView gameView = Add<UIGameView>(window);
         gameView.visibleInViews = new List<GV> { GV.Attack };

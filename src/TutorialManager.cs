@@ -137,6 +137,11 @@ public class TutorialManager : GameViewBehaviour, IViewTransitionHandler, ICompl
 	// Begin next state
 	private void StartState() {
 
+		// A tutorial resumed after its walls and nest were validated goes on from the nest's training.
+		if (tutorialState == TutorialState.GoToBuildAgain && BuildingPiece.GetAllBuildings().Exists(x => x.type == BuildingPiece.BuildingType.NEST)) {
+			tutorialState = TutorialState.GoToTrain;
+		}
+
 		// Save tutorial state to server. Save some redundant progress all along the way.
 		if (tutorialState == TutorialState.Done || tutorialState == TutorialState.SelectAmmo || tutorialState == TutorialState.GoToBuildAgain) {
 			NetworkManager.GetSingleton().SaveTutorialProgress(tutorialState);

@@ -237,7 +237,7 @@ IUIGameViewHandler {
         // These >= checks depend on TutorialState values being declared in tutorial order.
         animator.SetBool("tutorial_show_back", newState >= TutorialManager.TutorialState.GoToTrain);
         animator.SetBool("tutorial_show_materials", newState == TutorialManager.TutorialState.SelectWood || newState == TutorialManager.TutorialState.BuildFirstWalls || newState == TutorialManager.TutorialState.Done);
-        animator.SetBool("tutorial_show_validate", newState >= TutorialManager.TutorialState.BuildFirstWalls && newState != TutorialManager.TutorialState.BuildNest);
+        animator.SetBool("tutorial_show_validate", (newState == TutorialManager.TutorialState.FirstValidate || newState >= TutorialManager.TutorialState.BuildFirstWalls) && newState != TutorialManager.TutorialState.BuildNest);
 
     }
 

@@ -44,18 +44,6 @@ public class AttackTests {
     static float ResultsAlpha => Results.GetComponent<CanvasGroup>().alpha;
     static string Sound => Find<WorldSoundPlayer>().audioSource.lastPlayedClip?.name;
 
-    // A 60° flick whose drag length gives the speed that lands on the target.
-    static void Throw(Vector3 target) {
-        var l = Object.FindObjectsOfType<AerialLauncher>().First(x => x.controlStyle == 0);
-        Vector3 d = target - l.launchPosition.position;
-        float v = Mathf.Sqrt(9.81f * d.x * d.x / (d.x * 0.866f - d.y * 0.5f));
-        var e = new PointerEventData(null);
-        ExecuteEvents.Execute(Area, e, ExecuteEvents.beginDragHandler);
-        e.position -= new Vector2(0.5f, 0.866f) * v / l.startSpeed / l.maxForce / 10 * Screen.width;
-        ExecuteEvents.Execute(Area, e, ExecuteEvents.dragHandler);
-        ExecuteEvents.Execute(Area, e, ExecuteEvents.endDragHandler);
-    }
-
     [Fact]
     public void PveLevelWonWithStonesPaysLootAndRecordsStars() {
         using (var game = Start(Enumerable.Repeat(AT.AMMO_STONE, 30).ToArray())) {
@@ -75,7 +63,7 @@ public class AttackTests {
             EventSystem.current.RaycastAll(new PointerEventData(null) { position = new Vector2(640, 360) }, hits);
             Assert.True(ResultsAlpha == 1 && hits[0].gameObject.transform.IsChildOf(Results.transform));
             Assert.True(RunUntil(() => game.server.GetPlayer(ClientConfig.uid).pveLevels.Any(l => l.levelId == "pve_1" && l.stars == 3 && l.lootedGold == 400)));
-            Click("return button");
+            Tap(Btn("return button"));
             WaitForView(GV.Main);
             Assert.True(Btn("level button 0").GetComponent<UILevelButton>().stars[2].activeSelf);
             Assert.True(Btn("level button 1").interactable);
@@ -94,7 +82,7 @@ public class AttackTests {
             bool ended = RunUntil(() => Results.lostLootDialog.activeSelf, 2);
             Helper.debugJumpedTime = 0;
             Assert.True(ended && Gold == 1000 && PVEProgressionHelper.GetLevelProgressionInfo("pve_1") == null);
-            Click("return button");
+            Tap(Btn("return button"));
             m = Attack("level button 0");
             var stars = Find<UIAttack>().stars;
             Hit(BT.GOLD_GENERATOR, Room(BT.GOLD_GENERATOR).forceToEndure / 4);
@@ -127,7 +115,7 @@ public class AttackTests {
             m.Retreat();
             Engine.RunFor(1);
             Assert.True(Assert.Single(rival.attacks).outcome == gameConfig.GameConfigs.Outcome.RETREAT && Gold == 1000);
-            Click("return button");
+            Tap(Btn("return button"));
             Attack("random opponent button");
             foreach (var r in Rooms) Hit(r.type, 10000);
             Assert.True(RunUntil(() => rival.attacks.Count == 2, 5));

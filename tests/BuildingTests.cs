@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static GameFixture;
 using BT = BuildingPiece.BuildingType;
 using EC = ConstructionManager.BuildingErrorCodes;
 using GV = GameViewController.GameView;
@@ -23,27 +24,7 @@ public class BuildingTests {
 
     static void Click(string name) { GameObject.Find(name).GetComponent<Button>().onClick.Invoke(); }
     static int Gold { get { return StaticGameUtility.GetResource(ResourceManager.ResourceType.GOLD); } }
-    static Vector2 At(float x, float y) { return Camera.main.WorldToScreenPoint(new Vector3(x, y, 0)); }
     static void Step(float s = 0.05f) { GameFixture.RunUntil(() => false, s); }
-
-    static void Drag(GameObject target, params Vector2[] points) {
-        var e = new PointerEventData(EventSystem.current) { position = points[0] };
-        ExecuteEvents.Execute(target, e, ExecuteEvents.beginDragHandler);
-        foreach (var p in points.Skip(1)) {
-            e.position = Input.mousePosition = p;
-            ExecuteEvents.Execute(target, e, ExecuteEvents.dragHandler);
-            Step();
-        }
-        ExecuteEvents.Execute(target, e, ExecuteEvents.endDragHandler);
-        Step();
-    }
-
-    static BuildingPiece DragRoom(BT type, float x, float y) {
-        var button = GameObject.Find(type.ToString().ToLower() + " room button");
-        Vector2 from = InitScene.uiCamera.WorldToScreenPoint(button.transform.position);
-        Drag(button, from, from + new Vector2(0, 150), from + new Vector2(0, 160), At(x, y));
-        return BuildingPiece.GetAllBuildings().SingleOrDefault(b => b.type == type && !b.isBuilt);
-    }
 
     static ConstructionPiece DrawFloor() {
         Drag(GameObject.Find("wall draw area"), At(-16, 4), At(-8, 4));

@@ -2,9 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 // The engine, the game's statics and the server stand-in are one per process: tests run one at a time.
@@ -104,12 +106,50 @@ public sealed class GameFixture : IDisposable {
     // A player's tap where the element shows on the screen, on the frame after what the test did: a press and a
     // release through the event system.
     public static void Tap(Component element) {
+        TapAt(InitScene.uiCamera.WorldToScreenPoint(element.transform.position));
+    }
+
+    public static void TapAt(Vector2 screen) {
         Engine.Step();
-        Input.mousePosition = InitScene.uiCamera.WorldToScreenPoint(element.transform.position);
+        Input.mousePosition = screen;
         Input.SimulateMouseButton(0, true);
         Engine.Step();
         Input.SimulateMouseButton(0, false);
         Engine.Step();
+    }
+
+    public static Vector2 At(float x, float y) { return Camera.main.WorldToScreenPoint(new Vector3(x, y, 0)); }
+
+    public static void Drag(GameObject target, params Vector2[] points) {
+        var e = new PointerEventData(EventSystem.current) { position = points[0] };
+        ExecuteEvents.Execute(target, e, ExecuteEvents.beginDragHandler);
+        foreach (var p in points.Skip(1)) {
+            e.position = Input.mousePosition = p;
+            ExecuteEvents.Execute(target, e, ExecuteEvents.dragHandler);
+            RunUntil(() => false, 0.05f);
+        }
+        ExecuteEvents.Execute(target, e, ExecuteEvents.endDragHandler);
+        RunUntil(() => false, 0.05f);
+    }
+
+    public static BuildingPiece DragRoom(BuildingPiece.BuildingType type, float x, float y) {
+        var button = GameObject.Find(type.ToString().ToLower() + " room button");
+        Vector2 from = InitScene.uiCamera.WorldToScreenPoint(button.transform.position);
+        Drag(button, from, from + new Vector2(0, 150), from + new Vector2(0, 160), At(x, y));
+        return BuildingPiece.GetAllBuildings().SingleOrDefault(b => b.type == type && !b.isBuilt);
+    }
+
+    // A 60° flick whose drag length gives the speed that lands on the target.
+    public static void Throw(Vector3 target) {
+        var l = UnityEngine.Object.FindObjectsOfType<AerialLauncher>().First(x => x.controlStyle == 0);
+        Vector3 d = target - l.launchPosition.position;
+        float v = Mathf.Sqrt(9.81f * d.x * d.x / (d.x * 0.866f - d.y * 0.5f));
+        var e = new PointerEventData(null);
+        GameObject area = GameObject.Find("launcher drop area");
+        ExecuteEvents.Execute(area, e, ExecuteEvents.beginDragHandler);
+        e.position -= new Vector2(0.5f, 0.866f) * v / l.startSpeed / l.maxForce / 10 * Screen.width;
+        ExecuteEvents.Execute(area, e, ExecuteEvents.dragHandler);
+        ExecuteEvents.Execute(area, e, ExecuteEvents.endDragHandler);
     }
 
     public static T Find<T>() where T : UnityEngine.Object {
