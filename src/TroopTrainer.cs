@@ -242,8 +242,8 @@ public class TroopTrainer : BuildingFeature
         }
 
         // Subtracts the time already spent on the head unit, e.g. queue total 60 s, started 15 s
-        // ago, gives 45.
-        trainingTimeForEntireQueue -= Mathf.RoundToInt((float)(Helper.GetDebuggedTimestamp() - trainingStarted));
+        // ago, gives 45; a stopped clock (infinity) subtracts nothing.
+        trainingTimeForEntireQueue -= trainingStarted == double.PositiveInfinity ? 0 : Mathf.RoundToInt((float)(Helper.GetDebuggedTimestamp() - trainingStarted));
     }
 
     void Update()
@@ -347,12 +347,13 @@ public class TroopTrainer : BuildingFeature
             timeLeft = trainingStarted + trainingTimeForCurrent - Helper.GetDebuggedTimestamp();
         }
 
-        // The item in progress doesn't count towards the total
+        // The item in progress doesn't count towards the total, nor does a unit without room in
+        // housing, which InstantCompleteQueue leaves queued
         bool isFirstTraining = trainingTimeForCurrent > 0;
 
         foreach (AerialLauncher.AmmoType type in trainingQueue)
         {
-            if (isFirstTraining) 
+            if (isFirstTraining || !TroopHousing.HasRoom(type)) 
             {
                 isFirstTraining = false;
                 continue;

@@ -266,7 +266,7 @@ public class UIRoomInspectWindow : GameViewBehaviour, IInspectRoomHandler, IEnte
 			// earlier in this method.
 			if (troopArray.Length > 0) {
 				speedUpTrainingRoot.SetActive(true);
-				speedUpTrainingCost.text = "" + ResourceManager.GetCrystalCostForTime(troopTrainer.trainingTimeForEntireQueue);
+				speedUpTrainingCost.text = "" + ResourceManager.GetCrystalCostForTime(troopTrainer.GetTimeLeft());
 			}
 		}
 
@@ -327,7 +327,7 @@ public class UIRoomInspectWindow : GameViewBehaviour, IInspectRoomHandler, IEnte
 					int timeRemaining = Mathf.RoundToInt(troopTrainer.trainingTimeForEntireQueue);
 					timeLabel.text = FormatTime(timeRemaining, false);
 					speedUpTrainingCost.text = ResourceManager.GetCrystalCostForTime(
-						troopTrainer.trainingTimeForEntireQueue).ToString();
+						troopTrainer.GetTimeLeft()).ToString();
 				}
 			} else {
 				// Once nothing is in progress, both speed-up offers are removed.

@@ -120,4 +120,20 @@ public class TrainingTests {
             Assert.DoesNotContain(Inspect(Room(BuildingPiece.BuildingType.SLEEPING_QUARTERS)).queueUnits, u => u.gameObject.activeInHierarchy);
         }
     }
+
+    [Fact]
+    public void SpeedUpWithEveryHousingFullShowsAndTakesNoCrystalForAUnitLeftQueued() {
+        using (Start(10, "<room id=\"6\" type=\"ALCHEMIST\" x=\"12\" y=\"2\" />")) {
+            var alchemist = Room(BuildingPiece.BuildingType.ALCHEMIST);
+            OpenTrain(alchemist).unitButtons[0].button.onClick.Invoke();
+            var inspect = Inspect(alchemist);
+            int crystals = StaticGameUtility.GetResource(ResourceManager.ResourceType.CRYSTAL);
+            for (int i = 0; i < 2; i++) {
+                Assert.Equal("0", inspect.speedUpTrainingCost.text);
+                GameFixture.Tap(GameObject.Find("speed up training button").transform);
+            }
+            Assert.Equal(crystals, StaticGameUtility.GetResource(ResourceManager.ResourceType.CRYSTAL));
+            Assert.Equal(new[] { AT.WARRIOR }, alchemist.GetComponent<TroopTrainer>().trainingQueue);
+        }
+    }
 }
