@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class AnimatedPanel : MonoBehaviour {
     public Animator source;
-    public string parameter = "showing";
+    public string parameter = "showing"; // null: no parameter, anyOf alone decides
     public GameObject content;
     // When set, the content shows only while one of these bools is set too; the clip goes back to its
     // start (these bools cleared) when the parameter is cleared.
@@ -38,7 +38,7 @@ public class AnimatedPanel : MonoBehaviour {
         if (group == null || source == null) {
             return;
         }
-        bool show = source.GetBool(parameter);
+        bool show = parameter == null || source.GetBool(parameter);
         if (anyOf != null) {
             bool any = false;
             foreach (string name in anyOf) {

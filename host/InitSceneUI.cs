@@ -202,7 +202,7 @@ public static partial class InitScene {
     }
 
     // Shows a window's content (or a view's part) while its animator's bool is set.
-    static AnimatedPanel Shown(GameObject window, Animator animator, GameObject content, string parameter = "showing") {
+    internal static AnimatedPanel Shown(GameObject window, Animator animator, GameObject content, string parameter = "showing") {
         AnimatedPanel panel = Add<AnimatedPanel>(window);
         panel.source = animator;
         panel.parameter = parameter;

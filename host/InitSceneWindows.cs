@@ -28,8 +28,9 @@ public static partial class InitScene {
         inspect.roomDescription = Label("room description", c, new Vector2(0f, 150f), "", 600f);
         inspect.sprite = Picture("room picture", c, new Vector2(-250f, 100f), new Vector2(100f, 100f));
         inspect.buildingBar = Picture("building bar", c, new Vector2(0f, 100f), new Vector2(300f, 20f));
-        inspect.buildingLabel = Label("building label", c, new Vector2(0f, 75f));
-        inspect.timeLabel = Label("time label", c, new Vector2(150f, 75f));
+        inspect.buildingLabel = Label("building label", inspect.buildingBar.transform, new Vector2(0f, -25f));
+        inspect.timeLabel = Label("time label", inspect.buildingBar.transform, new Vector2(150f, -25f));
+        Shown(window, animator, inspect.buildingBar.gameObject, "show_bar"); // the bar and its labels
         inspect.problemLabel = Label("problem label", c, new Vector2(0f, 45f), "", 600f);
 
         inspect.upgradeRoot = UI("upgrade", c, new Vector2(-200f, -180f), new Vector2(250f, 100f));

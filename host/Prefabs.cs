@@ -341,6 +341,7 @@ public static class Prefabs {
         UIRoomHud hud = Add<UIRoomHud>(go);
         Transform t = go.transform;
         hud.buildingBar = Picture("building bar", t, new Vector2(0f, 20f), new Vector2(100f, 12f));
+        InitScene.Shown(go, null, hud.buildingBar.gameObject, null).anyOf = new[] { "building", "injured" };
         hud.buildingLabel = Label("building label", t, new Vector2(0f, 38f), "", 120f);
         hud.timeLabel = Label("time label", t, new Vector2(0f, 2f), "", 120f);
         hud.goldLabel = Picture("gold", t, new Vector2(-30f, -20f), new Vector2(20f, 20f));

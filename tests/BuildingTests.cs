@@ -94,6 +94,17 @@ public class BuildingTests {
     }
 
     [Fact]
+    public void InspectWindowsBarShowsForABuildingRoomThenHidesForABuiltOne() {
+        using (GameFixture.ReturningPlayer(p => p.castleXml = p.castleXml.Replace("</C", "<room id=\"4\" type=\"HARPOON_DEF\" x=\"-4\" y=\"2\" buildingStarted=\"" + (long)Helper.GetTimestamp() + "\" /></C"))) {
+            var bar = GameFixture.Find<UIRoomInspectWindow>().buildingBar.GetComponent<CanvasGroup>();
+            Tap(BuildingPiece.GetAllBuildings().Single(b => !b.isBuilt));
+            Assert.Equal(1, bar.alpha);
+            Tap(BuildingPiece.GetAllBuildings().First(b => b.isBuilt));
+            Assert.Equal(0, bar.alpha);
+        }
+    }
+
+    [Fact]
     public void CountLevelAndBuilderLimitsRefuseARoom() {
         using (Start()) {
             Assert.Equal(EC.LimitReached, InitScene.construction.CanIBuild(BT.THRONE_ROOM));
