@@ -10,6 +10,10 @@ public class HarpoonDef : ShootingDefense
     /// </summary>
     public override void FireAtTarget(ITargetHandler target)
     {
+        if (target == null || target.GetGameObject() == null)
+        {
+            return;
+        }
         GameObject newAmmo = Instantiate(ammo) as GameObject;
         FireBall fireBall = newAmmo.GetComponent<FireBall>();
         fireBall.damage = damage;

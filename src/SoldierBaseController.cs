@@ -146,10 +146,14 @@ public class SoldierBaseController : GameViewBehaviour, ITargetHandler {
     }
 
     /// <summary>
-    /// The defender to attack now: the current one when it is in attack range, else the closest
+    /// The defender to attack now: none while the current one is destroyed (the mover drops it and
+    /// looks for the next), the current one when it is in attack range, else the closest
     /// preferred (or, without preferences, any) defender in attack range.
     /// </summary>
     public ITargetHandler GetAttackTarget() {
+        if (ei != null && ei.GetGameObject() == null) {
+            return null;
+        }
         if (ei != null && ei.IsTargetable() && ei.GetGameObject() != null && InAttackRange(ei)) {
             return ei;
         }

@@ -140,4 +140,36 @@ public class AttackTests {
             Assert.True(RunUntil(() => Sound == "dragon_breath", 10));
         }
     }
+
+    // A harpoon whose troop is destroyed while the shot waits fires nothing; a flier whose room falls goes on to the one beside it.
+    [Fact]
+    public void HarpoonSkipsDestroyedTroopAndFlierGoesOnToNextRoom() {
+        var errors = new System.IO.StringWriter();
+        var stderr = System.Console.Error;
+        System.Console.SetError(errors);
+        try {
+            using (Start(AT.WARRIOR, AT.WHELP)) {
+                Attack("level button 0");
+                BuildingPiece gold = Room(BT.GOLD_GENERATOR), throne = Room(BT.THRONE_ROOM);
+                HarpoonDef harpoon = Room(BT.HARPOON_DEF).GetComponent<HarpoonDef>();
+                Select(AT.WARRIOR);
+                var e = new PointerEventData(null) { position = Camera.main.WorldToScreenPoint(harpoon.transform.position - new Vector3(6, 0)) };
+                ExecuteEvents.Execute(Area, e, ExecuteEvents.pointerClickHandler);
+                Assert.True(RunUntil(() => harpoon.modelAnimator.GetBool("fire"), 10));
+                Object.DestroyImmediate(Object.FindObjectOfType<SoldierBaseController>().gameObject);
+                Engine.Step();
+                Assert.Null(Object.FindObjectOfType<FireBall>());
+                Hit(BT.HARPOON_DEF, 10000);
+                gold.HitDamage(gold.forceToEndure - 1, true);
+                Select(AT.WHELP);
+                e.position = Camera.main.WorldToScreenPoint(gold.transform.position + new Vector3(1.5f, 8));
+                ExecuteEvents.Execute(Area, e, ExecuteEvents.pointerClickHandler);
+                Assert.True(RunUntil(() => gold == null, 20));
+                Assert.True(RunUntil(() => throne.forceTaken > 0, 20));
+            }
+        } finally {
+            System.Console.SetError(stderr);
+        }
+        Assert.Equal("", errors.ToString());
+    }
 }
