@@ -154,7 +154,7 @@ public class SoldierBaseController : GameViewBehaviour, ITargetHandler {
         if (ei != null && ei.GetGameObject() == null) {
             return null;
         }
-        if (ei != null && ei.IsTargetable() && ei.GetGameObject() != null && InAttackRange(ei)) {
+        if (ei != null && ei.IsTargetable() && InAttackRange(ei)) {
             return ei;
         }
         // Rooms are measured to their edge, so look a little wider than the range itself.
