@@ -309,8 +309,14 @@ void GetStringCounter() {
             performedDrag.x / Screen.width,
             performedDrag.y / Screen.height / scale,
             0); 
-        // DoSpawn spends stock first. If it fails, the guides stay visible and the "charging"
-        // animation is not reset.
+        // The guides and the "charging" animation end with the drag, also when nothing is launched.
+        foreach (var item in guides) {
+            item.gameObject.SetActive(false);
+        }
+        if (characterAnimator!=null){
+            characterAnimator.SetBool("charging", false);
+        }
+        // DoSpawn spends stock first.
         var launched = DoSpawn();
         if (launched == null) {
             return;
@@ -318,6 +324,7 @@ void GetStringCounter() {
             var projScript = launched.GetComponent<Projectile>();
             if (projScript == null)
             {
+                Destroy(launched);
                 return;
             }
             // Mass is read from the level-1 configuration for the projectile's own type,
@@ -342,9 +349,6 @@ void GetStringCounter() {
         var force = dragDirection * Mathf.Clamp(performedDrag.magnitude * maxForce * 10f, minForce, maxForce) * startSpeed;
         launched.transform.GetComponent<Rigidbody2D>().velocity = force;
         AttackTutorial.GetSingleton().AmmoLaunched();
-        foreach (var item in guides) {
-            item.gameObject.SetActive(false);
-        }
         dragTransform.position = launchPosition.position;
         if (selected!=null){
             if (selected.type == AerialLauncher.AmmoType.AMMO_FIRE_BALL) {
@@ -359,6 +363,8 @@ void GetStringCounter() {
                     );
             }
         }
+        // The stack is updated before CheckAmmoAfterLaunch can clear the selection.
+        UpdateAmmoStack();
         CheckAmmoAfterLaunch();
         // The shot counter keeps going across the launches. The FireAtCastle objective is reported
         // on the 1st and 3rd shot.
@@ -374,10 +380,6 @@ void GetStringCounter() {
                 );
             }
         }
-        if (characterAnimator!=null){
-            characterAnimator.SetBool("charging", false);
-        }
-        UpdateAmmoStack();
     }
 
     public void Tap(BaseEventData eventData) {

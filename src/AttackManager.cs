@@ -127,14 +127,14 @@ public class AttackManager : GameViewBehaviour, IRoomDamagedHandler  {
 			EndAttack (GameConfigs.Outcome.VICTORY, starCount);
 		}
 
-		if (GetTimeLeft () <= 0 && !tutorialFirstAttack) {
+		if (!attackEnded && GetTimeLeft () <= 0 && !tutorialFirstAttack) {
 			LogResult ("battle_out_of_time");
 			EndAttack (GameConfigs.Outcome.OUT_OF_TIME, starCount);
 		}
 
 		// Forces count as depleted only after a 5 second grace period, so hits still in flight can
 		// land and earn stars first.
-		if (forcesDepletedAt != null && forcesDepletedAt.Value + 5 < Helper.GetDebuggedTimestamp ()) {
+		if (!attackEnded && forcesDepletedAt != null && forcesDepletedAt.Value + 5 < Helper.GetDebuggedTimestamp ()) {
 			LogResult ("battle_forces_depleted");
 			EndAttack (GameConfigs.Outcome.FORCES_DEPLETED, starCount);
 		} else if (!GameEditorSettings.IS_EDITOR && forcesDepletedAt == null && AttackInventory.GetSingleton ().IsDepleted () && numAttackingPieces == 0 && !tutorialFirstAttack) {

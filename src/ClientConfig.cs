@@ -45,13 +45,14 @@ public static class ClientConfig {
 		string path = Application.persistentDataPath;
 		Debug.Log("Loading clientConfig from " + path);
 		if (File.Exists(path + fileName)) {
-			Stream stream = File.OpenRead(path + fileName);
-			XmlSerializer serializer = new XmlSerializer(typeof(Configs));
-			Configs _c = new Configs();
-			if(stream.Length > 0) _c = serializer.Deserialize(stream) as Configs;
-			stream.Close();
-			Debug.Log("clientConfig loaded");
-			return _c;
+			using (Stream stream = File.OpenRead(path + fileName)) {
+				XmlSerializer serializer = new XmlSerializer(typeof(Configs));
+				Configs _c = new Configs();
+				if(stream.Length > 0) _c = serializer.Deserialize(stream) as Configs;
+				stream.Close();
+				Debug.Log("clientConfig loaded");
+				return _c;
+			}
 		} 
 		return null;
 	}

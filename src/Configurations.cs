@@ -376,9 +376,8 @@ public class Configurations {
                     if(!trainingConfigurations.ContainsKey(currentType)){
                         trainingConfigurations[currentType] = new List<TrainingConfiguration>();
                     }
-                    // Unlike the other tag strings there is no empty check, so an empty
-                    // allowedUnits reaches Enum.Parse and throws.
-                    foreach(string type in trainingConfig.allowedUnits.Split(',')){
+                    // Empty names are skipped, so an empty allowedUnits allows no unit.
+                    foreach(string type in trainingConfig.allowedUnits.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries)){
                         AerialLauncher.AmmoType? ammoType = (AerialLauncher.AmmoType?) Enum.Parse(typeof(AerialLauncher.AmmoType), type);
                         if(ammoType != null){
                             trainingConfig.allowedUnitsArray.Add(ammoType.Value);

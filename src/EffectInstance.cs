@@ -15,8 +15,8 @@ public class EffectInstance : GameViewBehaviour
 		
 		animator.SetTrigger("spawn");
 		
-		// The instance returns to the pool 5 seconds after each spawn.
-		DelayThenDo(5, () => inUse = false);
+		// The instance returns to the pool effectLength seconds after each spawn.
+		DelayThenDo(effectLength, () => inUse = false);
 	}
 	
 	public virtual void StartParticleSystem(string particleSystemName)

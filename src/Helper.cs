@@ -118,8 +118,8 @@ public static class Helper  {
 
 	public static double LongMillisecondsToDoubleSeconds(long longTimestamp)
 	{
-		// Integer division drops the fractional second, e.g. 1500 ms becomes 1 s.
-		var t = longTimestamp / 1000;
+		// The fractional second is kept, e.g. 1500 ms becomes 1.5 s.
+		var t = longTimestamp / 1000.0;
 		return t;
 	}
 

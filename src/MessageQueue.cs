@@ -89,9 +89,9 @@ public class MessageQueue : GameViewBehaviour {
 		if (www.error == null) {
 			Debug.Log ("WWW Ok! to " + www.url);
 			fsData data = new fsData ();
-			fsJsonParser.Parse (www.text, out data);
-			Dictionary<string, fsData> dict = data.AsDictionary;
-			bool isZentalor = dict ["is_zentalor"].AsBool;
+			bool parsed = fsJsonParser.Parse (www.text, out data).Succeeded && data.IsDictionary;
+			Dictionary<string, fsData> dict = parsed ? data.AsDictionary : new Dictionary<string, fsData> ();
+			bool isZentalor = dict.ContainsKey ("is_zentalor") && dict ["is_zentalor"].AsBool;
 			if (isZentalor) {
 				if (dict.ContainsKey("failed") && dict["failed"].AsBool) {
 					HandleServerError(dict["error"].AsString);

@@ -90,9 +90,9 @@ public class MockableInputHandler : StandaloneInputModule
         CopyFromTo(leftData, middleData);
         middleData.button = PointerEventData.InputButton.Middle;
 
-        // The button states still come from the real mouse buttons 0 to 2; only the position and
-        // raycast are mocked.
-        m_MouseState.SetButtonState(PointerEventData.InputButton.Left, StateForMouseButton(0), leftData);
+        // The left button is pressed on the first call and released on the next; the others still
+        // come from the real mouse buttons 1 and 2.
+        m_MouseState.SetButtonState(PointerEventData.InputButton.Left, m_clickUp ? PointerEventData.FramePressState.Pressed : PointerEventData.FramePressState.Released, leftData);
         m_MouseState.SetButtonState(PointerEventData.InputButton.Right, StateForMouseButton(1), rightData);
         m_MouseState.SetButtonState(PointerEventData.InputButton.Middle, StateForMouseButton(2), middleData);
         return m_MouseState;

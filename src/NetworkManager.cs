@@ -517,13 +517,16 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 	private T ValidateDtoToJson<T>(WWW www, bool reportError = true)
 	{
 		fsData _thefsData = new fsData();
-		fsJsonParser.Parse(www.text, out _thefsData);
+		fsResult r = fsJsonParser.Parse(www.text, out _thefsData);
 		
-		Dictionary<string, fsData> data = _thefsData.AsDictionary;
+		Dictionary<string, fsData> data = r.Succeeded && _thefsData.IsDictionary ? _thefsData.AsDictionary : new Dictionary<string, fsData>();
 
 		T dto = (T)Activator.CreateInstance(typeof(T));
-		fsData tau = data["content"];
-		fsResult r = _serializer.TryDeserialize(tau, ref dto);
+		fsData tau;
+		if (data.TryGetValue("content", out tau))
+			r = _serializer.TryDeserialize(tau, ref dto);
+		else if (r.Succeeded)
+			r = fsResult.Fail("The response has no content");
 		
 		if (r.Succeeded)
 		{

@@ -56,8 +56,8 @@ public static class PVEProgressionHelper
 	}
 
 	private static void SetLevelInfo(StaticGameUtility.CompletedPVELevel info, int stars, int lootedMana, int lootedGold) {
-		info.stars = stars;
-		// Stars are replaced, but loot accumulates over repeated completions.
+		info.stars = Mathf.Max (info.stars, stars);
+		// The best star count is kept, and loot accumulates over repeated completions.
 		info.lootedGold += lootedGold;
 		info.lootedMana += lootedMana;
 	}

@@ -24,10 +24,16 @@ public class PieceModelPlacer : MonoBehaviour
         public GameObject buildMode;
 
         /// <summary>
-        /// Stretched meshes are cached by part, material, level and length in hundredths, so pieces
-        /// of the same kind and length share one mesh.
+        /// Stretched meshes are cached by part, material, level, length in hundredths and child, so
+        /// pieces of the same kind and length share one mesh for each child.
         /// </summary>
         private static Dictionary<PiecePart, Dictionary<ConstructionPiece.PieceType, Dictionary<int, Dictionary<int, Mesh>>>> pieceScaledMeshes = new Dictionary<PiecePart, Dictionary<ConstructionPiece.PieceType, Dictionary<int, Dictionary<int, Mesh>>>>();
+
+        /// <summary>
+        /// Each stretched child's mesh and offset before its first stretch, so stretching it again
+        /// starts from them and not from the last stretch.
+        /// </summary>
+        private static Dictionary<MeshFilter, KeyValuePair<Mesh, float>> unstretched = new Dictionary<MeshFilter, KeyValuePair<Mesh, float>>();
 
         /// <summary>
         /// In build view only the build-mode model is shown when there is one; otherwise the mint
@@ -96,16 +102,21 @@ public class PieceModelPlacer : MonoBehaviour
 
         private void ScaleMeshFor(GameObject go, PiecePart partType, float length, float pieceLength, ConstructionPiece.PieceType type, int level)
         {
+            var child = 0;
             foreach (var meshData in go.GetComponentsInChildren<MeshFilter>())
             {
                 if (meshData == null)
                 {
                     return;
                 }
+                if (!unstretched.ContainsKey(meshData))
+                {
+                    unstretched[meshData] = new KeyValuePair<Mesh, float>(meshData.sharedMesh, meshData.gameObject.transform.localPosition.y);
+                }
 
                 // Lengths are cut to hundredths for the key, so 3.999 and 3.99 share a cached
-                // mesh.
-                var lengthKey = (int)(length * 100);
+                // mesh; the child's place in the part takes the last two digits.
+                var lengthKey = (int)(length * 100) * 100 + child++;
                 if (!pieceScaledMeshes.ContainsKey(partType))
                 {
                     pieceScaledMeshes[partType] = new Dictionary<ConstructionPiece.PieceType, Dictionary<int, Dictionary<int, Mesh>>>();
@@ -120,6 +131,7 @@ public class PieceModelPlacer : MonoBehaviour
                 }
                 if (!pieceScaledMeshes[partType][type][level].ContainsKey(lengthKey))
                 {
+                    meshData.sharedMesh = unstretched[meshData].Key;
                     var scaledMesh = meshData.mesh;
                     var newVertices = new List<Vector3>();
                     foreach (var vertex in scaledMesh.vertices)
@@ -138,7 +150,7 @@ public class PieceModelPlacer : MonoBehaviour
                 meshData.sharedMesh = pieceScaledMeshes[partType][type][level][lengthKey];
 
                 var pos = meshData.gameObject.transform.localPosition;
-                pos.y = pos.y * length / pieceLength;
+                pos.y = unstretched[meshData].Value * length / pieceLength;
                 meshData.gameObject.transform.localPosition = pos;
             }
         }
@@ -232,19 +244,19 @@ public class PieceModelPlacer : MonoBehaviour
         int pieceLength = 0;
 
         activePiece = null;
-        // Length bands: under 3 uses the 2 model, under 5 the 4, under 7 the 6; the last test also
+        // Length bands: up to 3 uses the 2 model, up to 5 the 4, up to 7 the 6; the last test also
         // takes anything above 0.4, so every longer length uses the 8 model.
-        if (Mathf.Abs(roundLength - 2) < 1)
+        if (Mathf.Abs(roundLength - 2) <= 1)
         {
             pieceLength = 2;
             activePiece = config.piece1;
         }
-        else if (Mathf.Abs(roundLength - 4) < 1)
+        else if (Mathf.Abs(roundLength - 4) <= 1)
         {
             pieceLength = 4;
             activePiece = config.piece2;
         }
-        else if (Mathf.Abs(roundLength - 6) < 1)
+        else if (Mathf.Abs(roundLength - 6) <= 1)
         {
             pieceLength = 6;
             activePiece = config.piece3;

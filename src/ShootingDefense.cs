@@ -238,14 +238,14 @@ public class ShootingDefense : BuildingFeature
     {
 		base.OnDestroy();
 
-		// The blast pushes every Pieces, Rooms or Soldier collider within 10 units, except the
-		// tower itself.
+		// The blast pushes every Pieces, Rooms or Soldier collider with a body within 10 units,
+		// except the tower itself.
 		var mask = 1 << LayerMask.NameToLayer("Pieces") | 1 << LayerMask.NameToLayer("Rooms") | 1 << LayerMask.NameToLayer("Soldier");
 		var aoeHits = Physics2D.OverlapCircleAll(transform.position, explosionRange, mask);
 
 		foreach ( var collider in aoeHits)
 		{
-			if ( collider.gameObject != this.gameObject)
+			if ( collider.gameObject != this.gameObject && collider.attachedRigidbody != null)
 			{
 				var rigidbody = collider.attachedRigidbody;
 				var direction = rigidbody.transform.position - transform.position;
@@ -264,12 +264,13 @@ public class ShootingDefense : BuildingFeature
     }
 
 	/// <summary>
-	/// Each call restarts the freeze window from now.
+	/// Each call restarts the freeze window from now, for the given number of seconds.
 	/// </summary>
 	public void Freeze(float time)
 	{
 		this.frozen = true;
 		frozenAt = Time.time;
+		freezeDuration = time;
 		Debug.Log ("HRRH!");
 	}
 }

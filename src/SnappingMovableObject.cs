@@ -171,9 +171,7 @@ public class SnappingMovableObject : MovableObject, IPiecePlacedHandler, IPreVal
     }
 
     public void OnEnterTutorialState(TutorialManager tutorialManager, TutorialManager.TutorialState newState) {
-        // Keep the buildings immovable while the tutorial is running.
-        if (newState != TutorialManager.TutorialState.Done) { 
-            this.movable = false;
-        }
+        // Keep the buildings immovable while the tutorial is running, and movable once it is done.
+        this.movable = newState == TutorialManager.TutorialState.Done;
     }
 }

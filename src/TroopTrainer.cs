@@ -116,6 +116,12 @@ public class TroopTrainer : BuildingFeature
 
             if (queueItem == type)
             {
+                if (i == 0)
+                {
+                    // The unit in training is gone, so the next one starts its own time.
+                    trainingTimeForCurrent = 0;
+                    trainingStarted = double.PositiveInfinity;
+                }
                 trainingQueue.RemoveAt(i);
                 SaveGameStateManager.GetSingleton().OnEconomyChanged();
                 UpdateTotalTimeRemaining();
@@ -261,6 +267,12 @@ public class TroopTrainer : BuildingFeature
                 // configuration is overwritten.
                 capacity = linkedTroopHousing.capacity;
             }
+        }
+
+        if (trainingQueue.Count == 0 && cantTrainNewUnits.Remove(this))
+        {
+            // An emptied queue no longer waits for room in housing.
+            troopHousingsFull = cantTrainNewUnits.Count > 0;
         }
 
         if (trainingQueue.Count == 0 ||

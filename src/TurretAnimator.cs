@@ -21,15 +21,15 @@ public class TurretAnimator : GameViewBehaviour
 
     void Update()
     {
-        var flatTarget = target - zPivot.position;
-        // Height is removed so zPivot only yaws.
-        flatTarget.y = 0;
-        
         if (zPivot != null)
         {
+            var flatTarget = target - zPivot.position;
+            // Height is removed so zPivot only yaws.
+            flatTarget.y = 0;
+
             var localTargetDirection = (flatTarget).normalized;
             var targetLookEulers = Quaternion.LookRotation(localTargetDirection).eulerAngles;
-            zRot = Mathf.MoveTowardsAngle(zRot, targetLookEulers.y, Time.deltaTime * 360f * (0.4f + Mathf.InverseLerp(0, 180, Mathf.Abs(targetLookEulers.x - zRot)) * 0.6f));
+            zRot = Mathf.MoveTowardsAngle(zRot, targetLookEulers.y, Time.deltaTime * 360f * (0.4f + Mathf.InverseLerp(0, 180, Mathf.Abs(targetLookEulers.y - zRot)) * 0.6f));
             
             zPivot.transform.eulerAngles = new Vector3(0, zRot, 0f);
         }
@@ -60,7 +60,7 @@ public class TurretAnimator : GameViewBehaviour
             {
                 // The idle glance picks a random point within 5 units, above the pivot and toward
                 // negative z, every 3 to 8 seconds.
-                target = zPivot.position + new Vector3(Random.Range(-5f, 5f), Random.Range(0f, 5f), Random.Range(-5f, 0f));
+                target = (zPivot != null ? zPivot.position : transform.position) + new Vector3(Random.Range(-5f, 5f), Random.Range(0f, 5f), Random.Range(-5f, 0f));
                 nextLookAroundAt = Time.time + Random.Range(3f, 8f);
             }
         }

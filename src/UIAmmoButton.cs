@@ -70,8 +70,8 @@ public class UIAmmoButton : GameViewBehaviour, ISelectAmmoHandler {
 
 		// Tutorial - these if statements could probably be part of their own little interface-based thing.
 		if (tutorialClickDone == false) {
-			tutorialClickDone = true;
 			if (TutorialManager.tutorialState == TutorialManager.TutorialState.SelectAmmo && ammoType == AerialLauncher.AmmoType.AMMO_STONE) {
+				tutorialClickDone = true;
 
 				// Complete objective
 				BroadcastToAllGameObjectsWithInterface<ICompleteTutorialObjectiveHandler> ((x, y) => {
@@ -79,6 +79,7 @@ public class UIAmmoButton : GameViewBehaviour, ISelectAmmoHandler {
 				});
 			}
 			else if (TutorialManager.tutorialState == TutorialManager.TutorialState.SelectWhelp && ammoType == TutorialManager.TutorialDragonType) {
+				tutorialClickDone = true;
 				// Complete objective
 				BroadcastToAllGameObjectsWithInterface<ICompleteTutorialObjectiveHandler> ((x, y) => {
 					x.OnTutorialObjectiveCompleted();

@@ -25,6 +25,9 @@ public class UIBattleLogList : GameViewBehaviour, IDisplayBattleLog {
 	/// Rows are rebuilt with the newest battle log entry first, and the log is marked as seen.
 	/// </summary>
 	void GenerateContent() {
+		foreach (Transform row in list) {
+			Destroy(row.gameObject);
+		}
 		list.DetachChildren();
 
 		StaticGameUtility.newBattleLog = false;

@@ -61,6 +61,7 @@ public class UIOutOfSync : GameViewBehaviour, IServerBlocksHandler, IGameViewCha
 			title.text = GetLocalizedText("errors.out_of_sync.title");
 			description.text = GetLocalizedText("errors.out_of_sync.description");
 			tapDestination = TapDestination.Reconnect;
+			tapTimer = 0;
 			timeRemaining.enabled = false;
 		}
 	}
@@ -74,6 +75,7 @@ public class UIOutOfSync : GameViewBehaviour, IServerBlocksHandler, IGameViewCha
 				title.text = GetLocalizedText("errors.client_too_old.title");
 				description.text = GetLocalizedText("errors.client_too_old.description");
 				tapDestination = TapDestination.Quit;
+				tapTimer = 0;
 				timeRemaining.enabled = false;
 				break;
 			case MessageQueue.ServerBlocksReason.PlayerUnderAttack:

@@ -131,8 +131,9 @@ public class UIRoomButton : GameViewBehaviour, IBeginDragHandler, IDragHandler, 
 			
 			Vector3 movePosition = Camera.main.ScreenToWorldPoint(eventData.position);
 			movePosition.z = 0;
+			nowDragging.transform.position = movePosition;
 			
-			foreach (MoveObserver mo in GetComponents<MoveObserver>()){
+			foreach (MoveObserver mo in nowDragging.GetComponents<MoveObserver>()){
 				mo.OnMoved();
 			}
 		}

@@ -232,7 +232,7 @@ public class UIRoomHud : GameViewBehaviour {
 					buildingLabel.text = string.Empty;
 				}
 				animator.SetBool("building", false);
-				animator.SetBool("full", true);
+				animator.SetBool("full", TroopTrainer.troopHousingsFull);
 				timeLabel.text = string.Empty;
 			} else {
 				animator.SetBool("building", false);

@@ -22,6 +22,10 @@ namespace FullSerializer {
             get { return Value().GetValue<string>(); }
         }
 
+        public bool IsDictionary {
+            get { return node is JsonObject; }
+        }
+
         public Dictionary<string, fsData> AsDictionary {
             get {
                 JsonObject obj = node as JsonObject;

@@ -9,7 +9,7 @@ namespace FullSerializer {
 
         internal static readonly fsResult Success = new fsResult(null);
 
-        internal static fsResult Fail(string message) {
+        public static fsResult Fail(string message) {
             return new fsResult(message ?? "failed");
         }
 
