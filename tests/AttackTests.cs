@@ -67,9 +67,15 @@ public class AttackTests {
             WaitForView(GV.Main);
             Assert.True(Btn("level button 0").GetComponent<UILevelButton>().stars[2].activeSelf);
             Assert.True(Btn("level button 1").interactable);
-            Attack("level button 0");
+            var m = Attack("level button 0");
             Assert.Equal(0, StaticGameUtility.targetCastle.gold);
             Assert.Equal(0, ResultsAlpha);
+            // A replay won with one star keeps the three earned before.
+            Hit(BT.THRONE_ROOM, 10000);
+            Assert.True(RunUntil(() => Find<UIAttack>().stars[0].activeSelf, 2));
+            Helper.debugJumpedTime = m.battleLastsSeconds;
+            Assert.True(RunUntil(() => StaticGameUtility.targetCastle == null, 2));
+            Assert.Equal(3, PVEProgressionHelper.GetStarsForLevel(0));
         }
     }
 
@@ -139,6 +145,42 @@ public class AttackTests {
             ExecuteEvents.Execute(Area, e, ExecuteEvents.pointerClickHandler);
             Assert.True(RunUntil(() => Sound == "dragon_breath", 10));
         }
+    }
+
+    // A frozen harpoon holds its fire for the time given; its turret aims with no yaw pivot; its blast skips a collider
+    // with no body.
+    [Fact]
+    public void FrozenHarpoonWaitsItsTimeTurretAimsWithoutYawPivotAndBlastSkipsBodilessCollider() {
+        var errors = new System.IO.StringWriter();
+        var stderr = System.Console.Error;
+        System.Console.SetError(errors);
+        try {
+            using (Start(AT.WARRIOR)) {
+                Attack("level button 0");
+                HarpoonDef harpoon = Room(BT.HARPOON_DEF).GetComponent<HarpoonDef>();
+                TurretAnimator turret = harpoon.GetComponentInChildren<TurretAnimator>();
+                turret.zPivot = null;
+                harpoon.Freeze(4);
+                Select(AT.WARRIOR);
+                var e = new PointerEventData(null) { position = Camera.main.WorldToScreenPoint(harpoon.transform.position - new Vector3(6, 0)) };
+                ExecuteEvents.Execute(Area, e, ExecuteEvents.pointerClickHandler);
+                Assert.False(RunUntil(() => harpoon.worldAimTarget.HasValue, 3.5f));
+                Assert.True(RunUntil(() => harpoon.worldAimTarget.HasValue, 2));
+                Engine.Step();
+                Vector3 aim = (harpoon.worldAimTarget.Value - turret.firingTransform.position).normalized;
+                Assert.True(Vector3.Dot(turret.firingTransform.forward, aim) > 0.99f);
+
+                var block = new GameObject("block");
+                block.layer = LayerMask.NameToLayer("Pieces");
+                block.AddComponent<BoxCollider2D>();
+                block.transform.position = harpoon.transform.position + new Vector3(3, 0);
+                Hit(BT.HARPOON_DEF, 10000);
+                Engine.Step();
+            }
+        } finally {
+            System.Console.SetError(stderr);
+        }
+        Assert.Equal("", errors.ToString());
     }
 
     // A harpoon whose troop is destroyed while the shot waits fires nothing; a flier whose room falls goes on to the one beside it.

@@ -143,6 +143,13 @@ public class TutorialTests {
                 GameServer.Server.Player player = game.server.Players.Single();
                 Assert.True(RunUntil(() => player.tutorialProgress == "Done", 5f), "server: " + player.tutorialProgress);
                 Assert.Equal("Lord", player.username);
+                // Rooms held still through the tutorial move again once it is done.
+                Tap(InitScene.BuildButtonName);
+                WaitForView(GameViewController.GameView.Build);
+                var nest = BuildingPiece.GetAllBuildings().First(b => b.type == BuildingPiece.BuildingType.NEST).GetComponent<MovableObject>();
+                ExecuteEvents.Execute(nest.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
+                Engine.RunFor(1f);
+                Assert.True(nest.selected);
             }
         }
     }
