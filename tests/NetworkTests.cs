@@ -56,6 +56,10 @@ public class NetworkTests {
             Assert.Equal(new[] { "Defeat", "Victory" }, rows.Select(r => r.outcome.text));
             Assert.Equal("120", rows[0].stolenGold.text);
             Assert.False(StaticGameUtility.newBattleLog);
+            // Opened again, the window's old rows go.
+            GameFixture.Find<UIMain>().ShowBattleLog();
+            Engine.Step();
+            Assert.Equal(2, Object.FindObjectsOfType<UIBattleLogRow>().Length);
         }
     }
 
@@ -86,22 +90,34 @@ public class NetworkTests {
             Tap();
             Assert.Equal(GV.ServerBlocks, GameViewBehaviour.currentGameView);
             game.server.Change(() => p.attackerUid = 0);
-            game.server.minAllowedVersion = 8;
             Engine.RunFor(180);
             Tap();
+            GameFixture.WaitForView(GV.Register);
+            // Too old while the under-attack countdown runs: the tap quits at once.
+            game.server.Change(() => p.attackerUid = 99);
+            SyncError.RestartGame();
             GameFixture.WaitForView(GV.ServerBlocks);
-            Assert.Equal(LanguageController.GetText("errors.client_too_old.title"), GameFixture.Find<UIOutOfSync>().title.text);
+            game.server.minAllowedVersion = 8;
+            NetworkManager.GetSingleton().SaveTutorialProgress(TutorialManager.TutorialState.SelectUsername);
+            Assert.True(GameFixture.RunUntil(() => GameFixture.Find<UIOutOfSync>().title.text == LanguageController.GetText("errors.client_too_old.title"), 5));
             Tap();
             Assert.True(Engine.quitRequested);
         }
     }
 
-    [Fact]
-    public void FailingRequestReachesSyncErrorAfter45Seconds() {
+    // A request that fails, or that is answered with JSON that is not the server's.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void FailingRequestReachesSyncErrorAfter45Seconds(bool serverDown) {
         using (GameFixture game = new GameFixture()) {
             GameFixture.WaitForView(GV.Register);
-            game.server.Stop();
-            NetworkManager.GetSingleton().SaveTutorialProgress(TutorialManager.TutorialState.SelectUsername);
+            if (serverDown) {
+                game.server.Stop();
+                NetworkManager.GetSingleton().SaveTutorialProgress(TutorialManager.TutorialState.SelectUsername);
+            } else {
+                MessageQueue.GetSingleton().AddItem(GameServer.Server.pinkertonPath, "application/json", "{}", null);
+            }
             Assert.False(GameFixture.RunUntil(() => GameViewBehaviour.currentGameView == GV.ServerSyncError, 5));
             Helper.debugJumpedTime = 46;
             GameFixture.WaitForView(GV.ServerSyncError, 1);

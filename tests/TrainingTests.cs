@@ -50,12 +50,14 @@ public class TrainingTests {
             int mana = StaticGameUtility.GetResource(ResourceManager.ResourceType.MANA);
             var whelp = OpenTrain().unitButtons[0];
             Assert.Equal(AT.WHELP, whelp.unitType);
-            whelp.button.onClick.Invoke();
-            whelp.button.onClick.Invoke();
-            Assert.Equal(mana - 50, StaticGameUtility.GetResource(ResourceManager.ResourceType.MANA));
+            for (int i = 0; i < 3; i++) whelp.button.onClick.Invoke();
+            Assert.Equal(mana - 75, StaticGameUtility.GetResource(ResourceManager.ResourceType.MANA));
             Pass(10);
+            // The unit in training dequeued, the next takes its own 20 s.
+            Inspect().queueUnits[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Pass(15);
             Assert.Empty(housing.housedTroops);
-            Pass(20);
+            Pass(10);
             Assert.Equal(new[] { AT.WHELP }, housing.housedTroops);
             Assert.Single(trainer.trainingQueue);
             Assert.InRange(trainer.GetTimeLeft(), 1, 20);
@@ -101,6 +103,14 @@ public class TrainingTests {
             Pass(21);
             Assert.Equal(9, housing.housedTroops.Count);
             Assert.Equal(2, trainer.trainingQueue.Count);
+
+            // A full trainer whose queue is emptied no longer counts as waiting.
+            housing.housedTroops.Add(AT.WHELP);
+            Pass(0);
+            Assert.True(TroopTrainer.troopHousingsFull);
+            for (int i = 0; i < 2; i++) Inspect().queueUnits[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Pass(0);
+            Assert.False(TroopTrainer.troopHousingsFull);
         }
     }
 
