@@ -125,4 +125,28 @@ public class BuildingTests {
             GameFixture.WaitForView(GV.Validate, 1);
         }
     }
+
+    // A stretched piece draws each child mesh of its model from that child's own mesh, however often it is set up.
+    [Fact]
+    public void StretchedPieceStretchesEachChildMeshOnce() {
+        using (GameFixture.ReturningPlayer()) {
+            GameObject mint = ConstructionSingleton.GetSingleton().GetPiecePrefab(ConstructionPiece.PieceType.WOOD).GetComponent<ConstructionPiece>().placer.levelConfigs[0].piece1.mintCondition;
+            for (int i = 1; i <= 2; i++) {
+                var part = new GameObject("part " + i);
+                part.transform.SetParent(mint.transform, false);
+                part.transform.localPosition = new Vector3(0, i, 0);
+                part.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { new Vector3(0, 0, i) } };
+            }
+            // As a castle being loaded places it, with the 2 model; then set up again, at its length and another.
+            ConstructionPiece piece = ConstructionSingleton.GetSingleton().PlacePiece(ConstructionPiece.PieceType.WOOD, 1, new Vector3(-16, 0), new Vector3(-16, 2.5f));
+            foreach (float length in new[] { 2.5f, 2.5f, 2.75f }) {
+                piece.pieceLength = length;
+                piece.Init();
+                float stretch = length / 2;
+                MeshFilter[] parts = piece.placer.GetActivePiece().GetComponentsInChildren<MeshFilter>();
+                Assert.Equal(new[] { stretch, 2 * stretch }, parts.Select(f => f.sharedMesh.vertices[0].z));
+                Assert.Equal(new[] { stretch, 2 * stretch }, parts.Select(f => f.transform.localPosition.y));
+            }
+        }
+    }
 }

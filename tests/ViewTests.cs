@@ -50,6 +50,12 @@ public class ViewTests {
             Engine.RunFor(3f);
             Assert.True(main.animator.GetBool("showing"));
             Assert.True(TextsOn(main));
+
+            // A test's mocked click presses the button under it with no mouse button down.
+            Transform button = GameObject.Find(InitScene.BuildButtonName).transform;
+            GameFixture.Find<MockableInputHandler>().MockClickOn(InitScene.uiCamera.WorldToScreenPoint(button.position));
+            GameFixture.RunUntil(() => false, 0.1f);
+            Assert.Equal(GV.Build, GameViewBehaviour.currentGameView);
         }
     }
 
