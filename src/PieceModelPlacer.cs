@@ -109,9 +109,11 @@ public class PieceModelPlacer : MonoBehaviour
                 {
                     return;
                 }
-                if (!unstretched.ContainsKey(meshData))
+                KeyValuePair<Mesh, float> original;
+                if (!unstretched.TryGetValue(meshData, out original))
                 {
-                    unstretched[meshData] = new KeyValuePair<Mesh, float>(meshData.sharedMesh, meshData.gameObject.transform.localPosition.y);
+                    original = new KeyValuePair<Mesh, float>(meshData.sharedMesh, meshData.gameObject.transform.localPosition.y);
+                    unstretched[meshData] = original;
                 }
 
                 // Lengths are cut to hundredths for the key, so 3.999 and 3.99 share a cached
@@ -131,7 +133,7 @@ public class PieceModelPlacer : MonoBehaviour
                 }
                 if (!pieceScaledMeshes[partType][type][level].ContainsKey(lengthKey))
                 {
-                    meshData.sharedMesh = unstretched[meshData].Key;
+                    meshData.sharedMesh = original.Key;
                     var scaledMesh = meshData.mesh;
                     var newVertices = new List<Vector3>();
                     foreach (var vertex in scaledMesh.vertices)
@@ -150,7 +152,7 @@ public class PieceModelPlacer : MonoBehaviour
                 meshData.sharedMesh = pieceScaledMeshes[partType][type][level][lengthKey];
 
                 var pos = meshData.gameObject.transform.localPosition;
-                pos.y = unstretched[meshData].Value * length / pieceLength;
+                pos.y = original.Value * length / pieceLength;
                 meshData.gameObject.transform.localPosition = pos;
             }
         }

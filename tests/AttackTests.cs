@@ -44,6 +44,19 @@ public class AttackTests {
     static float ResultsAlpha => Results.GetComponent<CanvasGroup>().alpha;
     static string Sound => Find<WorldSoundPlayer>().audioSource.lastPlayedClip?.name;
 
+    // Plays a part of the game and checks that nothing was logged as an error meanwhile.
+    static void LogsNothing(System.Action play) {
+        var errors = new System.IO.StringWriter();
+        var stderr = System.Console.Error;
+        System.Console.SetError(errors);
+        try {
+            play();
+        } finally {
+            System.Console.SetError(stderr);
+        }
+        Assert.Equal("", errors.ToString());
+    }
+
     [Fact]
     public void PveLevelWonWithStonesPaysLootAndRecordsStars() {
         using (var game = Start(Enumerable.Repeat(AT.AMMO_STONE, 30).ToArray())) {
@@ -151,10 +164,7 @@ public class AttackTests {
     // with no body.
     [Fact]
     public void FrozenHarpoonWaitsItsTimeTurretAimsWithoutYawPivotAndBlastSkipsBodilessCollider() {
-        var errors = new System.IO.StringWriter();
-        var stderr = System.Console.Error;
-        System.Console.SetError(errors);
-        try {
+        LogsNothing(() => {
             using (Start(AT.WARRIOR)) {
                 Attack("level button 0");
                 HarpoonDef harpoon = Room(BT.HARPOON_DEF).GetComponent<HarpoonDef>();
@@ -177,19 +187,13 @@ public class AttackTests {
                 Hit(BT.HARPOON_DEF, 10000);
                 Engine.Step();
             }
-        } finally {
-            System.Console.SetError(stderr);
-        }
-        Assert.Equal("", errors.ToString());
+        });
     }
 
     // A harpoon whose troop is destroyed while the shot waits fires nothing; a flier whose room falls goes on to the one beside it.
     [Fact]
     public void HarpoonSkipsDestroyedTroopAndFlierGoesOnToNextRoom() {
-        var errors = new System.IO.StringWriter();
-        var stderr = System.Console.Error;
-        System.Console.SetError(errors);
-        try {
+        LogsNothing(() => {
             using (Start(AT.WARRIOR, AT.WHELP)) {
                 Attack("level button 0");
                 BuildingPiece gold = Room(BT.GOLD_GENERATOR), throne = Room(BT.THRONE_ROOM);
@@ -209,9 +213,6 @@ public class AttackTests {
                 Assert.True(RunUntil(() => gold == null, 20));
                 Assert.True(RunUntil(() => throne.forceTaken > 0, 20));
             }
-        } finally {
-            System.Console.SetError(stderr);
-        }
-        Assert.Equal("", errors.ToString());
+        });
     }
 }

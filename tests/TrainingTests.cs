@@ -36,6 +36,9 @@ public class TrainingTests {
         return train;
     }
 
+    // A tap on the first queue slot of the nest's inspect window takes that unit out of the queue.
+    static void DequeueFirst() { Inspect().queueUnits[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); }
+
     static void Pass(double seconds) {
         Engine.Step();
         Helper.debugJumpedTime += seconds;
@@ -54,7 +57,7 @@ public class TrainingTests {
             Assert.Equal(mana - 75, StaticGameUtility.GetResource(ResourceManager.ResourceType.MANA));
             Pass(10);
             // The unit in training dequeued, the next takes its own 20 s.
-            Inspect().queueUnits[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            DequeueFirst();
             Pass(15);
             Assert.Empty(housing.housedTroops);
             Pass(10);
@@ -89,7 +92,7 @@ public class TrainingTests {
             Assert.Equal(4, trainer.trainingQueue.Count);
             Assert.False(train.unitButtons[0].button.interactable);
 
-            Inspect().queueUnits[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            DequeueFirst();
             Assert.Equal(3, trainer.trainingQueue.Count);
 
             housing.housedTroops.AddRange(Enumerable.Repeat(AT.WHELP, 4));
@@ -108,7 +111,7 @@ public class TrainingTests {
             housing.housedTroops.Add(AT.WHELP);
             Pass(0);
             Assert.True(TroopTrainer.troopHousingsFull);
-            for (int i = 0; i < 2; i++) Inspect().queueUnits[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            for (int i = 0; i < 2; i++) DequeueFirst();
             Pass(0);
             Assert.False(TroopTrainer.troopHousingsFull);
         }
