@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using gameConfig;
+using networkConfig;
 using dtos.toServer;
 using dtos.toClient;
 using System.Diagnostics;
@@ -96,7 +97,7 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 				return;
 			}
 			float currentTime = Time.realtimeSinceStartup;
-			if (currentTime >= lastUpdate + 15)
+			if (currentTime >= lastUpdate + NetworkConfig.clientPingRate)
 			{
 				lastUpdate = currentTime;
 				PingServer();
@@ -107,7 +108,7 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 	private void PingServer()
 	{
 		BaseToServerDTO msg = new BaseToServerDTO ();
-		Post ("/player/ping", DtoToJson (msg));
+		Post (ServiceURIs.pingPath, DtoToJson (msg));
 	}
 
 	private void CheckForAccount()
@@ -117,7 +118,7 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 			Login ();
 		} else 
 		{
-			Get("/player/test_connection", HandleNetworkTestResponse, true, false);
+			Get(ServiceURIs.testConnectionPath, HandleNetworkTestResponse, true, false);
 		}
 	}
 	
@@ -125,7 +126,7 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 	{
 		if (www.error == null) 
 		{
-			TestConnectionResultDTO response = ValidateDtoToJson<TestConnectionResultDTO>(www, true);
+			TestConnectionResultDTO response = ValidateJsonToDto<TestConnectionResultDTO>(www, true);
 
 			if (response != null && response.available)
 			{
@@ -147,12 +148,12 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 		LoginDTO dto = new LoginDTO();
 		dto.uid = ClientConfig.uid;
 		
-		Post("/player/login", DtoToJson(dto), HandleLoginResponse);
+		Post(ServiceURIs.loginPath, DtoToJson(dto), HandleLoginResponse);
 	}
 	
 	private void HandleLoginResponse(WWW www)
 	{
-		LoginResultDTO response = ValidateDtoToJson<LoginResultDTO>(www, true);
+		LoginResultDTO response = ValidateJsonToDto<LoginResultDTO>(www, true);
 		
 		if (response != null)
 		{
@@ -167,12 +168,12 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 	{
 		RegisterDTO dto = new RegisterDTO();
 		
-		Post("/player/register", DtoToJson(dto), HandleRegisterResponse);
+		Post(ServiceURIs.registerPath, DtoToJson(dto), HandleRegisterResponse);
 	}
 	
 	private void HandleRegisterResponse(WWW www)
 	{
-		RegisterResultDTO response = ValidateDtoToJson<RegisterResultDTO>(www, true);
+		RegisterResultDTO response = ValidateJsonToDto<RegisterResultDTO>(www, true);
 		
 		if (response != null)
 		{
@@ -203,13 +204,13 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 			SelectUsernameDTO dto = new SelectUsernameDTO();
 			dto.username = username;
 
-			Post("/player/rename", DtoToJson(dto), HandleSelectUsernameResponse);
+			Post(ServiceURIs.selectUsernamePath, DtoToJson(dto), HandleSelectUsernameResponse);
 		}
 	}
 	
 	private void HandleSelectUsernameResponse(WWW www)
 	{
-		SelectUsernameResultDTO response = ValidateDtoToJson<SelectUsernameResultDTO>(www, true);
+		SelectUsernameResultDTO response = ValidateJsonToDto<SelectUsernameResultDTO>(www, true);
 		
 		if (response != null)
 		{
@@ -233,12 +234,12 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 	private void LoadCastle()
 	{
 		CastleLoadDTO dto = new CastleLoadDTO ();
-		Post ("/castle/load", DtoToJson (dto), HandleLoadResponse);
+		Post (ServiceURIs.castleLoadPath, DtoToJson (dto), HandleLoadResponse);
 	}
 
 	private void HandleLoadResponse(WWW www)
 	{
-		dtos.toClient.CastleLoadResultDTO response = ValidateDtoToJson<dtos.toClient.CastleLoadResultDTO>(www, true);
+		dtos.toClient.CastleLoadResultDTO response = ValidateJsonToDto<dtos.toClient.CastleLoadResultDTO>(www, true);
 
 		if (response != null) 
 		{
@@ -282,12 +283,12 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 	private void LoadBattleLog()
 	{
 		ListAttacksDTO msg = new ListAttacksDTO ();
-		Post ("/attack/list", DtoToJson (msg), HandleListAttacksResponse);
+		Post (ServiceURIs.listAttacksPath, DtoToJson (msg), HandleListAttacksResponse);
 	}
 
 	private void HandleListAttacksResponse(WWW www)
 	{
-		ListAttacksResultDTO response = ValidateDtoToJson<ListAttacksResultDTO>(www, true);
+		ListAttacksResultDTO response = ValidateJsonToDto<ListAttacksResultDTO>(www, true);
 		
 		if (response != null) 
 		{
@@ -326,7 +327,7 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 		dto.level = StaticGameUtility.castleLevel;
 		dto.tutorialProgress = TutorialManager.tutorialState.ToString();
 
-		Post("/castle/save", DtoToJson(dto));
+		Post(ServiceURIs.castleSavePath, DtoToJson(dto));
 	}
 
 	public void DoSaveEconomy(string economyData) {
@@ -350,7 +351,7 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 			Debug.Break();
 		}
 
-		Post("/economy/save", DtoToJson(dto));
+		Post(ServiceURIs.economySavePath, DtoToJson(dto));
 	}
 
 	public void DoStartAttack()
@@ -358,7 +359,7 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 		if (GameEditorSettings.NETWORKING_ENABLED)
 		{
 			dtos.toServer.AttackStartDTO dto = new dtos.toServer.AttackStartDTO ();
-			Post ("/attack/start", DtoToJson (dto), CheckStartAttack);
+			Post (ServiceURIs.attackStartPath, DtoToJson (dto), CheckStartAttack);
 		} 
 		else 
 		{
@@ -380,7 +381,7 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 
 	private void CheckStartAttack(WWW www)
 	{
-		dtos.toClient.AttackStartResultDTO response = ValidateDtoToJson<dtos.toClient.AttackStartResultDTO>(www, false);
+		dtos.toClient.AttackStartResultDTO response = ValidateJsonToDto<dtos.toClient.AttackStartResultDTO>(www, false);
 		
 		if (response != null)
 		{
@@ -419,7 +420,7 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 			dto.mana = targetPlayer.mana;
 			dto.stars = starCount;
 
-			Post ("/attack/end", DtoToJson (dto), CheckEndAttack);
+			Post (ServiceURIs.attackEndPath, DtoToJson (dto), CheckEndAttack);
 		}
 		else
 		{
@@ -446,7 +447,7 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 			dto.castleId = ClientConfig.cid;
 			dto.tutorialProgress = progress.ToString ();
 
-			Post ("/castle/save_tutorial_progress", DtoToJson (dto), CheckSaveTutorialProgress);
+			Post (ServiceURIs.tutorialProgressSavePath, DtoToJson (dto), CheckSaveTutorialProgress);
 		}
 		else
 		{
@@ -472,18 +473,18 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 			return;
 		}
 
-		StaticGameUtility.CompletedPVELevel lProgressionInfo = PVEProgressionHelper.GetLevelProgressionInfo(levelId);
+		StaticGameUtility.CompletedPVELevel progressionInfo = PVEProgressionHelper.GetLevelProgressionInfo(levelId);
 
-		if (lProgressionInfo != null)
+		if (progressionInfo != null)
 		{
 			dtos.toServer.PVELevelCompletedDTO msg = new dtos.toServer.PVELevelCompletedDTO();
 			msg.levelInfo = new dtos.toClient.CastleLoadResultDTO.PVELevelInfo();
-			msg.levelInfo.levelId = lProgressionInfo.levelId;
-			msg.levelInfo.lootedGold = lProgressionInfo.lootedGold;
-			msg.levelInfo.lootedMana = lProgressionInfo.lootedMana;
-			msg.levelInfo.stars = lProgressionInfo.stars;
+			msg.levelInfo.levelId = progressionInfo.levelId;
+			msg.levelInfo.lootedGold = progressionInfo.lootedGold;
+			msg.levelInfo.lootedMana = progressionInfo.lootedMana;
+			msg.levelInfo.stars = progressionInfo.stars;
 			
-			Post ("/attack/pve_end", DtoToJson (msg), HandleSavePVEInfoResult);
+			Post (ServiceURIs.pveLevelCompleted, DtoToJson (msg), HandleSavePVEInfoResult);
 		}
 	}
 
@@ -514,17 +515,17 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 		return (string.IsNullOrEmpty(www.error));
 	}
 
-	private T ValidateDtoToJson<T>(WWW www, bool reportError = true)
+	private T ValidateJsonToDto<T>(WWW www, bool reportError = true)
 	{
-		fsData _thefsData = new fsData();
-		fsResult r = fsJsonParser.Parse(www.text, out _thefsData);
+		fsData json = new fsData();
+		fsResult r = fsJsonParser.Parse(www.text, out json);
 		
-		Dictionary<string, fsData> data = r.Succeeded && _thefsData.IsDictionary ? _thefsData.AsDictionary : new Dictionary<string, fsData>();
+		Dictionary<string, fsData> data = r.Succeeded && json.IsDictionary ? json.AsDictionary : new Dictionary<string, fsData>();
 
 		T dto = (T)Activator.CreateInstance(typeof(T));
-		fsData tau;
-		if (data.TryGetValue("content", out tau))
-			r = _serializer.TryDeserialize(tau, ref dto);
+		fsData content;
+		if (data.TryGetValue("content", out content))
+			r = _serializer.TryDeserialize(content, ref dto);
 		else if (r.Succeeded)
 			r = fsResult.Fail("The response has no content");
 		
@@ -544,18 +545,18 @@ public class NetworkManager : GameViewBehaviour, IGameRegisterHandler
 	{
 		dto.uid = ClientConfig.uid;
 		dto.sessionId = sessionId;
-		dto.clientVersion = 7;
+		dto.clientVersion = NetworkConfig.networkVersion;
 		
-		return objectToDTO (dto);
+		return ObjectToJson (dto);
 	}
 	
 	private fsData DtoToJson(VersionedToServerDTO dto)
 	{
-		dto.clientVersion = 7;
-		return objectToDTO (dto);
+		dto.clientVersion = NetworkConfig.networkVersion;
+		return ObjectToJson (dto);
 	}
 
-	private fsData objectToDTO(System.Object dto)
+	private fsData ObjectToJson(System.Object dto)
 	{
 		fsData result = new fsData();
 		_serializer.TrySerialize(dto.GetType(), dto, out result);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using networkConfig;
 
 public class UIOutOfSync : GameViewBehaviour, IServerBlocksHandler, IGameViewChangedHandler
 {
@@ -82,8 +83,8 @@ public class UIOutOfSync : GameViewBehaviour, IServerBlocksHandler, IGameViewCha
 				title.text = GetLocalizedText("errors.player_under_attack.title");
 				description.text = GetLocalizedText("errors.player_under_attack.description");
 				tapDestination = TapDestination.Reconnect;
-				// Reconnect is held off for 180 seconds while the player is under attack.
-				tapTimer = 180f;
+				// Reconnect is held off for as long as the server blocks a player under attack.
+				tapTimer = NetworkConfig.blockInvalidationTime;
 				timeRemaining.enabled = true;
 				break;
 		}
