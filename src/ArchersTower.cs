@@ -194,9 +194,8 @@ public class ArchersTower : BuildingFeature
                 return;
             }
         }
-        // 57.29578 converts radians to degrees. The launcher tilt is then clamped between -50 and
-        // 0 degrees.
-        float aimingAngle = 57.29578f * -theta * Mathf.Sign(transform.localScale.x);
+        // The launcher tilt is clamped between -50 and 0 degrees.
+        float aimingAngle = Mathf.Rad2Deg * -theta * Mathf.Sign(transform.localScale.x);
         aimingAngle = Mathf.Clamp(aimingAngle, -50, 0);
         iTween.RotateTo(launcherToAim.gameObject, new Vector3(0f, 0f, aimingAngle), 0.3f);
         GameObject newAmmo = Instantiate(ammo) as GameObject;
