@@ -122,7 +122,7 @@ public class BaseIntegrationTest : GameViewBehaviour
 			}
 		}
 
-		IntegrationTest.Assert (clickable, base.name + " button is not clickable");
+		IntegrationTest.Assert (clickable, name + " button is not clickable");
 		// Send click signal
 		ExecuteEvents.Execute (button.gameObject, pointerData, ExecuteEvents.pointerClickHandler);
 	}

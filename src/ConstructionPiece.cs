@@ -164,25 +164,25 @@ public class ConstructionPiece : DestroyablePiece, ConstructionPieceBase
         float result = 0f;
         if (this.startPoint != null)
         {
-            BreakableHingeJointController[] components = this.startPoint.GetComponents<BreakableHingeJointController> ();
+            BreakableHingeJointController[] startControllers = this.startPoint.GetComponents<BreakableHingeJointController> ();
 
-            for (int i = 0; i < components.Length; i++)
+            for (int i = 0; i < startControllers.Length; i++)
             {
-                if (components [i].controlledJoint.connectedBody == base.GetComponent<Rigidbody2D>() && components [i].stressLevel > result)
+                if (startControllers [i].controlledJoint.connectedBody == GetComponent<Rigidbody2D>() && startControllers [i].stressLevel > result)
                 {
-                    result = components [i].stressLevel;
+                    result = startControllers [i].stressLevel;
                 }
             }
         }
         if (this.endPoint != null)
         {
-            BreakableHingeJointController[] components2 = this.endPoint.GetComponents<BreakableHingeJointController> ();
+            BreakableHingeJointController[] endControllers = this.endPoint.GetComponents<BreakableHingeJointController> ();
 
-            for (int j = 0; j < components2.Length; j++)
+            for (int j = 0; j < endControllers.Length; j++)
             {
-                if (components2 [j].controlledJoint.connectedBody == base.GetComponent<Rigidbody2D> () && components2 [j].stressLevel > result)
+                if (endControllers [j].controlledJoint.connectedBody == GetComponent<Rigidbody2D> () && endControllers [j].stressLevel > result)
                 {
-                    result = components2 [j].stressLevel;
+                    result = endControllers [j].stressLevel;
                 }
             }
         }

@@ -192,7 +192,7 @@ public abstract class DestroyablePiece : InputObject, ITargetHandler
     {
         if (this.forceTaken > this.forceToEndure)
         {
-            if ((bool)this.crashEffect)
+            if (this.crashEffect)
             {
                 GameViewBehaviour.BroadcastToAllGameObjectsWithInterface<ISpawnEffectHandler>((x, y) => x.SpawnEffect(EffectManager.EffectType.BuildingRubble, transform.position, 1f, 0f));
             }

@@ -15,7 +15,7 @@ public class GoogleAnalyticsLogging : ILogging
 	
 	private void Init() {
 		var original = Resources.Load("GAv3");
-		GameObject obj = (GameObject)(Object.Instantiate(original) as GameObject);
+		GameObject obj = Object.Instantiate(original) as GameObject;
 		
 		// Keeps the tracker alive across scene loads so later calls don't reach a destroyed
 		// component.

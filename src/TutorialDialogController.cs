@@ -140,7 +140,7 @@ public class TutorialDialogController : GameViewBehaviour, IDisplayTutorialDialo
 			tapToContinueIcon.SetActive(tapToAdvance);
 		}
 
-		Transform placed = bubble != null ? (Transform)bubble : (dialogRoot != null ? dialogRoot.transform : transform);
+		Transform placed = bubble != null ? bubble : (dialogRoot != null ? dialogRoot.transform : transform);
 		if (pendingTopLeft) {
 			placed.localPosition = topLeftPosition;
 		} else if (pendingBottomRight) {

@@ -77,11 +77,11 @@ IUIGameViewHandler {
 
         // The old type is read before it is overwritten, so listeners receive both the previous
         // and the new material.
-        ConstructionPiece.PieceType oldPT = ConstructionSingleton.GetSingleton() != null ? ConstructionSingleton.GetSingleton().selectedPieceType : 0;
+        ConstructionPiece.PieceType oldPieceType = ConstructionSingleton.GetSingleton() != null ? ConstructionSingleton.GetSingleton().selectedPieceType : 0;
         ConstructionSingleton.GetSingleton().selectedPieceType = newPieceType;
 
         BroadcastToAllGameObjectsWithInterface<IBuildMaterialChangedHandler>((x, y) => {
-            x.OnBuildMaterialChanged((GameViewData.BuildMaterial)(int)oldPT, buildMaterialType);
+            x.OnBuildMaterialChanged((GameViewData.BuildMaterial)oldPieceType, buildMaterialType);
         });
 
     }

@@ -41,9 +41,9 @@ public class UIRoomOutlineHud : GameViewBehaviour {
 		
 		// The canvas spans the build-mode collider bounds, centred on its offset. For example, 4x2
 		// bounds at offset (1,0) give (-1,-1) to (3,1).
-		Vector2 offset = ((Collider2D)room.buildModeCollider).offset;
-		float width = ((Collider2D)room.buildModeCollider).bounds.size.x;
-		float height = ((Collider2D)room.buildModeCollider).bounds.size.y;
+		Vector2 offset = room.buildModeCollider.offset;
+		float width = room.buildModeCollider.bounds.size.x;
+		float height = room.buildModeCollider.bounds.size.y;
 		
 		canvasRect.offsetMax = new Vector2(width / 2, height / 2) + offset;
 		canvasRect.offsetMin = new Vector2(-width / 2, -height / 2) + offset;
