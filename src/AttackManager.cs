@@ -256,8 +256,6 @@ public class AttackManager : GameViewBehaviour, IRoomDamagedHandler  {
 		}
 
 		if (goldInRoom.ContainsKey (piece.gameObject)) {
-			float gi = goldInRoom [piece.gameObject];
-
 			// Loot scales with the fraction of endurance removed, e.g. a share of 250 and 30
 			// damage on 100 endurance gives 75 gold.
 			float goldGot = avgGold * (damage / piece.forceToEndure);
@@ -270,8 +268,6 @@ public class AttackManager : GameViewBehaviour, IRoomDamagedHandler  {
 		}
 
 		if (manaInRoom.ContainsKey(piece.gameObject)) {
-			float mi = manaInRoom [piece.gameObject];
-
 			float manaGot = avgMana * (damage / piece.forceToEndure);
 			manaInRoom[piece.gameObject] -= manaGot;
 

@@ -103,17 +103,17 @@ public class PieceModelPlacer : MonoBehaviour
         private void ScaleMeshFor(GameObject go, PiecePart partType, float length, float pieceLength, ConstructionPiece.PieceType type, int level)
         {
             var child = 0;
-            foreach (var meshData in go.GetComponentsInChildren<MeshFilter>())
+            foreach (var meshFilter in go.GetComponentsInChildren<MeshFilter>())
             {
-                if (meshData == null)
+                if (meshFilter == null)
                 {
                     return;
                 }
                 KeyValuePair<Mesh, float> original;
-                if (!unstretched.TryGetValue(meshData, out original))
+                if (!unstretched.TryGetValue(meshFilter, out original))
                 {
-                    original = new KeyValuePair<Mesh, float>(meshData.sharedMesh, meshData.gameObject.transform.localPosition.y);
-                    unstretched[meshData] = original;
+                    original = new KeyValuePair<Mesh, float>(meshFilter.sharedMesh, meshFilter.gameObject.transform.localPosition.y);
+                    unstretched[meshFilter] = original;
                 }
 
                 // Lengths are cut to hundredths for the key, so 3.999 and 3.99 share a cached
@@ -133,8 +133,8 @@ public class PieceModelPlacer : MonoBehaviour
                 }
                 if (!pieceScaledMeshes[partType][type][level].ContainsKey(lengthKey))
                 {
-                    meshData.sharedMesh = original.Key;
-                    var scaledMesh = meshData.mesh;
+                    meshFilter.sharedMesh = original.Key;
+                    var scaledMesh = meshFilter.mesh;
                     var newVertices = new List<Vector3>();
                     foreach (var vertex in scaledMesh.vertices)
                     {
@@ -149,11 +149,11 @@ public class PieceModelPlacer : MonoBehaviour
                 }
 
                 // sharedMesh is set so every piece with this key draws the one cached mesh.
-                meshData.sharedMesh = pieceScaledMeshes[partType][type][level][lengthKey];
+                meshFilter.sharedMesh = pieceScaledMeshes[partType][type][level][lengthKey];
 
-                var pos = meshData.gameObject.transform.localPosition;
+                var pos = meshFilter.gameObject.transform.localPosition;
                 pos.y = original.Value * length / pieceLength;
-                meshData.gameObject.transform.localPosition = pos;
+                meshFilter.gameObject.transform.localPosition = pos;
             }
         }
 
@@ -241,29 +241,27 @@ public class PieceModelPlacer : MonoBehaviour
         // than once.
         Awake();
 
-        float roundLength = length;
-
         int pieceLength = 0;
 
         activePiece = null;
         // Length bands: up to 3 uses the 2 model, up to 5 the 4, up to 7 the 6; the last test also
         // takes anything above 0.4, so every longer length uses the 8 model.
-        if (Mathf.Abs(roundLength - 2) <= 1)
+        if (Mathf.Abs(length - 2) <= 1)
         {
             pieceLength = 2;
             activePiece = config.piece1;
         }
-        else if (Mathf.Abs(roundLength - 4) <= 1)
+        else if (Mathf.Abs(length - 4) <= 1)
         {
             pieceLength = 4;
             activePiece = config.piece2;
         }
-        else if (Mathf.Abs(roundLength - 6) <= 1)
+        else if (Mathf.Abs(length - 6) <= 1)
         {
             pieceLength = 6;
             activePiece = config.piece3;
         }
-        else if (Mathf.Abs(roundLength - 8) < 1 || roundLength > 0.4f)
+        else if (Mathf.Abs(length - 8) < 1 || length > 0.4f)
         {
             pieceLength = 8;
             activePiece = config.piece4;

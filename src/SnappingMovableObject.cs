@@ -51,10 +51,9 @@ public class SnappingMovableObject : MovableObject, IPiecePlacedHandler, IPreVal
 
         if (moving)
         {
-            var roomCollider = room.buildModeCollider;
             var closest = Mathf.Infinity;
             DestroyablePiece closestPiece = null;
-            var collider = roomCollider;
+            var collider = room.buildModeCollider;
             //these are the size of the built in size, expand it a bit, gets scaled afterwards with the transform.
             var len = collider.size.y / 2 - collider.offset.y + 0.5f;
             var hits = Physics2D.BoxCastAll(transform.position, Vector2.one, 0, Vector2.down, len, layerMask);
@@ -100,10 +99,9 @@ public class SnappingMovableObject : MovableObject, IPiecePlacedHandler, IPreVal
         
         if (this == null) return;
 
-        var roomCollider = room.buildModeCollider;
         var closest = Mathf.Infinity;
         DestroyablePiece closestPiece = null;
-        var collider = roomCollider;
+        var collider = room.buildModeCollider;
         //these are the size of the built in size, expand it a bit, gets scaled afterwards with the transform.
         var len = collider.size.y / 2 - collider.offset.y + 0.5f;
         var hits = Physics2D.BoxCastAll(transform.position, Vector2.one, 0, Vector2.down, len, layerMask);

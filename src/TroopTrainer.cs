@@ -173,19 +173,17 @@ public class TroopTrainer : BuildingFeature
     {
         if (HasRoomToTrain(type))
         {
-            var unitConfig = Configurations.GetSingleton().GetBaseTrainedConfigurations(type, UpgradeManager.GetSingleton().GetTroopLevel(type));
-
             // If there is an instance of this type enqueued, insert after the last one
             // Otherwise add to the rear
 
-            var indexOfLastMatch = trainingQueue.ToList().IndexOf(type);
+            var indexOfFirstMatch = trainingQueue.ToList().IndexOf(type);
 
-            if (indexOfLastMatch < 0)
+            if (indexOfFirstMatch < 0)
             {
                 trainingQueue.Add(type);
             } else {
                 var tempQueue = trainingQueue.ToList();
-                tempQueue.Insert(indexOfLastMatch, type);
+                tempQueue.Insert(indexOfFirstMatch, type);
                 // The list is replaced, so code holding the old list reference does not see later
                 // changes.
                 trainingQueue = new List<AerialLauncher.AmmoType>(tempQueue);

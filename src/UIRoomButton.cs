@@ -69,7 +69,6 @@ public class UIRoomButton : GameViewBehaviour, IBeginDragHandler, IDragHandler, 
 
 	public void OnLanguageSet (LanguageController.Language oldLanguage, LanguageController.Language newLanguage)
 	{
-		Configurations.BuildingConfiguration config = Configurations.GetSingleton().GetBuildingConfigurations(buildingType, 1);
 		roomName.text = GetLocalizedText("building." + buildingType.ToString().ToLower() + ".name");
 	}
 	
