@@ -47,11 +47,11 @@ public static class ClientConfig {
 		if (File.Exists(path + fileName)) {
 			using (Stream stream = File.OpenRead(path + fileName)) {
 				XmlSerializer serializer = new XmlSerializer(typeof(Configs));
-				Configs _c = new Configs();
-				if(stream.Length > 0) _c = serializer.Deserialize(stream) as Configs;
+				Configs loadedConfigs = new Configs();
+				if(stream.Length > 0) loadedConfigs = serializer.Deserialize(stream) as Configs;
 				stream.Close();
 				Debug.Log("clientConfig loaded");
-				return _c;
+				return loadedConfigs;
 			}
 		} 
 		return null;

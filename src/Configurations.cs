@@ -172,10 +172,10 @@ public class Configurations {
             writer.Write(GetAudioConfigText());
             writer.Flush();
             stream.Position = 0;
-            AudioSchema buildings = serializer.Deserialize(stream) as AudioSchema;
+            AudioSchema audioSchema = serializer.Deserialize(stream) as AudioSchema;
             // If the XML has no matching element this list can be null, and callers receive that
             // null.
-            audioEventConfigurations = buildings.audioEventConfigurations;
+            audioEventConfigurations = audioSchema.audioEventConfigurations;
 
         }
     }
@@ -478,20 +478,20 @@ public class Configurations {
     }
 
     public int GetAllowedPiecesAmount(BuildingPiece.BuildingType buildingType, int buildingLevel, ConstructionPiece.PieceType typeToCheck){
-        List<AllowPieceConfiguration> buildingsAllowed = enablerConfigurations[buildingType][buildingLevel-1].piecesAllowed;
-        foreach(AllowPieceConfiguration buildingsAllowedConfig in buildingsAllowed){
-            if(buildingsAllowedConfig.type == typeToCheck){
-                return buildingsAllowedConfig.amount;
+        List<AllowPieceConfiguration> piecesAllowed = enablerConfigurations[buildingType][buildingLevel-1].piecesAllowed;
+        foreach(AllowPieceConfiguration pieceAllowedConfig in piecesAllowed){
+            if(pieceAllowedConfig.type == typeToCheck){
+                return pieceAllowedConfig.amount;
             }
         }
         return 0;
     }
 
     public int GetAllowedPiecesLevel(BuildingPiece.BuildingType buildingType, int buildingLevel, ConstructionPiece.PieceType typeToCheck){
-        List<AllowPieceConfiguration> buildingsAllowed = enablerConfigurations[buildingType][buildingLevel-1].piecesAllowed;
-        foreach(AllowPieceConfiguration buildingsAllowedConfig in buildingsAllowed){
-            if(buildingsAllowedConfig.type == typeToCheck){
-                return buildingsAllowedConfig.maxLevel;
+        List<AllowPieceConfiguration> piecesAllowed = enablerConfigurations[buildingType][buildingLevel-1].piecesAllowed;
+        foreach(AllowPieceConfiguration pieceAllowedConfig in piecesAllowed){
+            if(pieceAllowedConfig.type == typeToCheck){
+                return pieceAllowedConfig.maxLevel;
             }
         }
         return 0;

@@ -64,9 +64,9 @@ public class DragonController  : SoldierBaseController {
 		}
 
 		// Apply rotation
-		float rs = 5 * Time.deltaTime;
-		var nf = Vector3.RotateTowards(graphics.transform.forward, lookDir, rs, 0);
-		graphics.transform.rotation = Quaternion.LookRotation(nf);
+		float maxTurn = 5 * Time.deltaTime;
+		var newForward = Vector3.RotateTowards(graphics.transform.forward, lookDir, maxTurn, 0);
+		graphics.transform.rotation = Quaternion.LookRotation(newForward);
 	}
 
 	void OnCollisionEnter2D (Collision2D col) {

@@ -39,17 +39,17 @@ public class EffectManager : GameViewBehaviour, ISpawnEffectHandler
 		// Survives scene loads so that pooled instances are reused across scenes.
 		DontDestroyOnLoad(gameObject);
 
-		foreach (var prefab in effectPrefabs)
+		foreach (var effectPrefab in effectPrefabs)
 		{
 			// The serialized list is replaced, so only instances created here are pooled.
-			prefab.instances = new List<EffectInstance>();
-			for (var i = 0; i < prefab.prewarm; i++)
+			effectPrefab.instances = new List<EffectInstance>();
+			for (var i = 0; i < effectPrefab.prewarm; i++)
 			{
-				var newObject = Instantiate (prefab.prefab, Vector3.zero, Quaternion.identity) as GameObject;
+				var newObject = Instantiate (effectPrefab.prefab, Vector3.zero, Quaternion.identity) as GameObject;
 				newObject.transform.SetParent (transform);
 				newObject.transform.localScale = Vector3.one;
 				var newInstance = newObject.GetComponent<EffectInstance>();
-				prefab.instances.Add(newInstance);
+				effectPrefab.instances.Add(newInstance);
 			}
 		}
 	}

@@ -78,20 +78,20 @@ public class FlyingSoldierController : SoldierBaseController, IAttackHandler {
 		moveTarget.y = Mathf.Max (moveTarget.y, 10);
 
 		// Always target a defense
-		if (ei == null || !ei.IsTargetable()) {
+		if (enemy == null || !enemy.IsTargetable()) {
 			// Preferred targets come first; failing that, wall ignorers look only for rooms and
 			// the rest take any defender.
-			ei = Target.GetClosestTarget (transform.position, visionRange, Target.Team.Defender, preferredTarget);
-			if (ei == null) {
+			enemy = Target.GetClosestTarget (transform.position, visionRange, Target.Team.Defender, preferredTarget);
+			if (enemy == null) {
 				if (ignoreWalls) {
-					ei = Target.GetClosestTarget (transform.position, visionRange, Target.Team.Defender, new List<Target.TargetTag> { Target.TargetTag.Room });
+					enemy = Target.GetClosestTarget (transform.position, visionRange, Target.Team.Defender, new List<Target.TargetTag> { Target.TargetTag.Room });
 				} else {
-					ei = Target.GetClosestTarget (transform.position, visionRange, Target.Team.Defender, new List<Target.TargetTag> ());
+					enemy = Target.GetClosestTarget (transform.position, visionRange, Target.Team.Defender, new List<Target.TargetTag> ());
 				}
 			}
 		}
 
-		if (ei == null) {
+		if (enemy == null) {
 			Stop ();
 			modelAnimator.SetBool ("moving", false);
 		} else {
@@ -110,7 +110,7 @@ public class FlyingSoldierController : SoldierBaseController, IAttackHandler {
 					modelAnimator.SetTrigger ("attack");
 				}
 
-				lookDirectionTarget = new Vector2(ei.GetGameObject().transform.position.x, transform.position.y);
+				lookDirectionTarget = new Vector2(enemy.GetGameObject().transform.position.x, transform.position.y);
 			}
 		}
 
@@ -152,10 +152,10 @@ public class FlyingSoldierController : SoldierBaseController, IAttackHandler {
 			float dist = Vector3.Distance (hitSpot, projectile.transform.position);
 			// This is the travel time, used both as particle lifetime and as the delay before
 			// damage, so damage lands as the particle arrives.
-			float speed = dist / projectile.startSpeed;
+			float travelTime = dist / projectile.startSpeed;
 
 			projectile.transform.forward = ((Vector3) hitSpot - projectile.transform.position).normalized;
-			projectile.startLifetime = speed;
+			projectile.startLifetime = travelTime;
 
 			if (particleMode == ParticleMode.Projectile) {
 				projectile.Emit (1);
@@ -170,7 +170,7 @@ public class FlyingSoldierController : SoldierBaseController, IAttackHandler {
 
 			PlayWorldSoundEvent(attackSoundKey, transform.position, 1.0f);
 
-			DelayThenDo (speed, delegate () {
+			DelayThenDo (travelTime, delegate () {
 				// The target can be gone by the time the hit resolves, so the hit is skipped then.
 				if (target.GetGameObject () != null) {
 					if (attackType == AttackType.DirectDamage) {
@@ -249,29 +249,29 @@ public class FlyingSoldierController : SoldierBaseController, IAttackHandler {
 	}
 
 	void Move () {
-		if (ei == null || ei.GetGameObject () == null) {
-			ei = null;
+		if (enemy == null || enemy.GetGameObject () == null) {
+			enemy = null;
 			return;
 		}
 
 		// Aims for a point beyond the target, attackRange minus 1 from it on the side away from
 		// the flier, then moves that point clear of other fliers.
-		moveTarget = FindFreeSpot ((Vector2) ei.GetGameObject ().transform.position + ((Vector2) ei.GetGameObject ().transform.position - rb.position).normalized * (attackRange - 1));
+		moveTarget = FindFreeSpot ((Vector2) enemy.GetGameObject ().transform.position + ((Vector2) enemy.GetGameObject ().transform.position - rb.position).normalized * (attackRange - 1));
 
 		// If something is in the way, stop moving
-		var hs = Physics2D.Raycast (transform.position, (moveTarget - (Vector2) transform.position).normalized, minDistanceToOtherFliers, 1 << LayerMask.NameToLayer ("Pieces") | 1 << LayerMask.NameToLayer ("Rooms"));
-		if (hs.collider != null) {
+		var hit = Physics2D.Raycast (transform.position, (moveTarget - (Vector2) transform.position).normalized, minDistanceToOtherFliers, 1 << LayerMask.NameToLayer ("Pieces") | 1 << LayerMask.NameToLayer ("Rooms"));
+		if (hit.collider != null) {
 			moveTarget = transform.position;
 		}
 
-		lookDirectionTarget = (Vector2) ei.GetGameObject ().transform.position;
+		lookDirectionTarget = (Vector2) enemy.GetGameObject ().transform.position;
 	}
 
 	void Stop () {
 		moveTarget = FindFreeSpot (rb.position);
 
-		var hs = Physics2D.Raycast (transform.position, (moveTarget - (Vector2) transform.position).normalized, minDistanceToOtherFliers, 1 << LayerMask.NameToLayer ("Pieces") | 1 << LayerMask.NameToLayer ("Rooms"));
-		if (hs.collider != null) {
+		var hit = Physics2D.Raycast (transform.position, (moveTarget - (Vector2) transform.position).normalized, minDistanceToOtherFliers, 1 << LayerMask.NameToLayer ("Pieces") | 1 << LayerMask.NameToLayer ("Rooms"));
+		if (hit.collider != null) {
 			moveTarget = transform.position;
 		}
 	}
@@ -283,14 +283,14 @@ public class FlyingSoldierController : SoldierBaseController, IAttackHandler {
 				continue;
 			}
 
-			var oppTarget = (Vector2) f.transform.position;
+			var otherPosition = (Vector2) f.transform.position;
 
-			float distance = Vector2.Distance (newTarget, oppTarget);
+			float distance = Vector2.Distance (newTarget, otherPosition);
 			if (distance < minDistanceToOtherFliers) {
 				// Pushes the spot 2 units past the minimum gap, e.g. with a gap of 3 and distance
 				// 1 it moves 4 away. Each flier is checked once, so a later push can bring it back
 				// near an earlier one.
-				newTarget = newTarget + (newTarget - oppTarget).normalized * (minDistanceToOtherFliers - distance + 2);
+				newTarget = newTarget + (newTarget - otherPosition).normalized * (minDistanceToOtherFliers - distance + 2);
 			}
 		}
 

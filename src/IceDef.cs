@@ -11,10 +11,10 @@ public class IceDef : ShootingDefense
 	public override void FireAtTarget(ITargetHandler target)
 	{
 		GameObject newAmmo = Instantiate(ammo) as GameObject;
-		IceBall fireBall = newAmmo.GetComponent<IceBall>();
-		fireBall.damage = damage;
-		fireBall.splashRadius = splashRadius;
-		fireBall.target = target.GetGameObject().transform.position;
+		IceBall iceBall = newAmmo.GetComponent<IceBall>();
+		iceBall.damage = damage;
+		iceBall.splashRadius = splashRadius;
+		iceBall.target = target.GetGameObject().transform.position;
 		newAmmo.transform.position = launchTransform.position;
 		target = null;
 		if(launcherToAim)

@@ -183,10 +183,10 @@ public class MessageQueue : GameViewBehaviour {
 	}
 
 	WWW Post (string path, string contentType, string body) {
-		Dictionary<string, string> h = new Dictionary<string, string>();
-		h.Add ("Content-Type", contentType);
+		Dictionary<string, string> headers = new Dictionary<string, string>();
+		headers.Add ("Content-Type", contentType);
 		byte[] postBody = System.Text.Encoding.UTF8.GetBytes (body.ToCharArray ());
-		h.Add ("Content-Length", postBody.Length.ToString ());
-		return new WWW (serverUrl + path, postBody, h);
+		headers.Add ("Content-Length", postBody.Length.ToString ());
+		return new WWW (serverUrl + path, postBody, headers);
 	}
 }

@@ -57,13 +57,13 @@ public class PinkertonLogging : GameViewBehaviour, ILogging
 	public void Log(string message, IDictionary<string, object> content)
 	{
 		content.Add("_tf_msg", message);
-		var deviceUId = "unk_";
+		var devicePrefix = "unk_";
 #if (UNITY_ANDROID && !UNITY_EDITOR) || (UNITY_ANDROID && UNITY_EDITOR)
-		deviceUId = "gp_";
+		devicePrefix = "gp_";
 #elif (UNITY_IPHONE && !UNITY_EDITOR) || (UNITY_IPHONE && UNITY_EDITOR)
-		deviceUId = "ap_";
+		devicePrefix = "ap_";
 #endif
-		content.Add("_tf_device", deviceUId + LoggingHelper.GetDeviceId());
+		content.Add("_tf_device", devicePrefix + LoggingHelper.GetDeviceId());
 		content.Add("_tf_ver", LoggingHelper.GetVersion());
 		content.Add("_tf_ts", (int)LoggingHelper.GetTimestamp());
 		content.Add("_tf_uid", LoggingHelper.GetUserId());

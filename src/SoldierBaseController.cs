@@ -11,7 +11,7 @@ public class SoldierBaseController : GameViewBehaviour, ITargetHandler {
     public AerialLauncher.AmmoType type;
 
     // The defender this troop is after.
-    public ITargetHandler ei;
+    public ITargetHandler enemy;
 
     public List<Target.TargetTag> preferredTarget = new List<Target.TargetTag>();
     public List<Target.TargetTag> targetTags = new List<Target.TargetTag>();
@@ -119,10 +119,10 @@ public class SoldierBaseController : GameViewBehaviour, ITargetHandler {
         if (body == null) {
             return;
         }
-        if (ei == null || !ei.IsTargetable() || ei.GetGameObject() == null) {
-            ei = Target.GetClosestTarget(transform.position, visionRange, Target.Team.Defender, preferredTarget);
-            if (ei == null) {
-                ei = Target.GetClosestTarget(transform.position, visionRange, Target.Team.Defender, new List<Target.TargetTag> { Target.TargetTag.Room });
+        if (enemy == null || !enemy.IsTargetable() || enemy.GetGameObject() == null) {
+            enemy = Target.GetClosestTarget(transform.position, visionRange, Target.Team.Defender, preferredTarget);
+            if (enemy == null) {
+                enemy = Target.GetClosestTarget(transform.position, visionRange, Target.Team.Defender, new List<Target.TargetTag> { Target.TargetTag.Room });
             }
         }
         Vector2 velocity = body.velocity;
@@ -138,8 +138,8 @@ public class SoldierBaseController : GameViewBehaviour, ITargetHandler {
             transform.position = position;
         }
         velocity.x = 0;
-        if (attackTarget == null && ei != null) {
-            float dx = ei.GetGameObject().transform.position.x - transform.position.x;
+        if (attackTarget == null && enemy != null) {
+            float dx = enemy.GetGameObject().transform.position.x - transform.position.x;
             velocity.x = Mathf.Sign(dx) * movementSpeed;
         }
         body.velocity = velocity;
@@ -151,11 +151,11 @@ public class SoldierBaseController : GameViewBehaviour, ITargetHandler {
     /// preferred (or, without preferences, any) defender in attack range.
     /// </summary>
     public ITargetHandler GetAttackTarget() {
-        if (ei != null && ei.GetGameObject() == null) {
+        if (enemy != null && enemy.GetGameObject() == null) {
             return null;
         }
-        if (ei != null && ei.IsTargetable() && InAttackRange(ei)) {
-            return ei;
+        if (enemy != null && enemy.IsTargetable() && InAttackRange(enemy)) {
+            return enemy;
         }
         // Rooms are measured to their edge, so look a little wider than the range itself.
         float searchRange = Mathf.Min(attackRange + 4f, visionRange);

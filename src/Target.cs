@@ -90,11 +90,11 @@ public class Target
             }
 
             ExecuteEvents.Execute<ITargetHandler>(obj, null, (x,y) => {
-                bool hasAllTags = requireAll ? x.HasAllTargetingTags(requiredTags.ToArray()) : x.HasAnyTargetingTag(requiredTags.ToArray());
+                bool hasRequiredTags = requireAll ? x.HasAllTargetingTags(requiredTags.ToArray()) : x.HasAnyTargetingTag(requiredTags.ToArray());
 
                 // The team is compared here because the scene search returns handlers of both
                 // teams.
-                if (x.IsTargetable() && hasAllTags && x.GetTeam() == team)
+                if (x.IsTargetable() && hasRequiredTags && x.GetTeam() == team)
                 {
                     results.Add(x);
                 }

@@ -32,12 +32,12 @@ public class UIBattleLogList : GameViewBehaviour, IDisplayBattleLog {
 
 		StaticGameUtility.newBattleLog = false;
 
-		foreach (StaticGameUtility.BattleLogLine arg in StaticGameUtility.battleLog.AsEnumerable().Reverse()) {
+		foreach (StaticGameUtility.BattleLogLine logLine in StaticGameUtility.battleLog.AsEnumerable().Reverse()) {
 			GameObject obj = Instantiate(battlelogRowPrefab);
 
 			UIBattleLogRow row = obj.GetComponent<UIBattleLogRow>();
 
-			row.SetBattleLog(arg);
+			row.SetBattleLog(logLine);
 
 			obj.transform.SetParent(list);
 			obj.SetActive(true);

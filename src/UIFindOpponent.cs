@@ -32,9 +32,9 @@ IUIGameViewHandler   {
             // A level ID with no configuration is used directly as the file name under "PvE
             // castles/".
             string loadFilename = (config == null ? levelToAttack : config.fileName);
-            UnityEngine.Object prefab = Resources.Load("PvE castles/" + loadFilename);
+            UnityEngine.Object castleAsset = Resources.Load("PvE castles/" + loadFilename);
 
-            SaveGameStateManager.ConstructionData newBaseData = SaveGameStateManager.ParseXMLData<SaveGameStateManager.ConstructionData>(prefab.ToString());
+            SaveGameStateManager.ConstructionData newBaseData = SaveGameStateManager.ParseXMLData<SaveGameStateManager.ConstructionData>(castleAsset.ToString());
 
             StaticGameUtility.PveCastleToAttack castle = new StaticGameUtility.PveCastleToAttack();
 

@@ -79,10 +79,10 @@ public class UIGameView : GameViewBehaviour, IEventSystemHandler, IViewTransitio
         });
 
         // Graphics are switched off 2 s after hiding, unless Show runs before then.
-        StartCoroutine(DisableGameObject(2f));
+        StartCoroutine(DisableGraphics(2f));
     }
 
-    private IEnumerator DisableGameObject(float t) {
+    private IEnumerator DisableGraphics(float t) {
         confirmDisable = true;
         yield return new WaitForSeconds(t);
         if (confirmDisable) {

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The multiplier of the scene's wind (UIRoomHud raises it back towards 1 after a collect). These
-/// scripts have no wind zone; the value is only kept.
+/// The multiplier of the scene's wind (UIRoomHud raises it back towards 1 after a collect). No wind
+/// zone reads it; the value is only kept.
 /// </summary>
 public class WindZoneAdjuster : MonoBehaviour {
 
