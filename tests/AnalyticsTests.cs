@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Analytics;
 using Xunit;
 
-// Job 17: the logger's back-ends and Pinkerton's queue.
+// The logger's back-ends and Pinkerton's queue.
 public class AnalyticsTests {
     const string QueueKey = "pinkerton_log_content";
 

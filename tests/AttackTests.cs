@@ -8,7 +8,7 @@ using AT = AerialLauncher.AmmoType;
 using BT = BuildingPiece.BuildingType;
 using GV = GameViewController.GameView;
 
-// Jobs 12-14: attacking PvE level 1 (throne, gold, mana, harpoon) or a player from Main, and the fight.
+// Attacking PvE level 1 (throne, gold, mana, harpoon) or a player from Main, and the fight.
 public class AttackTests {
     static GameFixture Start(params AT[] troops) {
         return ReturningPlayer(p => {

@@ -9,7 +9,7 @@ using BT = BuildingPiece.BuildingType;
 using EC = ConstructionManager.BuildingErrorCodes;
 using GV = GameViewController.GameView;
 
-// Jobs 6-9: rooms, walls, validation and upgrades, from Main's build button through the Build view's UI.
+// Rooms, walls, validation and upgrades, from Main's build button through the Build view's UI.
 public class BuildingTests {
     static GameServer.Server.Player player;
 

@@ -8,7 +8,7 @@ using Xunit;
 using RT = ResourceManager.ResourceType;
 using SGSM = SaveGameStateManager;
 
-// Jobs 3, 8-10: a returning player's castle and economy, generators, storage and crystals.
+// A returning player's castle and economy, generators, storage and crystals.
 public class EconomyTests {
     GameServer.Server.Player p;
 

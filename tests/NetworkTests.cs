@@ -6,7 +6,7 @@ using Xunit;
 using GV = GameViewController.GameView;
 using Log = dtos.toClient.ListAttacksResultDTO.AttackLog;
 
-// Jobs 2, 3, 4, 15, 16: register, log in, username, battle log and server errors against the server stand-in.
+// Register, log in, username, battle log and server errors against the server stand-in.
 public class NetworkTests {
     static Button Register(string name) {
         UIRegister register = GameFixture.Find<UIRegister>();

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-// Job 19: services and scene parts of the Init scene.
+// Services and scene parts of the Init scene.
 public class SceneTests {
     [Fact]
     public void ServicesStartOnceSoundsPlayCameraMovesAndScreenshotKeyWrites() {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 1: starting the game.
+// Starting the game.
 public class StartTests {
     [Fact]
     public void OfflineStartReachesMainWithFakeBattleLogs() {

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using Xunit;
 using AT = AerialLauncher.AmmoType;
 
-// Job 11: training troops in the nest (room 4) of a returning player, through its inspect and train windows;
+// Training troops in the nest (room 4) of a returning player, through its inspect and train windows;
 // one test adds a sleeping quarters (room 5) and an alchemist (room 6).
 public class TrainingTests {
     static string Whelps(int n) { return string.Concat(Enumerable.Repeat("<troop>WHELP</troop>", n)); }

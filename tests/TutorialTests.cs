@@ -6,7 +6,7 @@ using Xunit;
 using static GameFixture;
 using State = TutorialManager.TutorialState;
 
-// Jobs 18 and 5: the project's integration tests through the host's --test path; the tutorial's resume and end rules.
+// The project's integration tests through the host's --test path; the tutorial's resume and end rules.
 public class TutorialTests {
     static void RunIntegrationTest(string name) {
         using (new GameFixture()) {
@@ -51,7 +51,7 @@ public class TutorialTests {
         Engine.RunFor(1f);
     }
 
-    // Jobs 2, 4, 5: a new player registers at start and plays the tutorial by taps, quits once the nest is
+    // A new player registers at start and plays the tutorial by taps, quits once the nest is
     // validated, and plays on from where the game resumes (the nest's training) to Done.
     [Fact]
     public void NewPlayerPlaysTheTutorialByTapsQuitsAfterTheNestAndResumesToDone() {

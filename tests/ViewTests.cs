@@ -6,7 +6,7 @@ using Xunit;
 using GV = GameViewController.GameView;
 using Src = GameViewController.GameViewChangeSource;
 
-// Job 1: view changes and dialogs.
+// View changes and dialogs.
 public class ViewTests {
     static UIGameView Root(GV view) {
         return Object.FindObjectsOfType<UIGameView>().First(v => v.visibleInViews.SequenceEqual(new[] { view }));
