@@ -173,7 +173,8 @@ public class TroopTrainer : BuildingFeature
     {
         if (HasRoomToTrain(type))
         {
-            // If there is an instance of this type enqueued, insert after the last one
+            // If there is an instance of this type enqueued, insert it before the first one, so a
+            // type's entries stay together
             // Otherwise add to the rear
 
             var indexOfFirstMatch = trainingQueue.ToList().IndexOf(type);

@@ -18,7 +18,7 @@ IUIGameViewHandler   {
     /// <summary>
     /// Minimum seconds the search screen stays up before the attack view opens.
     /// </summary>
-    private const float waitForAtlest = 3f;
+    private const float waitForAtLeast = 3f;
 
 
     public void OnGameViewShown() {
@@ -97,7 +97,7 @@ IUIGameViewHandler   {
     private IEnumerator StartAttackAfterDelay() {
         // Waits out the rest of the minimum. Found after 1.2 s means waiting 1.8 s more, and found
         // after 5 s means no wait.
-        float wait = Mathf.Max(0, waitForAtlest - (Time.time - started));
+        float wait = Mathf.Max(0, waitForAtLeast - (Time.time - started));
         yield return new WaitForSeconds(wait);
         RequestGameView(GameViewController.GameView.Attack, GameViewController.GameViewChangeSource.System);
     }
