@@ -25,6 +25,8 @@ public class AttackTests {
     static int Gold => StaticGameUtility.GetResource(ResourceManager.ResourceType.GOLD);
     static UIAttackResults Results => Find<UIAttackResults>();
     static GameObject Area => GameObject.Find("launcher drop area");
+    // A tap on the drop area at a point of the world, where the selected troop is dropped.
+    static void Drop(Vector3 world) => ExecuteEvents.Execute(Area, new PointerEventData(null) { position = Camera.main.WorldToScreenPoint(world) }, ExecuteEvents.pointerClickHandler);
 
     static AttackManager Attack(string button) {
         if (GameObject.Find(button) == null) Tap(Btn("attack button"));
@@ -151,11 +153,11 @@ public class AttackTests {
             Throw(throne.transform.position);
             Assert.True(RunUntil(() => throne.forceTaken > 0, 5) && harpoon.forceTaken == 0);
             Select(AT.WARRIOR);
-            var e = new PointerEventData(null) { position = Camera.main.WorldToScreenPoint(harpoon.transform.position - new Vector3(6, 0)) };
-            ExecuteEvents.Execute(Area, e, ExecuteEvents.pointerClickHandler);
+            Vector3 spot = harpoon.transform.position - new Vector3(6, 0);
+            Drop(spot);
             Assert.True(RunUntil(() => Object.FindObjectOfType<SoldierBaseController>()?.forceTaken > 0 && harpoon.forceTaken > 0, 10));
             Select(AT.WHELP);
-            ExecuteEvents.Execute(Area, e, ExecuteEvents.pointerClickHandler);
+            Drop(spot);
             Assert.True(RunUntil(() => Sound == "dragon_breath", 10));
         }
     }
@@ -172,8 +174,7 @@ public class AttackTests {
                 turret.zPivot = null;
                 harpoon.Freeze(4);
                 Select(AT.WARRIOR);
-                var e = new PointerEventData(null) { position = Camera.main.WorldToScreenPoint(harpoon.transform.position - new Vector3(6, 0)) };
-                ExecuteEvents.Execute(Area, e, ExecuteEvents.pointerClickHandler);
+                Drop(harpoon.transform.position - new Vector3(6, 0));
                 Assert.False(RunUntil(() => harpoon.worldAimTarget.HasValue, 3.5f));
                 Assert.True(RunUntil(() => harpoon.worldAimTarget.HasValue, 2));
                 Engine.Step();
@@ -199,8 +200,7 @@ public class AttackTests {
                 BuildingPiece gold = Room(BT.GOLD_GENERATOR), throne = Room(BT.THRONE_ROOM);
                 HarpoonDef harpoon = Room(BT.HARPOON_DEF).GetComponent<HarpoonDef>();
                 Select(AT.WARRIOR);
-                var e = new PointerEventData(null) { position = Camera.main.WorldToScreenPoint(harpoon.transform.position - new Vector3(6, 0)) };
-                ExecuteEvents.Execute(Area, e, ExecuteEvents.pointerClickHandler);
+                Drop(harpoon.transform.position - new Vector3(6, 0));
                 Assert.True(RunUntil(() => harpoon.modelAnimator.GetBool("fire"), 10));
                 Object.DestroyImmediate(Object.FindObjectOfType<SoldierBaseController>().gameObject);
                 Engine.Step();
@@ -208,8 +208,7 @@ public class AttackTests {
                 Hit(BT.HARPOON_DEF, 10000);
                 gold.HitDamage(gold.forceToEndure - 1, true);
                 Select(AT.WHELP);
-                e.position = Camera.main.WorldToScreenPoint(gold.transform.position + new Vector3(1.5f, 8));
-                ExecuteEvents.Execute(Area, e, ExecuteEvents.pointerClickHandler);
+                Drop(gold.transform.position + new Vector3(1.5f, 8));
                 Assert.True(RunUntil(() => gold == null, 20));
                 Assert.True(RunUntil(() => throne.forceTaken > 0, 20));
             }
